@@ -1,0 +1,39 @@
+public class FaceSelection {
+	public Face face;
+	public Face outlineFace = null;
+	public bool[] selectedSide = new bool[2]{ false, false };
+	
+	
+	
+	public bool GetSideSelected (int side)
+	{
+		return selectedSide [side];
+	}
+	
+	public void SetSideSelected (int side, bool selected)
+	{
+		selectedSide [side] = selected;
+	}
+	
+	public void SelectBothSides ()
+	{
+		selectedSide [0] = true;
+		selectedSide [1] = true;
+	}
+	
+
+	public int GetSideSelectedCount ()
+	{
+		int c = 0;
+		int k = 0;
+		
+		for(c=0;c<2;c++) {
+			if(GetSideSelected(c)) {
+				k++;
+			}
+		}
+		
+		return k;
+	}
+
+}

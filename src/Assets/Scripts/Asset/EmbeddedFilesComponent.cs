@@ -1,0 +1,9 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+[Serializable]
+public class EmbeddedFilesComponent : MonoBehaviour
+{
+    public EmbeddedFile[] m_Files;
+}

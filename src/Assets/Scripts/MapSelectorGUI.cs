@@ -1,0 +1,95 @@
+using UnityEngine;
+
+public class MapSelectorGUI : ManifestGUI
+{
+	
+	public MapRenderer[] mai_MapRenderer;
+		
+	public MapSelectorGUI():base()
+	{
+	}
+	
+	public override void OnStart()
+	{
+		windowRect = new Rect (100+100,100+100, 220, 170);
+	}
+	
+	public void OnEnable()
+	{
+		mai_MapRenderer = FindObjectsOfType(typeof(MapRenderer)) as MapRenderer[];
+
+	}
+	
+	
+	
+	public override void OnManifestGUI()
+	{
+		windowRect.height = (mai_MapRenderer.Length + 1) * 25 + 100;
+		
+		windowRect = GUI.Window (4, windowRect, DoMyWindow, "Map Selector");
+	}
+	
+	public void DoMyWindow (int windowID)
+	{
+		
+		
+		int h = 0;
+		
+		
+		for(int i=0;i<mai_MapRenderer.Length;i++)
+		{
+			
+			Map m = mai_MapRenderer[i].getMap();
+			
+			if(m!=null)
+			{
+				if(!m.getEditionForbidden())
+				{
+					if(GUI.Button(new Rect(10, (h+1) * 25, 200, 20), m.getName()))
+					{
+										
+						selectMapRenderer(i);
+					}
+					h++;
+				}
+			}
+			else
+			{
+				GameObject go = mai_MapRenderer[i].gameObject;
+				
+				if(GUI.Button(new Rect(10,(h+1) * 25, 200, 20), "No map:" + go.name))
+				{
+					
+				}
+				h++;
+			}
+		}
+		
+		GUI.DragWindow (new Rect (0, 0, 10000, 10000));
+	}
+	
+	public void selectMapRenderer(int i)
+	{
+		GameObject g = GameObject.Find("EditModeSelection");
+		
+		if(g)		
+		{
+			EditModeSelection e = g.GetComponent<EditModeSelection>();
+			
+			if(i>=0 && i<mai_MapRenderer.Length)
+			{
+			
+				if(mai_MapRenderer[i])
+				{
+					e.select(mai_MapRenderer[i]);
+					
+					gameObject.SetActive(false);
+				}
+			}
+		}
+		else
+		{
+			Debug.Log("EditModeSelection was not found.");
+		}
+	}
+}

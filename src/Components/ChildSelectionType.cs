@@ -1,0 +1,6 @@
+public enum ChildSelectionType
+{
+	NodeSubKey,
+	RuleBranch,
+	PlayerChoice
+}

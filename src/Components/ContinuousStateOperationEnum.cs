@@ -1,0 +1,7 @@
+public enum ContinuousStateOperationEnum
+{
+	Timer,
+	SineGenerator,
+	FloatEnveloppe,
+	CustomSineGenerator
+}

@@ -1,0 +1,13 @@
+public enum CutsceneEventType
+{
+	CamSet,
+	FPSLookAt,
+	CharAnimSet,
+	MapOccurenceFaceAnimSet,
+	CharMove,
+	TriggerValidate,
+	WaitTimer,
+	Spectacular,
+	RenderEnable,
+	Count
+}

@@ -1,0 +1,6 @@
+public enum EventPlaybackStatus
+{
+	Waiting,
+	Playing,
+	Terminated
+}

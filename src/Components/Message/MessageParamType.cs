@@ -1,0 +1,7 @@
+public enum MessageParamType
+{
+	None,
+	Bool,
+	Int,
+	LevelObject
+}

@@ -1,0 +1,5 @@
+public enum MessageTarget
+{
+	Player,
+	LOSelection
+}

@@ -1,0 +1,5 @@
+public enum ObjectActivation_Command
+{
+	SetValue,
+	ToggleValue
+}

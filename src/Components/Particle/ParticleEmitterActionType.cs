@@ -1,0 +1,5 @@
+public enum ParticleEmitterActionType
+{
+	Enable,
+	SetEmissionRate
+}

@@ -1,0 +1,5 @@
+public enum RankSource
+{
+	CustomValue,
+	ActionVar
+}

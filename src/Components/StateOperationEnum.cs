@@ -1,0 +1,16 @@
+public enum StateOperationEnum
+{
+	ToggleBool,
+	AddInt,
+	AddFloat,
+	SetInt,
+	SetFloat,
+	CycleInt,
+	ArrayCursorCycleInt,
+	WaveInt,
+	SetState,
+	SetLevelObject,
+	IntArrayCopy,
+	FloatArrayCopy,
+	StateCopy
+}

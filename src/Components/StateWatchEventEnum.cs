@@ -1,0 +1,6 @@
+public enum StateWatchEventEnum
+{
+	BecomesHigherThan,
+	BecomesLowerThan,
+	BecomesEqualTo
+}

@@ -1,0 +1,6 @@
+public enum StateWatchTypeEnum
+{
+	Float,
+	Int,
+	Boolean
+}

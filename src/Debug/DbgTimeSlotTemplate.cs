@@ -1,0 +1,5 @@
+public enum DbgTimeSlotTemplate
+{
+	_22To6,
+	_6To22
+}

@@ -1,0 +1,7 @@
+public enum AssetFormat
+{
+	Xml,
+	Bin,
+	CompressedBin,
+	Raw
+}

@@ -1,0 +1,5 @@
+public enum AssetLocation
+{
+	FileSystem,
+	Embedded
+}

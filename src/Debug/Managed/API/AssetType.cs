@@ -1,0 +1,27 @@
+public enum AssetType
+{
+	Invalid,
+	Map,
+	Level,
+	TextureAtlas,
+	Skeleton,
+	SkeletonAnim,
+	SkeletonAnimBank,
+	SkeletonPose,
+	SkeletonPatch,
+	MapFaceAnimBank,
+	Script,
+	TextBank,
+	Prefab,
+	Item,
+	Config,
+	LevelDependencies,
+	GamePackageDependencies,
+	SkeletonDependencies,
+	PrefabDependencies,
+	Audio,
+	TextureAtlasImage,
+	Image,
+	GamePackage,
+	GameSave
+}

@@ -1,0 +1,5 @@
+public enum DialogItemRuleOperandType
+{
+	OR,
+	AND
+}

@@ -1,0 +1,9 @@
+public enum DialogItemRuleTestType
+{
+	isEqual,
+	isNotEqual,
+	isSuperiorTo,
+	isInferiorTo,
+	isTrue,
+	isFalse
+}

@@ -1,0 +1,5 @@
+public enum DialogItemRuleType
+{
+	Operand,
+	Test
+}

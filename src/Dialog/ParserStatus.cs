@@ -1,0 +1,7 @@
+public enum ParserStatus
+{
+	Free,
+	Tag,
+	Content,
+	Error
+}

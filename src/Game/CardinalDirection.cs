@@ -1,0 +1,7 @@
+public enum CardinalDirection
+{
+	North,
+	East,
+	South,
+	West
+}

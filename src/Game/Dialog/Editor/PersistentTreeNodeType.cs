@@ -1,0 +1,7 @@
+public enum PersistentTreeNodeType
+{
+	None,
+	String,
+	Int,
+	Dialog
+}

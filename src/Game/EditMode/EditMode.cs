@@ -1,0 +1,6 @@
+public enum EditionMode
+{
+	SelectFace,
+	EditMesh,
+	EditMapRenderer
+}

@@ -1,0 +1,8 @@
+public enum EditModeGUICriticalAction
+{
+	None,
+	SaveFile,
+	LoadFile,
+	SaveLevelFile,
+	SaveBinLevel
+}

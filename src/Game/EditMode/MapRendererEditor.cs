@@ -1,0 +1,5 @@
+public enum ProceduralMapRenderer
+{
+	None,
+	GeodesicSphere
+}

@@ -1,0 +1,5 @@
+public enum VarSelectionType
+{
+	StateAndRankSelection,
+	SingleSelection
+}

@@ -1,0 +1,22 @@
+public enum FaceCreation_TextEdit
+{
+	None,
+	GizmoX,
+	GizmoY,
+	GizmoZ,
+	GridScaleXZ,
+	GridScaleY,
+	ASScale,
+	ASGridScale,
+	MapRendererX,
+	MapRendererY,
+	MapRendererZ,
+	MapRendererEulerX,
+	MapRendererEulerY,
+	MapRendererEulerZ,
+	ExtrudeNormalX,
+	ExtrudeNormalY,
+	ExtrudeNormalZ,
+	ExtrudeDistance,
+	ExtrudeStep
+}

@@ -1,0 +1,6 @@
+public enum AutoSubdivideMode
+{
+	Meters,
+	SubDivOnAB,
+	OnGrid
+}

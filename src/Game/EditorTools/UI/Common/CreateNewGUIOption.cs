@@ -1,0 +1,7 @@
+public enum CreateNewGUIOption
+{
+	None,
+	Map,
+	TextureAtlas,
+	MapRenderer
+}

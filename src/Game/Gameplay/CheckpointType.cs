@@ -1,0 +1,5 @@
+public enum CheckpointType
+{
+	Soft,
+	Hard
+}

@@ -1,0 +1,6 @@
+public enum MapFaceAnimPlayFlag
+{
+	None,
+	FiniteAnim_AutoStop,
+	FiniteAnim_Loop
+}

@@ -1,0 +1,6 @@
+public enum PosOffsetterSystem
+{
+	Global,
+	Local,
+	FatherLocal
+}

@@ -1,0 +1,19 @@
+public enum DialogFileTag
+{
+	Invalid,
+	FileVar_NativeLanguageCode,
+	FileVar_SpeakerAlias,
+	StartDialog,
+	DialogVar_Rule,
+	DialogVar_Outcome,
+	StartNode,
+	Speaker,
+	SpeakerAlias,
+	Text,
+	TextKey,
+	Branch,
+	PlayerChoice,
+	Outcome,
+	Child,
+	StartTextLessNode
+}

@@ -1,0 +1,5 @@
+public enum Ctrl
+{
+	Feet,
+	Head
+}

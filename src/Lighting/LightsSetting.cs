@@ -1,0 +1,5 @@
+public enum LightsSetting
+{
+	Game,
+	Editor
+}

@@ -1,0 +1,7 @@
+public enum AudioActionType
+{
+	Play,
+	Loop,
+	Pause,
+	Stop
+}

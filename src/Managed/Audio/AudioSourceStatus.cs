@@ -1,0 +1,6 @@
+public enum AudioSourceStatus
+{
+	Stopped,
+	Playing,
+	Paused
+}

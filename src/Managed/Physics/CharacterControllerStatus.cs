@@ -1,0 +1,8 @@
+public enum CharacterControllerStatus
+{
+	Normal,
+	CrouchRule,
+	SlideRule,
+	HeadUpwardLimited,
+	HeadLateralLimited
+}

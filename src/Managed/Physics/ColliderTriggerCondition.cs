@@ -1,0 +1,5 @@
+public enum ColliderTriggerCondition
+{
+	None,
+	OnAction
+}

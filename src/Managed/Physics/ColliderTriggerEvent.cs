@@ -1,0 +1,7 @@
+public enum ColliderTriggerEvent
+{
+	All,
+	OnStay,
+	OnEnter,
+	OnExit
+}

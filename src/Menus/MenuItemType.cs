@@ -1,0 +1,12 @@
+public enum MenuItemType
+{
+	None,
+	Button,
+	Text,
+	KeyBinding,
+	AxisBinding,
+	Slider,
+	GameSave,
+	Toggle,
+	SetLanguageButton
+}

@@ -1,0 +1,24 @@
+public enum BoneRole
+{
+	Invalid,
+	Root,
+	Body,
+	Arm,
+	Forearm,
+	Hand,
+	Leg,
+	Foot,
+	Head,
+	Ear,
+	Torso,
+	Pelvis,
+	FingerGroup,
+	Thumb,
+	IndexFinger,
+	MiddleFinger,
+	RingFinger,
+	Pinky,
+	Thigh,
+	Tail,
+	Glasses
+}

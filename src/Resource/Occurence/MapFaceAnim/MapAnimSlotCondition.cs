@@ -1,0 +1,6 @@
+public enum MapAnimSlotCondition
+{
+	None,
+	FindByRank,
+	FindByKey
+}

@@ -1,0 +1,7 @@
+public enum TextureFlip
+{
+	NoFlip,
+	HFlip,
+	VFlip,
+	HVFlip
+}
