@@ -94,6 +94,8 @@ public enum AnimFlag
     Loop = 1,
     NoBlend = 2,
     Queue = 4,
+    StopAtEnd = 8,
+    ForceRestart = 16,
 }
 
 /// <summary>

@@ -10,7 +10,7 @@ public class BoneId
     {
     }
 
-    public BoneId(BoneRole _boneRole, int _occurence)
+    public BoneId(BoneRole _boneRole, int _occurence = 0)
     {
         boneRole = _boneRole;
         occurence = _occurence;
