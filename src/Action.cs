@@ -195,7 +195,7 @@ public class Action : LevelObjectComponent
 			for (int i = 0; i < numVars; i++)
 			{
 				ActionVar actionVar = varList[i];
-				if (actionVar != null && actionVar.stateSelection.stateSource == Action_StateSource.Custom && actionVar.stateSelection.customValue == null)
+				if (actionVar != null && actionVar.stateSelection.stateSource == Action_StateSource.CustomValue && actionVar.stateSelection.customValue == null)
 				{
 					warning = true;
 				}

@@ -92,7 +92,7 @@ public class LevelObject : TaggedBehaviour
 	}
 
 	// Creates a new LevelObject in game. Incomplete: Parenting, adding to tag engine...
-	public static LevelObject Factory_CreateLO(string gaoName, GameObject optionalParent, bool saveEnabled)
+	public static LevelObject Factory_CreateLO(string gaoName, GameObject optionalParent = null, bool saveEnabled = true)
 	{
 		GameObject newGao = new GameObject(gaoName);
 		if (optionalParent != null)

@@ -112,7 +112,7 @@ public class EditModeSelectionGUI : ManifestGUI
 			//Begin to draw the ui, Beginwindow is a Group mate
 			if( selection.getSelectedMapRenderer() )
 			{
-				if( eMode == EditionMode.EditFaces )
+				if( eMode == EditionMode.SelectFace )
 				{
 					GUI.Window( 2, windowRect, DrawFaceSelectedGUIOptions, "Face Selected" );
 				}

@@ -611,7 +611,7 @@ public class Game : MonoBehaviour
 			WWW www = new WWW(wwwFileName);
 			yield return www;
 			ManifestData data = null;
-			if (format == AssetFormat.Text)
+			if (format == AssetFormat.Xml)
 			{
 				data = FileIOManager.DeserializeObject<ManifestData>(www.text);
 			}
@@ -1294,7 +1294,7 @@ public class Game : MonoBehaviour
 		AssetPath assetPath = new AssetPath(dialogSourceAssetPath);
 		if (flag)
 		{
-			DataTree dataTree2 = DataTree.ImportTexts(assetPath.m_AssetName, translationCode);
+			DataTree dataTree2 = DataTree.ImportTexts(new AssetPath(assetPath.m_AssetPackage, AssetType.TextBank, assetPath.m_AssetName).ToString(), translationCode);
 			if (dataTree2 != null)
 			{
 				dataTree.mergeData(dataTree2);

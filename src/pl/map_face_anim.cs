@@ -164,7 +164,7 @@ public class MapFaceAnimBank
   public int GetAnimCount()
   {
     int retour;
-    retour = Utils.StaticArraySafeGetLength<MapFaceAnim>(ma_MapFaceAnim);
+    retour = Utils.StaticArraySafeGetLength(ma_MapFaceAnim);
     return retour;
   }
 
@@ -179,7 +179,7 @@ public class MapFaceAnimBank
 
   public void setVars(MapFaceAnimBankData animBankData, Level level)
   {
-    int arraySize = Utils.StaticArraySafeGetLength<MapFaceAnimData>(animBankData.ma_MapFaceAnimData);
+    int arraySize = Utils.StaticArraySafeGetLength(animBankData.ma_MapFaceAnimData);
 
     int i;
 

@@ -321,6 +321,8 @@ page.AddButton("TEXT.GAMEMENU.NewGame", MenuItemCommand.NewGame, 0);
 page.AddButton("TEXT.GAMEMENU.LoadGame", MenuItemCommand.MenuPage, (int)MenuPageId.LoadGame);
 page.AddButton("TEXT.GAMEMENU.SaveGame", MenuItemCommand.MenuPage, (int)MenuPageId.SaveGame);
 page.AddText("TEXT.GAMEMENU.SaveGame.Tips");
+page.AddButton("TEXT.GAMEMENU.LevelSelect", MenuItemCommand.MenuPage, (int)MenuPageId.LevelSelect);
+page.AddButton("TEXT.GAMEMENU.Editor", MenuItemCommand.Editor, 0);
 page.AddButton("TEXT.GAMEMENU.Options", MenuItemCommand.MenuPage, (int)MenuPageId.Options);
 page.AddButton("TEXT.GAMEMENU.QuitToMainMenu", MenuItemCommand.QuitToMainMenu, 0);
 page.AddButton("TEXT.GAMEMENU.Quit", MenuItemCommand.Quit, 0);
@@ -357,7 +359,7 @@ page.SetBackPage(MenuPageId.Main);
 
 page = ma_Page[(int)MenuPageId.Options];
 page.SetRatios(0.2f, 0.25f, 0.25f);
-page.AddButton("TEXT.GAMEMENU.Languages", MenuItemCommand.MenuPage, (int)MenuPageId.Languages);
+page.AddButton("TEXT.GAMEMENU.Languages", MenuItemCommand.MenuPage, (int)MenuPageId.Language);
 page.AddButton("TEXT.GAMEMENU.Controls", MenuItemCommand.MenuPage, (int)MenuPageId.Controls);
 page.AddButton("TEXT.GAMEMENU.Accessibility", MenuItemCommand.MenuPage, (int)MenuPageId.Accessibility);
 page.SetBackPage(MenuPageId.Main);
@@ -371,7 +373,7 @@ page.AddSetLanguageButton(game.GetAvailableLanguage(i), MenuItemCommand.SetMenuA
 }
 }
 
-page = ma_Page[(int)MenuPageId.Languages];
+page = ma_Page[(int)MenuPageId.Language];
 page.SetRatios(0.2f, 0.25f, 0.25f);
 if (game.GameAndMenuLanguageListsMatch()) { // no need to duplicate
 page.AddText("TEXT.GAMEMENU.GameLanguage");
@@ -399,19 +401,19 @@ page.SetBackPage(MenuPageId.Options);
 page = ma_Page[(int)MenuPageId.Controls];
 page.SetRatios(0.2f, 0.35f, 0.35f);
 page.AddButton("TEXT.GAMEMENU.Controls.Keyboard", MenuItemCommand.MenuPage, (int)MenuPageId.ControlsKeyboard);
-page.AddButton("TEXT.GAMEMENU.Controls.MouseAndPads", MenuItemCommand.MenuPage, (int)MenuPageId.ControlsMouseAndPads);
+page.AddButton("TEXT.GAMEMENU.Controls.MouseAndPads", MenuItemCommand.MenuPage, (int)MenuPageId.ControlsMouseJoysticks);
 page.SetBackPage(MenuPageId.Options);
 
 page = ma_Page[(int)MenuPageId.ControlsKeyboard];
 page.SetRatios(0.2f, 0.15f, 0.15f);
 page.AddText("TEXT.GAMEMENU.Controls.KeyBindings");
 for (int i = 0 ; i < 12 ; i++) {
-page.AddKeyBinding("TEXT.GAMEMENU.Controls." + InputManager.GetBindingPrefName((KeyBinding)i, 0), (KeyBinding)i);
+page.AddKeyBinding("TEXT.GAMEMENU.Controls." + InputManager.GetBindingPrefName(i, 0), i);
 }
 page.SetSavePlayerPrefsOnExit(true);
 page.SetBackPage(MenuPageId.Controls);
 
-page = ma_Page[(int)MenuPageId.ControlsMouseAndPads];
+page = ma_Page[(int)MenuPageId.ControlsMouseJoysticks];
 page.SetRatios(0.2f, 0.2f, 0.2f);
 page.AddText("TEXT.GAMEMENU.Controls.MouseAndPads");
 page.AddSlider("TEXT.GAMEMENU.Controls.Mouse.Sensitivity", Setting.MouseSensivity, true, 1, 10);

@@ -2,5 +2,6 @@ public enum EditionMode
 {
 	SelectFace,
 	EditMesh,
-	EditMapRenderer
+	EditMapRenderer,
+	AdvancedPicking
 }

@@ -2,5 +2,7 @@ public enum SaveType
 {
 	Data,
 	Player,
-	Resource
+	Resource,
+	Common = Data,
+	ProtoType = Data
 }

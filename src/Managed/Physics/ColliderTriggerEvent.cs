@@ -3,5 +3,6 @@ public enum ColliderTriggerEvent
 	All,
 	OnStay,
 	OnEnter,
-	OnExit
+	OnExit,
+	None = All
 }

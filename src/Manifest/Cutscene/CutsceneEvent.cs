@@ -119,7 +119,7 @@ public class CutsceneEvent : ManifestSerializable
     //! Post deserialization repairing, used for size change
     public override void	AfterLoading									(SaveType saveType)
     {
-        if(saveType == SaveType.SaveType_Variable)
+        if(saveType == SaveType.Data)
         {
             AfterLoadingCheckParamArraysSize();
         }

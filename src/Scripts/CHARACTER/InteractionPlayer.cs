@@ -125,7 +125,7 @@ public class InteractionPlayer : Player
 		}
 		ColliderTriggerCondition validationCondition = colliderTrigger.GetValidationCondition();
 		bool result = false;
-		if (validationCondition == ColliderTriggerCondition.Always)
+		if (validationCondition == ColliderTriggerCondition.None)
 		{
 			result = true;
 		}

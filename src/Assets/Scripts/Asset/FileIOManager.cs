@@ -438,7 +438,7 @@ public class FileIOManager {
         if ( path.IsValid() )
         {
             ManifestData data = FileIOManager.LoadAssetManifestData( path.m_AssetPackage, path.m_AssetType, path.m_AssetName, path.AutoFormat, AssetLocation.FileSystem );
-            result = CommonSerializer.LoadResource( data ) as T;
+            result = data == null ? null : CommonSerializer.LoadResource( data ) as T;
         }
         else
         {

@@ -1,5 +1,6 @@
 public enum VarSelectionType
 {
 	StateAndRankSelection,
-	SingleSelection
+	SingleSelection,
+	ActionStateSelection = StateAndRankSelection
 }

@@ -60,7 +60,7 @@ public class State : LevelObjectComponent
     }
     public override void AfterLoading(SaveType saveType)
     {
-        if (saveType == SaveType.Game_Load)
+        if (saveType == SaveType.Data)
         {
             reinit();
         }

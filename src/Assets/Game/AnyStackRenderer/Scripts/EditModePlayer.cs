@@ -120,7 +120,7 @@ public class EditModePlayer : Player {
 	{
 		if (Input.GetKey (KeyCode.Ampersand)) {
 			editModeSelection.faceCreationOption_setGridShiftMultiplierSlot (0);
-				} else if (Input.GetKey (KeyCode.World0)) {
+				} else if (Input.GetKey (KeyCode.Alpha2)) {
 			editModeSelection.faceCreationOption_setGridShiftMultiplierSlot (1);
 		} else if (Input.GetKey (KeyCode.DoubleQuote)) {
 			editModeSelection.faceCreationOption_setGridShiftMultiplierSlot (2);

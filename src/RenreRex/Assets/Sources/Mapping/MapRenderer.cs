@@ -509,7 +509,7 @@ public class MapRenderer : LevelObjectComponent {
         return mr;
     }
 
-    public static MapRenderer Factory_FromMap(LevelObject lo, string mapfile, bool b_SaveEnabled, bool b_AddCollider)
+    public static MapRenderer Factory_FromMap(LevelObject lo, string mapfile, bool b_SaveEnabled = true, bool b_AddCollider = true)
     {
         if (b_AddCollider)
         {

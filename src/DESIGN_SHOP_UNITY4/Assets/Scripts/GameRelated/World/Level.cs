@@ -489,8 +489,7 @@ public class Level
 
     public void SetFileName( string _fileName )
     {
-        AssetPath.SafeLegacyPathConvert("UPDG", AssetType.Level, _fileName);
-        m_Filename = _fileName;
+        m_Filename = AssetPath.SafeLegacyPathConvert("UPDG", AssetType.Level, _fileName);
     }
 
 
