@@ -115,7 +115,9 @@ namespace UnityEngine
 					}
 				}
 			}
-			return found.ToArray();
+			Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 	}
 }
