@@ -60,7 +60,17 @@ public static class HostCommands
 			output.AddRange(Host.ScreenLines());
 			break;
 		case "set":
-			SetField(rest);
+			int valueAt = rest.IndexOf(' ');
+			MemberInfo setMember;
+			Component setTarget = Resolve(rest.Substring(0, valueAt), out setMember);
+			FieldInfo field = (FieldInfo)setMember;
+			field.SetValue(setTarget, Convert(rest.Substring(valueAt + 1), field.FieldType));
+			break;
+		case "get":
+			MemberInfo getMember;
+			Component getTarget = Resolve(rest, out getMember);
+			object value = getMember is FieldInfo ? ((FieldInfo)getMember).GetValue(getTarget) : ((PropertyInfo)getMember).GetValue(getTarget, null);
+			output.Add(rest + " = " + value);
 			break;
 		case "add":
 			int split = rest.LastIndexOf(' ');
@@ -80,30 +90,27 @@ public static class HostCommands
 		return !Host.QuitRequested;
 	}
 
-	// OBJECT/PATH/Component.field VALUE
-	static void SetField(string rest)
+	// OBJECT/PATH/Component.member: the component and its public field or property, as the Inspector shows them.
+	static Component Resolve(string target, out MemberInfo member)
 	{
-		int space = rest.IndexOf(' ');
-		string target = rest.Substring(0, space);
-		string value = rest.Substring(space + 1);
 		int slash = target.LastIndexOf('/');
 		int dot = target.IndexOf('.', slash + 1);
 		GameObject gameObject = FindObject(target.Substring(0, slash));
 		string componentName = target.Substring(slash + 1, dot - slash - 1);
-		Component component = null;
-		foreach (Component c in gameObject.GetComponents<Component>())
+		string memberName = target.Substring(dot + 1);
+		foreach (Component component in gameObject.GetComponents<Component>())
 		{
-			if (c.GetType().Name == componentName)
+			if (component.GetType().Name == componentName)
 			{
-				component = c;
+				member = (MemberInfo)component.GetType().GetField(memberName) ?? component.GetType().GetProperty(memberName);
+				if (member == null)
+				{
+					throw new ArgumentException(componentName + " has no public " + memberName);
+				}
+				return component;
 			}
 		}
-		if (component == null)
-		{
-			throw new ArgumentException(gameObject.name + " has no " + componentName);
-		}
-		FieldInfo field = component.GetType().GetField(target.Substring(dot + 1));
-		field.SetValue(component, Convert(value, field.FieldType));
+		throw new ArgumentException(gameObject.name + " has no " + componentName);
 	}
 
 	// A public static method, or a public method of Game.getInstance().

@@ -48,6 +48,28 @@ public sealed class GameSession : IDisposable
 		return output;
 	}
 
+	// First run: pick English on the language page and confirm; the main menu then shows.
+	public void PickEnglish()
+	{
+		Run("frames 30", "click English", "frames 1", "click Yes", "frames 2");
+	}
+
+	// From the main menu: New Game, Yes, and the frames it takes to load the first level.
+	public void NewGame()
+	{
+		Run("click New game", "frames 1", "click Yes", "frames 10");
+	}
+
+	public Game Game
+	{
+		get { return Game.getInstance(); }
+	}
+
+	public PigKillaModePlayer Player
+	{
+		get { return (PigKillaModePlayer)Game.getMode(typeof(GameMode_PigKilla)).GetPlayer(); }
+	}
+
 	public List<string> Screen()
 	{
 		return Run("screen");
