@@ -70,6 +70,19 @@ public sealed class GameSession : IDisposable
 		get { return (PigKillaModePlayer)Game.getMode(typeof(GameMode_PigKilla)).GetPlayer(); }
 	}
 
+	// The PlayerPrefs file as the game saved it.
+	public string SavedPref(string key)
+	{
+		foreach (string line in File.ReadAllLines(Path.Combine(PrefsPath, "PlayerPrefs.txt")))
+		{
+			if (line.StartsWith(key + "="))
+			{
+				return line.Substring(key.Length + 1);
+			}
+		}
+		return null;
+	}
+
 	public List<string> Screen()
 	{
 		return Run("screen");
