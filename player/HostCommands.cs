@@ -70,7 +70,7 @@ public static class HostCommands
 			MemberInfo getMember;
 			Component getTarget = Resolve(rest, out getMember);
 			object value = getMember is FieldInfo ? ((FieldInfo)getMember).GetValue(getTarget) : ((PropertyInfo)getMember).GetValue(getTarget, null);
-			output.Add(rest + " = " + value);
+			output.Add(rest + " = " + Show(value));
 			break;
 		case "add":
 			int split = rest.LastIndexOf(' ');
@@ -137,6 +137,22 @@ public static class HostCommands
 			return method.Invoke(target, args);
 		}
 		throw new ArgumentException("no public method " + words[0] + " taking " + argCount + " arguments");
+	}
+
+	// A value as the Inspector shows it: arrays and lists with their items.
+	static string Show(object value)
+	{
+		System.Collections.IEnumerable items = value as System.Collections.IEnumerable;
+		if (items == null || value is string)
+		{
+			return value == null ? string.Empty : value.ToString();
+		}
+		List<string> shown = new List<string>();
+		foreach (object item in items)
+		{
+			shown.Add(Show(item));
+		}
+		return "[" + string.Join(", ", shown) + "]";
 	}
 
 	static List<string> Split(string text)

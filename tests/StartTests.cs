@@ -35,7 +35,7 @@ public class StartTests
 			Assert.IsType<GameMode_PigKilla>(game.Game.getMode());
 			Assert.True(game.Player.IsAlive());
 			Assert.True(game.Player.m_TouchesFloor);
-			Assert.Equal(0f, game.Player.transform.position.y, 1);
+			Assert.Equal(0f, game.Player.getPosition().y, 2);
 			Assert.Empty(game.Errors());
 		}
 	}

@@ -40,8 +40,10 @@ namespace UnityEngine
 			timeSamples = 0;
 		}
 
+		// Nothing is heard: the host's log shows the clip, "[Sound] name".
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
+			Host.WriteLog("Sound", clip == null ? null : clip.name);
 		}
 	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: plain physics. Raycasts against enabled colliders, CharacterController.Move stopping
-// at the first solid collider, trigger messages between character controllers and trigger colliders. No rigid-body
-// simulation. Written from the calls in src/.
+// at the first solid collider, trigger messages between character controllers and trigger colliders. Rigid bodies
+// only fall and slide: a sphere body moves by its velocity and gravity, stops at the first solid collider below or
+// ahead of its centre and gets OnCollisionEnter/Exit; no rotation, friction or restitution. Written from the calls
+// in src/.
 using System;
 using System.Collections.Generic;
 
@@ -408,7 +410,8 @@ namespace UnityEngine
 			}
 			if (motion.y <= 0f)
 			{
-				float length = -motion.y + c_Skin;
+				// The capsule rests a skin width above the ground, as Unity's does.
+				float length = -motion.y + 2f * c_Skin;
 				float best = float.MaxValue;
 				RaycastHit ground = new RaycastHit();
 				float offset = radius * 0.7f;
@@ -423,7 +426,7 @@ namespace UnityEngine
 				}
 				if (ground.collider != null)
 				{
-					transform.position += Vector3.up * (c_Skin - best);
+					transform.position += Vector3.up * (2f * c_Skin - best);
 					flags |= CollisionFlags.Below;
 					hits.Add(ground);
 				}
@@ -470,13 +473,92 @@ namespace UnityEngine
 
 		public bool useGravity = true;
 
+		internal Dictionary<Collider, ContactPoint> m_Contacts = new Dictionary<Collider, ContactPoint>();
+
 		public void WakeUp()
 		{
+		}
+
+		// One fixed step of a non-kinematic body: gravity, then the move, vertical and horizontal apart.
+		internal void Step()
+		{
+			if (useGravity)
+			{
+				velocity += Physics.s_Gravity * Time.fixedDeltaTime;
+			}
+			SphereCollider sphere = GetComponent<SphereCollider>();
+			Vector3 motion = velocity * Time.fixedDeltaTime;
+			if (sphere == null)
+			{
+				transform.position += motion;
+				return;
+			}
+			Dictionary<Collider, ContactPoint> contacts = new Dictionary<Collider, ContactPoint>();
+			Slide(sphere, new Vector3(0f, motion.y, 0f), contacts);
+			Slide(sphere, new Vector3(motion.x, 0f, motion.z), contacts);
+			foreach (KeyValuePair<Collider, ContactPoint> contact in contacts)
+			{
+				if (!m_Contacts.ContainsKey(contact.Key))
+				{
+					Collision collision = new Collision();
+					collision.gameObject = contact.Key.gameObject;
+					collision.contacts = new ContactPoint[] { contact.Value };
+					gameObject.SendMessage("OnCollisionEnter", collision, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			foreach (KeyValuePair<Collider, ContactPoint> contact in m_Contacts)
+			{
+				if (!contacts.ContainsKey(contact.Key) && !m_Destroyed)
+				{
+					Collision collision = new Collision();
+					collision.gameObject = contact.Key.gameObject;
+					gameObject.SendMessage("OnCollisionExit", collision, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			m_Contacts = contacts;
+		}
+
+		// Moves the sphere along motion up to the first solid collider its centre meets within its radius; a contact
+		// takes away the velocity into that collider.
+		void Slide(SphereCollider sphere, Vector3 motion, Dictionary<Collider, ContactPoint> contacts)
+		{
+			float length = motion.magnitude;
+			if (length < 1e-7f)
+			{
+				return;
+			}
+			Vector3 dir = motion / length;
+			float radius = sphere.radius * sphere.MaxScale();
+			Vector3 center = transform.TransformPoint(sphere.center);
+			RaycastHit nearest = new RaycastHit();
+			float reach = length + radius;
+			foreach (Collider other in Physics.LiveColliders())
+			{
+				RaycastHit hit = new RaycastHit();
+				if (other.gameObject != gameObject && !other.isTrigger && !Physics.Ignores(sphere, other) && other.Intersect(center, dir, reach, ref hit))
+				{
+					hit.collider = other;
+					reach = hit.distance;
+					nearest = hit;
+				}
+			}
+			if (nearest.collider == null)
+			{
+				transform.position += motion;
+				return;
+			}
+			transform.position += dir * Mathf.Max(0f, nearest.distance - radius);
+			ContactPoint point = new ContactPoint();
+			point.point = nearest.point;
+			contacts[nearest.collider] = point;
+			velocity -= dir * Mathf.Max(0f, Vector3.Dot(velocity, dir));
 		}
 	}
 
 	public static class Physics
 	{
+		internal static readonly Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
+
 		static bool[,] s_IgnoredLayers = new bool[32, 32];
 
 		static List<KeyValuePair<Collider, Collider>> s_IgnoredPairs = new List<KeyValuePair<Collider, Collider>>();
@@ -574,6 +656,19 @@ namespace UnityEngine
 			a.GetBounds(out minA, out maxA);
 			b.GetBounds(out minB, out maxB);
 			return minA.x <= maxB.x && maxA.x >= minB.x && minA.y <= maxB.y && maxA.y >= minB.y && minA.z <= maxB.z && maxA.z >= minB.z;
+		}
+
+		// Moves the rigid bodies that are neither kinematic nor inactive.
+		internal static void BodyStep()
+		{
+			foreach (GameObject go in Scene.Objects())
+			{
+				Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
+				if (body != null && !body.isKinematic)
+				{
+					body.Step();
+				}
+			}
 		}
 
 		// Trigger messages between each character controller and the trigger colliders it overlaps.

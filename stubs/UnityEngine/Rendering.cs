@@ -312,7 +312,7 @@ namespace UnityEngine
 		public static float fogDensity;
 	}
 
-	public sealed class ParticleEmitter : Component
+	public class ParticleEmitter : Component
 	{
 		public bool enabled = true;
 
@@ -341,6 +341,10 @@ namespace UnityEngine
 		public float minSize;
 
 		public float maxSize;
+	}
+
+	public sealed class EllipsoidParticleEmitter : ParticleEmitter
+	{
 	}
 
 	public sealed class ParticleAnimator : Component

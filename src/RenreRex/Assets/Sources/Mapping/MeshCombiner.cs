@@ -9,7 +9,7 @@ public class MeshCombiner : LevelObjectComponent
     Dictionary<TextureAtlas, List<MapRenderer>> md_CombinedMapRenderers = new Dictionary<TextureAtlas, List<MapRenderer>>();
     List<GameObject> aCombiners = new List<GameObject>();
 
-    public override string[] DataSaveMembers()
+    public override string[] ComponentDataSaveMembers()
     {
         return new string[]
         {
