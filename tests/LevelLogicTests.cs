@@ -5,7 +5,7 @@ using Xunit;
 
 // The play mode's level logic on UPDG:Level:Workshop: triggers and their actions, a pick-up, the massage of a
 // BouncyNPC, movers, spinners, lights, spawners and the mesh combiner. The Board (a State) holds the counters:
-// ints 0-2 gate enter/stay/exit, 3 lever pulled (the door's pose), 5 pig HP, 6 hits, 7 pig defeated, 8 bounces,
+// ints 0-2 gate enter/stay/exit, 3 lever pulled, 4 door pose, 5 pig HP, 6 hits, 7 pig defeated, 8 bounces,
 // 9 steps on the pad; bool 0 pig asleep.
 public class LevelLogicTests
 {
@@ -212,6 +212,18 @@ public class LevelLogicTests
 			Assert.Equal(16, combined.vertices.Length);
 			Assert.Equal(new[] { 1f, 2f }, combined.vertices.Select(v => v.y).Distinct().OrderBy(y => y));
 			Assert.Null(Find<MeshFilter>("Shelf/ShelfBoardLow").sharedMesh);
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
+	public void TheWorkshopSavedByTheGameLoadsBackWithItsMeshCombiner()
+	{
+		using (GameSession game = Workshop())
+		{
+			game.Game.getCurrentLevel().CommonSerialize();
+			game.Run("call Game.LevelList_Load UPDG:Level:Hangar NewGame", "frames 20", "call Game.LevelList_Load UPDG:Level:Workshop NewGame", "frames 20");
+			Assert.NotNull(Find<MeshCombiner>("Shelf"));
 			Assert.Empty(game.Errors());
 		}
 	}
