@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -61,16 +62,12 @@ public static class HostCommands
 			break;
 		case "set":
 			int valueAt = rest.IndexOf(' ');
-			MemberInfo setMember;
-			Component setTarget = Resolve(rest.Substring(0, valueAt), out setMember);
-			FieldInfo field = (FieldInfo)setMember;
-			field.SetValue(setTarget, Convert(rest.Substring(valueAt + 1), field.FieldType));
+			string setPath;
+			Component setTarget = Resolve(rest.Substring(0, valueAt), out setPath);
+			SetPath(setTarget, setPath.Split('.'), 0, rest.Substring(valueAt + 1));
 			break;
 		case "get":
-			MemberInfo getMember;
-			Component getTarget = Resolve(rest, out getMember);
-			object value = getMember is FieldInfo ? ((FieldInfo)getMember).GetValue(getTarget) : ((PropertyInfo)getMember).GetValue(getTarget, null);
-			output.Add(rest + " = " + value);
+			output.Add(rest + " = " + Get(rest));
 			break;
 		case "add":
 			int split = rest.LastIndexOf(' ');
@@ -90,35 +87,135 @@ public static class HostCommands
 		return !Host.QuitRequested;
 	}
 
-	// OBJECT/PATH/Component.member: the component and its public field or property, as the Inspector shows them.
-	static Component Resolve(string target, out MemberInfo member)
+	// OBJECT/PATH/Component.member: the component and the path of its member, as the Inspector shows them.
+	static Component Resolve(string target, out string memberPath)
 	{
 		int slash = target.LastIndexOf('/');
 		int dot = target.IndexOf('.', slash + 1);
-		GameObject gameObject = FindObject(target.Substring(0, slash));
-		string componentName = target.Substring(slash + 1, dot - slash - 1);
-		string memberName = target.Substring(dot + 1);
+		memberPath = target.Substring(dot + 1);
+		return FindComponent(target.Substring(0, dot));
+	}
+
+	// OBJECT/PATH/Component or OBJECT/PATH/Component.member.member[i]...: the component or the member's value.
+	static object Get(string target)
+	{
+		if (target.IndexOf('.', target.LastIndexOf('/') + 1) < 0)
+		{
+			return FindComponent(target);
+		}
+		string path;
+		object value = Resolve(target, out path);
+		foreach (string segment in path.Split('.'))
+		{
+			int index;
+			MemberInfo member = Member(value, segment, out index);
+			value = Item(GetValue(value, member), index);
+		}
+		return value;
+	}
+
+	// OBJECT/PATH/Component: a component of a scene object by its class name.
+	static Component FindComponent(string path)
+	{
+		int slash = path.LastIndexOf('/');
+		GameObject gameObject = FindObject(path.Substring(0, slash));
+		string componentName = path.Substring(slash + 1);
 		foreach (Component component in gameObject.GetComponents<Component>())
 		{
 			if (component.GetType().Name == componentName)
 			{
-				member = (MemberInfo)component.GetType().GetField(memberName) ?? component.GetType().GetProperty(memberName);
-				if (member == null)
-				{
-					throw new ArgumentException(componentName + " has no public " + memberName);
-				}
 				return component;
 			}
 		}
 		throw new ArgumentException(gameObject.name + " has no " + componentName);
 	}
 
-	// A public static method, or a public method of Game.getInstance().
+	// A public field or property ("name", or "name[i]" for an array or list item, index out).
+	static MemberInfo Member(object target, string segment, out int index)
+	{
+		index = -1;
+		int bracket = segment.IndexOf('[');
+		if (bracket >= 0)
+		{
+			index = int.Parse(segment.Substring(bracket + 1, segment.Length - bracket - 2), CultureInfo.InvariantCulture);
+			segment = segment.Substring(0, bracket);
+		}
+		MemberInfo member = (MemberInfo)target.GetType().GetField(segment) ?? target.GetType().GetProperty(segment);
+		if (member == null)
+		{
+			throw new ArgumentException(target.GetType().Name + " has no public " + segment);
+		}
+		return member;
+	}
+
+	static object GetValue(object target, MemberInfo member)
+	{
+		return member is FieldInfo ? ((FieldInfo)member).GetValue(target) : ((PropertyInfo)member).GetValue(target, null);
+	}
+
+	static object Item(object container, int index)
+	{
+		return index < 0 ? container : ((IList)container)[index];
+	}
+
+	// Sets the member at path[at..] of target (a boxed struct is changed in place). As in the Inspector, a null
+	// object on the way is created and an array or list grows to reach the index.
+	static void SetPath(object target, string[] path, int at, string text)
+	{
+		int index;
+		MemberInfo member = Member(target, path[at], out index);
+		Type type = member is FieldInfo ? ((FieldInfo)member).FieldType : ((PropertyInfo)member).PropertyType;
+		object value = GetValue(target, member);
+		if (index >= 0)
+		{
+			Type itemType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+			IList list = (IList)value ?? (IList)(type.IsArray ? Array.CreateInstance(itemType, 0) : Activator.CreateInstance(type));
+			if (type.IsArray && list.Count <= index)
+			{
+				Array grown = Array.CreateInstance(itemType, index + 1);
+				Array.Copy((Array)list, grown, list.Count);
+				list = grown;
+			}
+			while (list.Count <= index)
+			{
+				list.Add(itemType.IsValueType ? Activator.CreateInstance(itemType) : null);
+			}
+			list[index] = Value(list[index], itemType, path, at, text);
+			value = list;
+		}
+		else
+		{
+			value = Value(value, type, path, at, text);
+		}
+		if (member is FieldInfo)
+		{
+			((FieldInfo)member).SetValue(target, value);
+		}
+		else
+		{
+			((PropertyInfo)member).SetValue(target, value, null);
+		}
+	}
+
+	static object Value(object current, Type type, string[] path, int at, string text)
+	{
+		if (at == path.Length - 1)
+		{
+			return Convert(text, type);
+		}
+		object inner = current ?? Activator.CreateInstance(type);
+		SetPath(inner, path, at + 1, text);
+		return inner;
+	}
+
+	// A public static method, or a public method of Game.getInstance(), of a new object of that type, or of a scene
+	// component or its member (OBJECT/PATH/Component.member.Method).
 	static object Call(string rest)
 	{
 		List<string> words = Split(rest);
 		int dot = words[0].LastIndexOf('.');
-		Type type = FindType(words[0].Substring(0, dot));
+		object instance = words[0].IndexOf('/') < 0 ? null : Get(words[0].Substring(0, dot));
+		Type type = instance != null ? instance.GetType() : FindType(words[0].Substring(0, dot));
 		string name = words[0].Substring(dot + 1);
 		int argCount = words.Count - 1;
 		foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance))
@@ -133,7 +230,7 @@ public static class HostCommands
 			{
 				args[i] = Convert(words[i + 1], parameters[i].ParameterType);
 			}
-			object target = method.IsStatic ? null : Game.getInstance();
+			object target = method.IsStatic ? null : instance ?? (type.IsInstanceOfType(Game.getInstance()) ? Game.getInstance() : Activator.CreateInstance(type));
 			return method.Invoke(target, args);
 		}
 		throw new ArgumentException("no public method " + words[0] + " taking " + argCount + " arguments");
@@ -168,8 +265,21 @@ public static class HostCommands
 		return words;
 	}
 
+	// Text to a value; "null", a scene object's path, OBJECT/PATH/Component, or what a constructor makes of the text.
 	static object Convert(string text, Type type)
 	{
+		if (text == "null" && !type.IsValueType)
+		{
+			return null;
+		}
+		if (type == typeof(GameObject))
+		{
+			return FindObject(text);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			return FindComponent(text);
+		}
 		if (type == typeof(string))
 		{
 			return text;
@@ -177,6 +287,11 @@ public static class HostCommands
 		if (type.IsEnum)
 		{
 			return Enum.Parse(type, text);
+		}
+		ConstructorInfo fromText = type.GetConstructor(new Type[] { typeof(string) });
+		if (fromText != null)
+		{
+			return fromText.Invoke(new object[] { text });
 		}
 		return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 	}

@@ -898,7 +898,7 @@ public class Game : MonoBehaviour
 		GamePackage gamePackage = new GamePackage();
 		gamePackage.SetCodeName("UPDG");
 		gamePackage.SetFirstLevelFile("Hangar");
-		gamePackage.SetHeaderLocalization("TEXT.GAMEPACK.UPDG");
+		gamePackage.SetHeaderLocalization("UPDG:TextBank:TEXT.GAMEPACK.UPDG");
 		gamePackage.SetPackageTextBranchKey("TEXT.GAMEPACK.UPDG");
 		gamePackage.AddAvailableLanguage("FR", "FranÃ§ais");
 		gamePackage.AddAvailableLanguage("EN", "English");
@@ -1310,7 +1310,7 @@ public class Game : MonoBehaviour
 		string text = "ScreenshotMovies/Sequence";
 		if (!Application.isEditor)
 		{
-			text = Application.persistentDataPath + text;
+			text = Application.persistentDataPath + "/" + text;
 		}
 		Debug.Log(Application.persistentDataPath);
 		int num = 0;
@@ -1321,17 +1321,30 @@ public class Game : MonoBehaviour
 			m_ScreenshotMovieFolder = text + "_" + num;
 		}
 		Directory.CreateDirectory(m_ScreenshotMovieFolder);
+		m_ScreenshotMovieActive = true;
 		Debug.LogWarning("F9 : SCREENSHOT MOVIE NOW ON - Folder : " + m_ScreenshotMovieFolder);
 	}
 
 	public void ScreenshotMovieStop()
 	{
 		Time.captureFramerate = 0;
+		m_ScreenshotMovieActive = false;
 		Debug.LogWarning("F9 : SCREENSHOT MOVIE NOW OFF - Folder : " + m_ScreenshotMovieFolder);
 	}
 
 	public void ScreenshotMovieUpdate()
 	{
+		if (Input.GetKeyDown(KeyCode.F9))
+		{
+			if (m_ScreenshotMovieActive)
+			{
+				ScreenshotMovieStop();
+			}
+			else
+			{
+				ScreenshotMovieStart();
+			}
+		}
 		if (m_ScreenshotMovieActive)
 		{
 			string filename = string.Format("{0}/Capture_{1:D04}.png", m_ScreenshotMovieFolder, Time.frameCount);
@@ -2089,7 +2102,7 @@ public class Game : MonoBehaviour
 			skeletonData.SafeConvert();
 			if (duplicateBoneMaps)
 			{
-				skeletonData = cloneBones(skeletonData, newSkeletonName);
+				skeletonData = cloneBones(skeletonData, new AssetPath(newSkeletonName).m_AssetName);
 			}
 			FileIOManager.SaveAsset_Legacy(skeletonData, newSkeletonName);
 			result = true;

@@ -119,11 +119,11 @@ public class Character : AnimatedActor
 	public void DbgEquipSponge()
 	{
 		LevelObject lo = LevelObject.Factory_CreateLO("DBG Heron's wild sponge", null, false);
-		MapRenderer mr = MapRenderer.Factory_FromMap(lo, "Sponge.map.xml", false, false);
+		MapRenderer mr = MapRenderer.Factory_FromMap(lo, "UPDG:Map:Sponge", false, false);
 		equip(lo.gameObject, new BoneId(BoneRole.Hand, 0), new Vector3(0.1f, -0.16f, 0.135f), new Vector3(2, 280, 270));
 
 		LevelObject lo2 = LevelObject.Factory_CreateLO("DBG  Heron's awesome sauce", null, false);
-		MapRenderer mr2 = MapRenderer.Factory_FromMap(lo2, "MassageOilBottle.map.xml", false, false);
+		MapRenderer mr2 = MapRenderer.Factory_FromMap(lo2, "UPDG:Map:MassageOilBottle", false, false);
 		equip(lo2.gameObject, new BoneId(BoneRole.Hand, 1), new Vector3(0.19f ,-0.15f, 0.13f), new Vector3(270,90, 0));
 	}
 

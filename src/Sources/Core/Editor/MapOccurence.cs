@@ -131,7 +131,7 @@ public class MapOccurence : ManifestResourceData
     public void critical_editData(String newKey, String newTA)
     {
         m_Key = newKey;
-        m_TA = newTA;
+        m_TA = AssetPath.SafeLegacyPathConvert("UPDG", AssetType.TextureAtlas, newTA);
         m_TextureAtlas = Game.getInstance().GetTextureAtlas(m_TA);
     }
 
