@@ -91,9 +91,22 @@ public static class HostCommands
 	}
 
 	// OBJECT/PATH/Component.member: the component and its public field or property, as the Inspector shows them.
+	// Type.member (no '/'): a static field or property, such as the scene's RenderSettings; the component is null.
 	static Component Resolve(string target, out MemberInfo member)
 	{
 		int slash = target.LastIndexOf('/');
+		if (slash < 0)
+		{
+			int lastDot = target.LastIndexOf('.');
+			Type type = FindType(target.Substring(0, lastDot));
+			string name = target.Substring(lastDot + 1);
+			member = (MemberInfo)type.GetField(name, BindingFlags.Public | BindingFlags.Static) ?? type.GetProperty(name, BindingFlags.Public | BindingFlags.Static);
+			if (member == null)
+			{
+				throw new ArgumentException(type.Name + " has no public static " + name);
+			}
+			return null;
+		}
 		int dot = target.IndexOf('.', slash + 1);
 		GameObject gameObject = FindObject(target.Substring(0, slash));
 		string componentName = target.Substring(slash + 1, dot - slash - 1);

@@ -118,13 +118,9 @@ namespace UnityEngine
 				return false;
 			}
 			float t = (-b - Mathf.Sqrt(disc)) / a;
-			if (t < 0f)
+			if (t < 0f || c <= 0f)
 			{
-				t = 0f;
-				if (c > 0f)
-				{
-					return false;
-				}
+				return false; // behind the origin, or the origin is inside: a ray leaving a collider does not hit it
 			}
 			if (t > maxT)
 			{

@@ -49,9 +49,10 @@ namespace UnityEngine
 			s_Time += c_Step;
 		}
 
+		// The frame count goes on over the process, as in Unity: the game keeps frame numbers in static fields
+		// (InputManager's consumed Action, Game's physics-trigger block) that a new scene must not meet again.
 		internal static void Reset()
 		{
-			s_FrameCount = 0;
 			s_Time = 0f;
 			captureFramerate = 0;
 		}
