@@ -3,7 +3,8 @@ using UnityEngine;
 using Xunit;
 
 // Play mode in the level UPDG:Level:Courtyard: the heron spawns at the origin facing +z; the guard stands at
-// (0.5, 0, 3.5) facing the heron; a plain wall at x = -3, a climbable wall at x = 1.6, a knee-high bar at z = -3.
+// (0, 0, 3) facing the heron (his cutscene moves him to (0.5, 0, 3.5)); a plain wall at x = -3, a climbable wall
+// at x = 1.6, a knee-high bar at z = -3, a sign on the plain wall's side with an OnAction trigger.
 public class PlayTests
 {
 	// A new game in the courtyard, its title dismissed with Action and the heron landed on the floor.
