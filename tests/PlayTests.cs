@@ -7,6 +7,9 @@ using Xunit;
 // at x = 1.6, a knee-high bar at z = -3, a sign on the plain wall's side with an OnAction trigger.
 public class PlayTests
 {
+	// The heron's height when standing on the floor: its controllers rest a skin width above it.
+	const float Floor = PigKillaModePlayer.c_SkinWidth;
+
 	// A new game in the courtyard, its title dismissed with Action and the heron landed on the floor.
 	static GameSession Courtyard()
 	{
@@ -49,12 +52,12 @@ public class PlayTests
 			game.Run("key Space", "frames 10");
 			Assert.True(Position(game).y > 0.8f);
 			game.Run("frames 40");
-			Assert.Equal(0f, Position(game).y, 1);
+			Assert.Equal(Floor, Position(game).y, 2);
 			Assert.True(game.Player.m_TouchesFloor);
 			game.Run("hold C", "frames 30");
-			Assert.Equal(0.8f, game.Player.m_HeadCamera.transform.position.y, 1);
+			Assert.Equal(Floor + 0.8f, game.Player.m_HeadCamera.transform.position.y, 1);
 			game.Run("release C", "frames 30");
-			Assert.Equal(1.6f, game.Player.m_HeadCamera.transform.position.y, 1);
+			Assert.Equal(Floor + 1.6f, game.Player.m_HeadCamera.transform.position.y, 1);
 			game.Run("axis Mouse X 3", "frames 6", "axis Mouse X 0", "axis Mouse Y 2", "frames 3", "axis Mouse Y 0");
 			Assert.Equal(90f, game.Player.transform.eulerAngles.y, 0);
 			Assert.Equal(330f, game.Player.m_HeadCamera.transform.eulerAngles.x, 0);
@@ -71,7 +74,7 @@ public class PlayTests
 			Assert.Equal(-2.45f, Position(game).z, 1);
 			game.Run("hold Mouse0", "frames 20", "release Mouse0", "release Z", "frames 40");
 			Assert.True(Position(game).z < -3.5f);
-			Assert.Equal(0f, Position(game).y, 1);
+			Assert.Equal(Floor, Position(game).y, 2);
 		}
 	}
 
@@ -90,7 +93,7 @@ public class PlayTests
 			Assert.Equal(height + 1f, Position(game).y, 1);
 			game.Run("button 0", "frames 60");
 			Assert.False(game.Player.ClimbIsActive());
-			Assert.Equal(0f, Position(game).y, 1);
+			Assert.Equal(Floor, Position(game).y, 2);
 		}
 	}
 
