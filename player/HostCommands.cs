@@ -97,8 +97,21 @@ public static class HostCommands
 	}
 
 	// OBJECT/PATH/Component or OBJECT/PATH/Component.member.member[i]...: the component or the member's value.
+	// Type.member (no '/'): a static field or property, such as the scene's RenderSettings.
 	static object Get(string target)
 	{
+		if (target.IndexOf('/') < 0)
+		{
+			int lastDot = target.LastIndexOf('.');
+			Type type = FindType(target.Substring(0, lastDot));
+			string name = target.Substring(lastDot + 1);
+			MemberInfo member = (MemberInfo)type.GetField(name, BindingFlags.Public | BindingFlags.Static) ?? type.GetProperty(name, BindingFlags.Public | BindingFlags.Static);
+			if (member == null)
+			{
+				throw new ArgumentException(type.Name + " has no public static " + name);
+			}
+			return GetValue(null, member);
+		}
 		if (target.IndexOf('.', target.LastIndexOf('/') + 1) < 0)
 		{
 			return FindComponent(target);

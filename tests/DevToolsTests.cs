@@ -48,7 +48,7 @@ public class DevToolsTests
 				"frames 2", "set Game/Game.m_Debug_MeshBankStartSavingCompatibilityMaps true", "frames 3");
 			Assert.Single(Host.Log, l => l.StartsWith("[Log] File written") && l.EndsWith("Bare.Map.xml"));
 			Assert.Contains("<name>ma_Occurence#0</name>", File.ReadAllText(maps + "Bare.Map.xml"));
-			game.Run("set Game/Game.m_Debug_MeshBankStartSavingCompatibilityMaps false", "set Game/Game.m_Debug_LoadAllMaps true", "frames 5",
+			game.Run("set Game/Game.m_Debug_MeshBankStartSavingCompatibilityMaps false", "set Game/Game.m_Debug_LoadAllMaps true", "frames 30",
 				"set Game/Game.m_Debug_SaveAllMaps true", "frames 1");
 			Assert.Equal(mapCount, Directory.GetFiles(maps + "Backups").Length);
 			Assert.Equal(File.ReadAllText(maps + "Backups/Hangar_Floor.Map.backup.xml"), File.ReadAllText(maps + "Hangar_Floor.Map.xml"));
