@@ -6,6 +6,16 @@ public static class GameScene
 {
 	public static Game Build()
 	{
+		// The project's input settings: the buttons and axes the editor reads by name, on their keys.
+		Host.MapButton("Fire1", KeyCode.Mouse0);
+		Host.MapButton("CamEdit", KeyCode.Mouse1);
+		Host.MapButton("Validate", KeyCode.Return);
+		Host.MapButton("Delete", KeyCode.Delete);
+		Host.MapButton("+", KeyCode.KeypadPlus);
+		Host.MapButton("-", KeyCode.KeypadMinus);
+		Host.MapAxis("Horizontal_Editor", KeyCode.LeftArrow, KeyCode.RightArrow);
+		Host.MapAxis("Vertical_Editor", KeyCode.DownArrow, KeyCode.UpArrow);
+
 		GameObject pigKillaModeObject = NewInactive("GameMode_PigKilla", null);
 		GameMode_PigKilla pigKillaMode = pigKillaModeObject.AddComponent<GameMode_PigKilla>();
 		GameObject playerObject = NewInactive("PigKillaPlayer", pigKillaModeObject);

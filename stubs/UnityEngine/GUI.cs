@@ -90,6 +90,8 @@ namespace UnityEngine
 
 		static List<string> s_Clicks = new List<string>();
 
+		static Dictionary<string, int> s_Clickable = new Dictionary<string, int>();
+
 		static List<KeyValuePair<string, string>> s_Fields = new List<KeyValuePair<string, string>>();
 
 		public static GUISkin skin
@@ -103,6 +105,7 @@ namespace UnityEngine
 			Event.BeginFrame();
 			s_Drawn = new List<string>();
 			s_Clicks = new List<string>(s_PendingClicks);
+			s_Clickable.Clear();
 			s_PendingClicks.Clear();
 			s_Fields = new List<KeyValuePair<string, string>>(s_PendingFields);
 			s_PendingFields.Clear();
@@ -126,9 +129,14 @@ namespace UnityEngine
 			s_Drawn.Add(kind + ": " + text);
 		}
 
+		// A click "TEXT" is taken by the first control showing TEXT in the frame, "TEXT #N" by the Nth one.
 		static bool TakeClick(string text)
 		{
-			return s_Clicks.Remove(text ?? "");
+			text = text ?? "";
+			int count;
+			s_Clickable.TryGetValue(text, out count);
+			s_Clickable[text] = ++count;
+			return s_Clicks.Remove(text) || s_Clicks.Remove(text + " #" + count);
 		}
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)

@@ -62,12 +62,24 @@ namespace UnityEngine
 			Input.SetAxis(name, value);
 		}
 
+		// The project's input settings: a button read by name is down while this key is.
+		public static void MapButton(string name, KeyCode key)
+		{
+			Input.MapButton(name, key);
+		}
+
+		// The project's input settings: an axis read by name is -1 while the negative key is held, +1 for the positive one.
+		public static void MapAxis(string name, KeyCode negative, KeyCode positive)
+		{
+			Input.MapAxis(name, negative, positive);
+		}
+
 		public static void SetMousePosition(float x, float y)
 		{
 			Input.s_MousePosition = new Vector3(x, y, 0f);
 		}
 
-		// The GUI control showing this text is clicked on the next frame.
+		// The GUI control showing this text is clicked on the next frame ("TEXT #N": the Nth control showing TEXT).
 		public static void Click(string text)
 		{
 			GUI.s_PendingClicks.Add(text);

@@ -17,6 +17,11 @@ namespace UnityEngine
 
 		static Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
+		// The project's input settings: the key behind a named button, and the negative and positive keys of an axis.
+		static Dictionary<string, KeyCode> s_ButtonKeys = new Dictionary<string, KeyCode>();
+
+		static Dictionary<string, KeyCode[]> s_AxisKeys = new Dictionary<string, KeyCode[]>();
+
 		internal static Vector3 s_MousePosition;
 
 		internal static KeyCode s_FirstDown = KeyCode.None;
@@ -38,18 +43,44 @@ namespace UnityEngine
 
 		public static bool GetButton(string buttonName)
 		{
-			return s_HeldButtons.Contains(buttonName);
+			return s_HeldButtons.Contains(buttonName) || KeyOf(buttonName, s_HeldKeys);
 		}
 
 		public static bool GetButtonDown(string buttonName)
 		{
-			return s_DownButtons.Contains(buttonName);
+			return s_DownButtons.Contains(buttonName) || KeyOf(buttonName, s_DownKeys);
 		}
 
+		// An axis set by the host, else from its keys: -1 for the negative key held, +1 for the positive one.
 		public static float GetAxis(string axisName)
 		{
 			float value;
-			return s_Axes.TryGetValue(axisName, out value) ? value : 0f;
+			if (s_Axes.TryGetValue(axisName, out value) && value != 0f)
+			{
+				return value;
+			}
+			KeyCode[] keys;
+			if (s_AxisKeys.TryGetValue(axisName, out keys))
+			{
+				return (s_HeldKeys.Contains(keys[1]) ? 1f : 0f) - (s_HeldKeys.Contains(keys[0]) ? 1f : 0f);
+			}
+			return 0f;
+		}
+
+		static bool KeyOf(string buttonName, HashSet<KeyCode> keys)
+		{
+			KeyCode key;
+			return s_ButtonKeys.TryGetValue(buttonName, out key) && keys.Contains(key);
+		}
+
+		internal static void MapButton(string name, KeyCode key)
+		{
+			s_ButtonKeys[name] = key;
+		}
+
+		internal static void MapAxis(string name, KeyCode negative, KeyCode positive)
+		{
+			s_AxisKeys[name] = new KeyCode[] { negative, positive };
 		}
 
 		public static float GetAxisRaw(string axisName)
@@ -122,6 +153,8 @@ namespace UnityEngine
 			s_HeldKeys.Clear();
 			s_HeldButtons.Clear();
 			s_Axes.Clear();
+			s_ButtonKeys.Clear();
+			s_AxisKeys.Clear();
 			s_MousePosition = Vector3.zero;
 			EndFrame();
 		}

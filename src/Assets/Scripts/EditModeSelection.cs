@@ -18,7 +18,7 @@ public class GameMode_Editor : GameMode
 	public override void OnInit()
 	{
 
-		
+		editModeSelection = transform.Find("EditModeSelection").GetComponent<EditModeSelection>();
 		if(editModeSelection!=null)
 		{
 			editModeSelection.Init();
