@@ -165,4 +165,21 @@ public class MenuTests
 			Assert.IsType<GameMode_PigKilla>(game.Game.getMode());
 		}
 	}
+
+	[Fact]
+	public void SkipCutsceneIsOfferedOnlyWhileACutscenePlaysAndSkipsIt()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.PickEnglish();
+			game.Run("click Level select", "frames 2", "click UPDG:Level:Courtyard", "frames 1", "click Yes", "frames 10", "button 0", "frames 40");
+			game.Run("key Escape", "frames 2");
+			Assert.DoesNotContain("button: Skip cutscene", game.Screen());
+			game.Run("key Escape", "frames 2", "button 0", "frames 40");
+			Assert.True(game.Player.CutsceneIsPlaying());
+			game.Run("key Escape", "frames 2", "click Skip cutscene", "frames 2");
+			Assert.False(game.Game.MenuIsActive());
+			Assert.False(game.Player.CutsceneIsPlaying());
+		}
+	}
 }
