@@ -356,20 +356,7 @@ namespace UnityEngine
 
 		bool Cast(Vector3 origin, Vector3 direction, float length, out RaycastHit nearest)
 		{
-			nearest = new RaycastHit();
-			bool found = false;
-			foreach (Collider other in Physics.LiveColliders())
-			{
-				RaycastHit hit = new RaycastHit();
-				if (Blocks(other) && other.Intersect(origin, direction, length, ref hit))
-				{
-					hit.collider = other;
-					length = hit.distance;
-					nearest = hit;
-					found = true;
-				}
-			}
-			return found;
+			return Physics.Nearest(origin, direction, length, Blocks, out nearest);
 		}
 
 		public CollisionFlags Move(Vector3 motion)
@@ -526,19 +513,8 @@ namespace UnityEngine
 			Vector3 dir = motion / length;
 			float radius = sphere.radius * sphere.MaxScale();
 			Vector3 center = transform.TransformPoint(sphere.center);
-			RaycastHit nearest = new RaycastHit();
-			float reach = length + radius;
-			foreach (Collider other in Physics.LiveColliders())
-			{
-				RaycastHit hit = new RaycastHit();
-				if (other.gameObject != gameObject && !other.isTrigger && !Physics.Ignores(sphere, other) && other.Intersect(center, dir, reach, ref hit))
-				{
-					hit.collider = other;
-					reach = hit.distance;
-					nearest = hit;
-				}
-			}
-			if (nearest.collider == null)
+			RaycastHit nearest;
+			if (!Physics.Nearest(center, dir, length + radius, other => other.gameObject != gameObject && !other.isTrigger && !Physics.Ignores(sphere, other), out nearest))
 			{
 				transform.position += motion;
 				return;
@@ -625,21 +601,22 @@ namespace UnityEngine
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			Vector3 dir = direction.normalized;
+			return Nearest(origin, direction.normalized, distance, col => (layerMask & (1 << col.gameObject.layer)) != 0, out hitInfo);
+		}
+
+		// The nearest hit along origin + t * direction, t up to length, among the live colliders that accepts lets through.
+		internal static bool Nearest(Vector3 origin, Vector3 direction, float length, Predicate<Collider> accepts, out RaycastHit nearest)
+		{
+			nearest = new RaycastHit();
 			bool found = false;
-			foreach (Collider col in LiveColliders())
+			foreach (Collider other in LiveColliders())
 			{
-				if ((layerMask & (1 << col.gameObject.layer)) == 0)
-				{
-					continue;
-				}
 				RaycastHit hit = new RaycastHit();
-				if (col.Intersect(origin, dir, distance, ref hit))
+				if (accepts(other) && other.Intersect(origin, direction, length, ref hit))
 				{
-					hit.collider = col;
-					distance = hit.distance;
-					hitInfo = hit;
+					hit.collider = other;
+					length = hit.distance;
+					nearest = hit;
 					found = true;
 				}
 			}
