@@ -575,23 +575,7 @@ namespace UnityEngine
 
 		internal static List<Collider> LiveColliders()
 		{
-			List<Collider> list = new List<Collider>();
-			foreach (GameObject go in Scene.Objects())
-			{
-				if (!go.activeInHierarchy)
-				{
-					continue;
-				}
-				foreach (Component c in go.m_Components)
-				{
-					Collider col = c as Collider;
-					if (col != null && col.IsLive)
-					{
-						list.Add(col);
-					}
-				}
-			}
-			return list;
+			return Scene.ActiveComponents<Collider>().FindAll(c => c.IsLive);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
@@ -634,10 +618,9 @@ namespace UnityEngine
 		// Moves the rigid bodies that are neither kinematic nor inactive.
 		internal static void BodyStep()
 		{
-			foreach (GameObject go in Scene.Objects())
+			foreach (Rigidbody body in Scene.ActiveComponents<Rigidbody>())
 			{
-				Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
-				if (body != null && !body.isKinematic)
+				if (!body.isKinematic && body.gameObject.activeInHierarchy)
 				{
 					body.Step();
 				}
