@@ -154,9 +154,42 @@ public class PlayTests
 			Action(game);
 			Assert.Equal(2, Journal("COURTYARD.MetGuard"));
 			float yaw = game.Player.m_HeadCamera.transform.eulerAngles.y;
-			Assert.Equal(new[] { "label: Guard", "label: Good day, friend." }, Action(game));
+			Assert.Contains("label: Good day, friend.", Action(game));
 			Assert.InRange(game.Player.m_HeadCamera.transform.eulerAngles.y - yaw, 6f, 10f);
+		}
+	}
+
+	[Fact]
+	public void TheGuardsChatOffersTwoChoicesThatActionDoesNotPassAndTheClickedOneLeadsOn()
+	{
+		using (GameSession game = Courtyard())
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				Action(game);
+			}
+			string[] choices = { "label: Guard", "label: Good day, friend.", "button: Thank you!", "button: Where am I?" };
+			Assert.Equal(choices, Action(game));
+			Assert.Equal(choices, Action(game));
+			game.Run("click Where am I?", "frames 40");
+			Assert.Equal(new[] { "label: Guard", "label: In the courtyard, of course." }, game.Screen());
 			Assert.Equal(new[] { "label: Action: talk" }, Action(game));
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
+	public void TheHeronsReplyTurnsTheViewTowardTheGuardPost()
+	{
+		using (GameSession game = Courtyard())
+		{
+			Transform camera = game.Player.m_HeadCamera.transform;
+			Action(game);
+			Action(game);
+			Assert.Equal(300f, camera.eulerAngles.y, 0);
+			Assert.Equal(new[] { "label: Heron", "label: Just a heron." }, Action(game));
+			Vector3 toPost = HostCommands.FindObject("Game/LevelRoot/GuardPost").transform.position - camera.position;
+			Assert.Equal(0f, Vector3.Angle(camera.forward, toPost), 0);
 		}
 	}
 

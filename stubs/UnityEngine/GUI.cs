@@ -156,6 +156,11 @@ namespace UnityEngine
 			return TakeClick(text);
 		}
 
+		public static bool Button(Rect position, string text, GUIStyle style)
+		{
+			return Button(position, text);
+		}
+
 		public static bool Toggle(Rect position, bool value, string text)
 		{
 			Record("toggle", (value ? "[x] " : "[ ] ") + text);

@@ -331,7 +331,7 @@ public class DialogPlayer :  MonoBehaviour
 						{
 							setCurrentPage(mCurTextPage+1);					
 						}
-						else
+						else if( mCurPlayerChoiceCount == 0 )
 						{
 							setCurrentNode(GetNextNode());
 						}
@@ -420,8 +420,21 @@ public class DialogPlayer :  MonoBehaviour
 						GUI.Label(getTextAreaRect(), guiText, textGuiStyle);
 					}
 					
-					if( hasPlayerChoicesToDisplay() )
+					if( hasPlayerChoicesToDisplay() && mPageDisplayRatio>=1.0f )
 					{
+						Rect choiceRect = getTextAreaRect();
+						playerChoiceGUIStyle.fontSize = getTextSize();
+						
+						for( int i = 0; i < mCurPlayerChoiceCount; ++i )
+						{
+							choiceRect.y = getDialogBoxRect().y - (mCurPlayerChoiceCount-i)*getTextSize()*2.0f;
+							
+							if( GUI.Button( choiceRect, dataTree.getText( mCurDialogNode.getPlayerChoice_TextKey(i) ), playerChoiceGUIStyle ) )
+							{
+								setCurrentNode( mCurDialog.getNode( mCurDialogNode.getPlayerChoice_SubKey(i) ) );
+								break;
+							}
+						}
 					}
 				}
 				else
@@ -569,6 +582,13 @@ public class DialogPlayer :  MonoBehaviour
 	
 	public void playCutsceneEvent_FPSLookAt(CutsceneEvent cutsceneEvent, LevelObject target)
 	{
+		GameObject camera = getPlayerCamera();
+		
+		if( target && camera )
+		{
+			camera.transform.rotation = Quaternion.LookRotation( target.transform.position - camera.transform.position );
+		}
+		
 		if( cutsceneEvent != null )
 		{
 			cutsceneEvent.SetPlaybackStatus(EventPlaybackStatus.Terminated);
