@@ -88,17 +88,25 @@ public class SaveTests
 	}
 
 	[Fact]
-	public void QuickLoadReportsAnEmptySlotAndRestoresAQuickSave()
+	public void QuickLoadReportsAnEmptySlotAndRestoresAQuickSaveWithTheOtherLevelsState()
 	{
 		using (GameSession game = Play())
 		{
 			game.Run("call Game.QuickLoad 2");
 			Assert.Contains("[Warning] Quick save slot 2 is empty !", Host.Log);
+			Walk(game, "D", 20);
+			game.Run("button 0", "frames 2");
+			Walk(game, "Q", 12);
+			Walk(game, "Z", 60);
 			Vector3 saved = game.Player.transform.position;
-			game.Run("call Game.QuickSave 2");
-			Walk(game, "Z", 20);
-			game.Run("call Game.QuickLoad 2", "frames 2");
+			game.Run("call Game.QuickSave 2", "key Escape", "frames 2");
+			game.NewGame();
+			game.Run("frames 100", "call Game.QuickLoad 2", "frames 10");
+			Assert.Equal("UPDG:Level:Garden", game.Game.getCurrentLevel().GetFileName());
 			Assert.True(Vector3.Distance(saved, game.Player.transform.position) < 0.2f);
+			Walk(game, "Z", 70);
+			Assert.Equal("UPDG:Level:Hangar", game.Game.getCurrentLevel().GetFileName());
+			Assert.Equal(1, Lever());
 			Assert.DoesNotContain(game.Errors(), l => !l.StartsWith("[Error] File not found"));
 		}
 	}

@@ -1433,10 +1433,9 @@ public class Game : MonoBehaviour
 
 	public void QuickSave(int slot)
 	{
-		GameSave asset = new GameSave();
-		asset.Save();
+		UpdateCachedGameSave();
 		string path = AssetPath.SafeLegacyPathConvert(string.Empty, AssetType.GameSave, "QuickSave." + slot);
-		FileIOManager.SaveAssetResource(asset, path);
+		FileIOManager.SaveAssetResource(m_CachedGameSave, path);
 	}
 
 	public void QuickLoad(int slot)
@@ -1445,6 +1444,7 @@ public class Game : MonoBehaviour
 		GameSave gameSave = FileIOManager.LoadAssetResource<GameSave>(path);
 		if (gameSave != null)
 		{
+			ReplaceCachedGameSave(gameSave.Clone());
 			InitiateLoading(gameSave);
 		}
 		else
