@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 public class AssetTests
@@ -25,6 +26,24 @@ public class AssetTests
 			game.PickEnglish();
 			game.Game.LevelList_Load("Hangar", AfterLevelLoadingCallback.NewGame);
 			game.Run("frames 10");
+			Assert.Equal("UPDG:Level:Hangar", game.Game.getCurrentLevel().GetFileName());
+			Assert.True(game.Game.LevelIsLoaded());
+		}
+	}
+
+	[Fact]
+	public void ALevelExportedAsBinIsListedOnLevelSelectAndLoads()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.PickEnglish();
+			game.Run("call FileIOManager.ExportAsset UPDG:Level:Hangar " + game.DataPath);
+			File.Delete(game.DataFile("GameData/UPDG/Level/Hangar.Level.xml"));
+			Host.Start(game.DataPath, game.PrefsPath);
+			GameScene.Build();
+			game.Run("frames 30", "click Level select", "frames 2");
+			Assert.Contains("button: UPDG:Level:Hangar", game.Screen());
+			game.Run("click UPDG:Level:Hangar", "frames 1", "click Yes", "frames 10");
 			Assert.Equal("UPDG:Level:Hangar", game.Game.getCurrentLevel().GetFileName());
 			Assert.True(game.Game.LevelIsLoaded());
 		}

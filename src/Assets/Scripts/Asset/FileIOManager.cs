@@ -493,7 +493,7 @@ public class FileIOManager {
     public static string[] GetDirectoryAssets( string packageName, AssetType type )
     {
         string directory = AssetPath.GetTypeFolder( packageName, type );
-        AssetPath path = new AssetPath("x", type, "y" );
+        AssetPath path = new AssetPath(packageName, type, "y" );
         AssetFormat format = path.AutoFormat;
         string typeExtension = AssetPath.GetTypeExtension( type ) + AssetPath.GetFormatExtension( type, format );
         string[] filesWithExt = new string[0];
