@@ -66,6 +66,7 @@ public class SaveTests
 			game.Run("button 0", "frames 2");
 			Walk(game, "Q", 40);
 			Walk(game, "Z", 20);
+			Assert.Contains("label: Picked up: token", game.Screen());
 			game.Run("axis Mouse X 2", "frames 10", "axis Mouse X 0");
 			Vector3 saved = game.Player.transform.position;
 			game.Run("key Escape", "frames 2", "click Save game", "frames 2", "click ", "frames 1", "click Yes", "frames 2");

@@ -900,7 +900,7 @@ public class Game : MonoBehaviour
 		gamePackage.SetFirstLevelFile("Hangar");
 		gamePackage.SetHeaderLocalization("UPDG:TextBank:TEXT.GAMEPACK.UPDG");
 		gamePackage.SetPackageTextBranchKey("TEXT.GAMEPACK.UPDG");
-		gamePackage.AddAvailableLanguage("FR", "FranÃ§ais");
+		gamePackage.AddAvailableLanguage("FR", "Français");
 		gamePackage.AddAvailableLanguage("EN", "English");
 		ManifestData d_data = CommonSerializer.SaveField(gamePackage);
 		AssetPath assetPath = new AssetPath(string.Empty, AssetType.GamePackage, "UPDG");
