@@ -51,7 +51,7 @@ public static class HostCommands
 			Host.Press("Mouse" + rest);
 			break;
 		case "click":
-			Host.Click(rest.Replace("\\n", "\n"));
+			Host.Click((space < 0 ? rest : line.Substring(space + 1)).Replace("\\n", "\n"));
 			break;
 		case "field":
 			int equals = rest.IndexOf('=');
@@ -61,9 +61,9 @@ public static class HostCommands
 			output.AddRange(Host.ScreenLines());
 			break;
 		case "set":
-			int valueAt = rest.IndexOf(' ');
+			int valueAt = rest.StartsWith("\"") ? rest.IndexOf('"', 1) + 1 : rest.IndexOf(' ');
 			string setPath;
-			Component setTarget = Resolve(rest.Substring(0, valueAt), out setPath);
+			Component setTarget = Resolve(rest.Substring(0, valueAt).Trim('"'), out setPath);
 			SetPath(setTarget, setPath.Split('.'), 0, rest.Substring(valueAt + 1));
 			break;
 		case "get":
