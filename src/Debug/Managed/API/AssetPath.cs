@@ -51,14 +51,19 @@ public class AssetPath
 			{
 				return AssetFormat.Raw;
 			}
-			// With neither of its own files there (a name to come, or a folder listing's placeholder), the type's Bin files in its folder decide.
-			string folder = Application.dataPath + "/" + GetTypeFolder(m_AssetPackage, m_AssetType);
-			if (FileIOManager.TypeExportsAsManifestBinData(m_AssetType) && !FileIOManager.Exists(ToFilePath(AssetFormat.Xml)) && (FileIOManager.Exists(ToFilePath(AssetFormat.Bin)) || (Directory.Exists(folder) && Directory.GetFiles(folder, "*" + GetTypeExtension(m_AssetType) + GetFormatExtension(m_AssetType, AssetFormat.Bin)).Length > 0)))
+			if (FileIOManager.TypeExportsAsManifestBinData(m_AssetType) && !FileIOManager.Exists(ToFilePath(AssetFormat.Xml)) && (FileIOManager.Exists(ToFilePath(AssetFormat.Bin)) || TypeFolderHoldsBinFiles()))
 			{
 				return AssetFormat.Bin;
 			}
 			return AssetFormat.Xml;
 		}
+	}
+
+	// With neither of its own files there (a name to come, or a folder listing's placeholder), the type's Bin files in its folder decide.
+	private bool TypeFolderHoldsBinFiles()
+	{
+		string folder = Application.dataPath + "/" + GetTypeFolder(m_AssetPackage, m_AssetType);
+		return Directory.Exists(folder) && Directory.GetFiles(folder, "*" + GetTypeExtension(m_AssetType) + GetFormatExtension(m_AssetType, AssetFormat.Bin)).Length > 0;
 	}
 
 	public bool IsValid()
