@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using SharpCompress.Compressors.LZMA;
 using UnityEngine;
 using Xunit;
 
@@ -46,6 +49,35 @@ public class AssetTests
 			game.Run("click UPDG:Level:Hangar", "frames 1", "click Yes", "frames 10");
 			Assert.Equal("UPDG:Level:Hangar", game.Game.getCurrentLevel().GetFileName());
 			Assert.True(game.Game.LevelIsLoaded());
+		}
+	}
+
+	[Fact]
+	public void ACompressedBinUnpacksToTheBinItCompresses()
+	{
+		using (GameSession game = new GameSession())
+		{
+			game.Run("call FileIOManager.SaveBin Token GameData/Token.mbdz true", "call FileIOManager.SaveBin Token GameData/Token.mbd false");
+			byte[] bin = File.ReadAllBytes(game.DataFile("GameData/Token.mbd"));
+			byte[] packed = File.ReadAllBytes(game.DataFile("GameData/Token.mbdz"));
+			Assert.Equal(bin.Length, BitConverter.ToInt64(packed, 5));
+			byte[] unpacked = new byte[bin.Length];
+			using (Stream lzma = LzmaStream.Create(packed.Take(5).ToArray(), new MemoryStream(packed, 13, packed.Length - 13), packed.Length - 13, bin.Length, false))
+			{
+				lzma.ReadExactly(unpacked);
+			}
+			Assert.Equal(bin, unpacked);
+		}
+	}
+
+	[Fact]
+	public void AFolderListingNamesEachAssetOnce()
+	{
+		using (GameSession game = new GameSession())
+		{
+			string[] sounds = FileIOManager.GetDirectoryAssets("UPDG", AssetType.Audio);
+			Assert.Contains("UPDG:Audio:Pickup.ogg", sounds);
+			Assert.Equal(sounds.Distinct(), sounds);
 		}
 	}
 

@@ -318,6 +318,18 @@ public class DevToolsTests
 	}
 
 	[Fact]
+	public void AParticleComponentDrivesTheEmitterAndAnimatorItsObjectAlreadyHad()
+	{
+		using (GameSession game = InHangar())
+		{
+			game.Run("call LevelObject.Factory_CreateLO Fx null true", "add Fx EllipsoidParticleEmitter", "add Fx ParticleAnimator", "add Fx ParticleLOComponent",
+				"set Fx/ParticleAnimator.damping 0.5", "call Fx/ParticleLOComponent.WriteCurrentSettings", "call Fx/ParticleLOComponent.Action_Enable false");
+			Assert.Equal("0.5", Get(game, "Fx/ParticleLOComponent.m_CurrentSettings.animator_damping"));
+			Assert.Equal("False", Get(game, "Fx/EllipsoidParticleEmitter.emit"));
+		}
+	}
+
+	[Fact]
 	public void CombinerCutsceneLightSpongeBouncyAndInitPoseSwitchesActOnTheirObjects()
 	{
 		using (GameSession game = InHangar())

@@ -160,6 +160,32 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AnOperandRuleNotGivenItsOperandsLeavesItsItemUnavailable()
+	{
+		using (GameSession game = Courtyard())
+		{
+			game.Run("set Game/LevelRoot/Guard/Character.m_DialogSet.ma_DialogItem[1].m_Rule.m_RuleType Operand");
+			Assert.Equal(new[] { "label: Action: talk" }, Action(game));
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
+	public void AnItemToPlayOnlyOnceIsNotPlayedAgain()
+	{
+		using (GameSession game = Courtyard())
+		{
+			game.Run("set Game/LevelRoot/Guard/Character.m_DialogSet.ma_DialogItem[1].m_PlayOnlyOnce true");
+			for (int i = 0; i < 5; i++)
+			{
+				Action(game);
+			}
+			Assert.Equal(1, Journal("COURTYARD.MetGuard"));
+			Assert.Equal(new[] { "label: Action: talk" }, Action(game));
+		}
+	}
+
+	[Fact]
 	public void TheGuardsChatOffersTwoChoicesThatActionDoesNotPassAndTheClickedOneLeadsOn()
 	{
 		using (GameSession game = Courtyard())

@@ -48,6 +48,7 @@ public class DialogItem : ManifestSerializable
 		{
 			return;
 		}
+		m_PlayCount++;
 		switch (m_ItemType)
 		{
 		case DialogItemType.DialogKey:

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
@@ -105,11 +106,15 @@ public class FileIOManager {
                 case AssetType.Level:
                 case AssetType.Prefab:
                     LevelSave levelData = LoadAssetResource<LevelSave>( path );
+                    if ( levelData == null )
+                        return;
 
                     binData = CommonSerializer.SaveField(levelData);
                 break;
                 case AssetType.Map:
                     Map mapData = LoadAssetResource<Map>( path );
+                    if ( mapData == null )
+                        return;
                     mapData.AfterLoadingSetup(path.ToString());
                     binData = CommonSerializer.SaveField(mapData);
                 break;
@@ -504,7 +509,7 @@ public class FileIOManager {
         {
             string[] lowerCaseExt  = Directory.GetFiles(platCompliantdirectory, "*"+typeExtension);
             string[] upperCaseExt = filesWithExt = Directory.GetFiles(platCompliantdirectory, "*" + typeExtension.ToLower());
-            filesWithExt = Utils.ArrayConcat(lowerCaseExt, upperCaseExt);
+            filesWithExt = Utils.ArrayConcat(lowerCaseExt, upperCaseExt).Distinct().ToArray();
 
             for ( int i = 0, n = filesWithExt.Length; i < n; ++i )
             {
@@ -620,6 +625,7 @@ public class FileIOManager {
         MemoryStream ms = new MemoryStream();
         ms.Write(input, 0, input.Length);
         ms.Flush();
+        ms.Position = 0;
         MemoryStream outStream = new MemoryStream();
         encoder.WriteCoderProperties(outStream);
         Int64 fileSize;

@@ -64,14 +64,14 @@ public class DialogItemRule : ManifestSerializable
 		}else{
 			etat += "(";
 			
-			if(ma_Operand_Rule[0] != null)
+			if(ma_Operand_Rule != null && ma_Operand_Rule[0] != null)
 			{
 				etat += ma_Operand_Rule[0].ToString();
 			}
 			
 			etat += " " + m_Operand_Type + " ";
 			
-			if(ma_Operand_Rule[1] != null)
+			if(ma_Operand_Rule != null && ma_Operand_Rule[1] != null)
 			{
 				etat += ma_Operand_Rule[1].ToString();
 			}

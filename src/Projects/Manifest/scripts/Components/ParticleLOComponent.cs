@@ -96,15 +96,18 @@ public class ParticleLOComponent : LevelObjectComponent
 
     public void Awake()
     {
-        if (GetComponent<ParticleEmitter>() == null)
+        m_ParticleEmitter = GetComponent<ParticleEmitter>();
+        if (m_ParticleEmitter == null)
         {
             m_ParticleEmitter = gameObject.AddComponent("EllipsoidParticleEmitter") as ParticleEmitter;
         }
-        if (GetComponent<ParticleRenderer>() == null)
+        m_ParticleRenderer = GetComponent<ParticleRenderer>();
+        if (m_ParticleRenderer == null)
         {
             m_ParticleRenderer = gameObject.AddComponent<ParticleRenderer>();
         }
-        if (GetComponent<ParticleAnimator>() == null)
+        m_ParticleAnimator = GetComponent<ParticleAnimator>();
+        if (m_ParticleAnimator == null)
         {
             m_ParticleAnimator = gameObject.AddComponent<ParticleAnimator>();
         }

@@ -436,7 +436,7 @@ public class TreeNode
 		}
 
 		//we want to add data, but can restrict to persistent data only
-		if (ignoreNonPersistentData)
+		if (ignoreNonPersistentData || IsPersistent())
 		{
 			if (IsPersistent() && HasPersistentData())
 			{
