@@ -94,6 +94,7 @@ public class AudioSourceLOComponent : LevelObjectComponent
 	{
 		return new string [] {
 			"m_Volume",
+			"m_Pitch",
 			"m_CurrentSample",
 			"m_Status",
 			"m_Loop",

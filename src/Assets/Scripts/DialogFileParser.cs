@@ -52,7 +52,7 @@ public class DialogFileParser {
 	// Public API
 
 	public void bufferStripComments() {
-		m_Buffer = System.Text.RegularExpressions.Regex.Replace(m_Buffer,@"(//.*)",string.Empty);
+		m_Buffer = System.Text.RegularExpressions.Regex.Replace(m_Buffer,@"(\{[^}]*\})|(//.*)",m => m.Groups[1].Value);
 		Debug.Log("Buffer without comments Ã©Ã¨ :\n"+m_Buffer);	
 	}
 	
@@ -410,12 +410,13 @@ public class DialogFileParser {
 		ma_DialogNodeDictionary.Clear();
 		m_CurrentDialog = null;
 		ma_Instruction.Clear();		
+		m_ParserLine = 0;
 		int code = 0;
 		bool isNewLine;
 		for (m_ParserAbsChar = 0; m_ParserAbsChar < m_BufferLength; m_ParserAbsChar++) {
 			code = System.Convert.ToInt32(m_Buffer[m_ParserAbsChar]);
 			isNewLine = charIsNewLine(code);
-			if (isNewLine) {
+			if (code == CHARCODE_NEWLINE) {
 				m_ParserLine ++;
 			}
 			if (m_ParserStatus == ParserStatus.Free) {

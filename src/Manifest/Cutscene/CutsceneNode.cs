@@ -245,9 +245,9 @@ public class CutsceneNode : ManifestSerializable
                 {
                     m_ChainRequestEvent = null;
                 }
-
-                ma_CutsceneEvent.RemoveAt(rank);
             }
+
+            ma_CutsceneEvent.RemoveAt(rank);
         }
     }
 
@@ -283,7 +283,7 @@ public class CutsceneNode : ManifestSerializable
         for (int i = 0; i < eventCount && !foundTimeBlocking; i++)
         {
             CutsceneEvent currEvent = ma_CutsceneEvent[i];
-            foundTimeBlocking = currEvent.IsTimeBlocking();
+            foundTimeBlocking = currEvent != null && currEvent.IsTimeBlocking();
         }
         return foundTimeBlocking;
     }

@@ -61,6 +61,7 @@ public class GameSave : ManifestResourceData
         }
 
         m_CurrentLevelSave = saveToCopy.m_CurrentLevelSave;
+        m_SaveVersion = saveToCopy.m_SaveVersion;
 	}
 
 	public GameSave Clone()
@@ -566,7 +567,7 @@ public class ManifestData
                 
                 foreach( DataContainer<ManifestData> manifestDataCont in source.ma_ManifestData )
                 {
-                    ma_ManifestData.Add(new DataContainer<ManifestData>(manifestDataCont));
+                    ma_ManifestData.Add(new DataContainer<ManifestData>(manifestDataCont.name, manifestDataCont.data.Clone()));
                 }
             }
 

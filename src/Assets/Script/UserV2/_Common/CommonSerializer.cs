@@ -18,7 +18,7 @@ public class CommonSerializer
 
     public static bool TypeIsGenericList(string type)
     {
-        return type.Contains("System.Collections.Generic.List");
+        return type.StartsWith("System.Collections.Generic.List");
     }
 
     public static Type GetCollectionElementType(Type collectionType)

@@ -86,7 +86,7 @@ public class DataTree
 			}
 		}
 		
-		if(foundLastNode)
+		if(foundLastNode || startId == path.Length)
 		{
 			foundNode=currentNode;
 		}
@@ -392,7 +392,7 @@ public class DataTree
 	
 		if(node!=null)
 		{
-			node.mergeTo(this, branchPath, true);
+			node.mergeTo(this, branchPath, ignoreNonPersistentData);
 		}
 	}
 	
