@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,23 @@ public class SkeletonTests
 			Assert.Null(body.GetComponent<MeshCollider>());
 			Assert.True(skeleton.getBone(new BoneId(BoneRole.Hand, 1)).IsInLayer(AnimLayer.Arms));
 			Assert.False(skeleton.getBone(new BoneId(BoneRole.Head, 0)).IsInLayer(AnimLayer.Arms));
+		}
+	}
+
+	[Fact]
+	public void WithoutTheHeronsSkeletonAnimBankOrOneAnimFileTheGameStillPlays()
+	{
+		foreach (string missing in new[] { "Skeleton/Heron.Skeleton.xml", "SkeletonAnimBank/Heron.SkeletonAnimBank.xml", "SkeletonAnim/Heron.Jump.SkeletonAnim.xml" })
+		{
+			using (GameSession game = new GameSession())
+			{
+				File.Delete(game.DataFile("GameData/UPDG/" + missing));
+				game.PickEnglish();
+				game.NewGame();
+				game.Run("hold Z", "frames 20", "release Z");
+				Assert.True(game.Player.transform.position.z > 1f, missing);
+				Assert.DoesNotContain(game.Errors(), l => l.StartsWith("[Exception]"));
+			}
 		}
 	}
 

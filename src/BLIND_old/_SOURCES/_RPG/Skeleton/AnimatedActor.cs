@@ -677,7 +677,10 @@ public class AnimatedActor : Actor
     public SkeletonData loadSkeletonData(string _skeletonData)
     {
         SkeletonData sd = FileIOManager.LoadAsset_Legacy<SkeletonData>(_skeletonData);
-        sd.SafeConvert();
+        if (sd != null)
+        {
+            sd.SafeConvert();
+        }
         return sd;
     }
 
@@ -711,7 +714,10 @@ public class AnimatedActor : Actor
     public AnimData loadAnimData(string _animData)
     {
         AnimData ad = FileIOManager.LoadAsset_Legacy<AnimData>(_animData);
-        ad.SafeConvert();
+        if (ad != null)
+        {
+            ad.SafeConvert();
+        }
         return ad;
     }
 
@@ -760,7 +766,10 @@ public class AnimatedActor : Actor
     public AnimBankData loadAnimBankData(string _animBankFile)
     {
         AnimBankData abd = FileIOManager.LoadAsset_Legacy<AnimBankData>(_animBankFile);
-        abd.SafeConvert();
+        if (abd != null)
+        {
+            abd.SafeConvert();
+        }
         return abd;
     }
 
