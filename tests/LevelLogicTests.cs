@@ -133,6 +133,33 @@ public class LevelLogicTests
 	}
 
 	[Fact]
+	public void TheDefeatedPigPushesTheHeronBackAtOnceAndThePushFades()
+	{
+		using (GameSession game = Workshop())
+		{
+			Walk(game, "S", p => p.z < -2.8f);
+			for (int i = 0; i < 7; i++)
+			{
+				game.Run("button 0", "frames 120");
+			}
+			game.Run("hold S");
+			float nearest;
+			do
+			{
+				nearest = game.Player.getPosition().z;
+				game.Run("frames 1");
+			}
+			while (game.Player.getPosition().z < nearest);
+			game.Run("release S", "frames 4");
+			Assert.True(game.Player.getPosition().z - nearest > 0.5f);
+			game.Run("frames 20");
+			float late = game.Player.getPosition().z;
+			game.Run("frames 1");
+			Assert.InRange(game.Player.getPosition().z - late, 0f, 0.05f);
+		}
+	}
+
+	[Fact]
 	public void ThePigSleepsUntilTheWhistleWakesItThenBounces()
 	{
 		using (GameSession game = Workshop())

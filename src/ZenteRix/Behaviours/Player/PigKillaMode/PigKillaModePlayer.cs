@@ -926,7 +926,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			float t = m_EjectionTimer / m_EjectionTotalTime;
 			UnityEngine.Debug.Log("ejectionRatio: " + t);
-			m_MoveDirection = Vector3.Lerp(m_EjectionVector, Vector3.zero, t);
+			m_MoveDirection = Vector3.Lerp(Vector3.zero, m_EjectionVector, t);
 		}
 	}
 
@@ -1034,7 +1034,7 @@ public class PigKillaModePlayer : InteractionPlayer
 				CrouchStart();
 			}
 		}
-		else if (_ccs == CharacterControllerStatus.Normal && !m_Crouching)
+		else if (_ccs == CharacterControllerStatus.Normal && !m_Input_Crouch)
 		{
 			CrouchEnd();
 		}
