@@ -71,8 +71,8 @@ public class BouncyNPC : Fighter
 	{
 		if (saveType == SaveType.Player)
 		{
-			m_Velocity = gameObject.rigidbody.velocity;
-			m_AngularVelocity = gameObject.rigidbody.angularVelocity;
+			m_Velocity = mb_IsPaused ? m_PauseVelocity : gameObject.rigidbody.velocity;
+			m_AngularVelocity = mb_IsPaused ? m_PauseAngularVelocity : gameObject.rigidbody.angularVelocity;
 		}
 	}
 
@@ -507,6 +507,7 @@ public class BouncyNPC : Fighter
 						if (contactPoint.point.y < (gameObject.transform.position.y - (m_Radius * 0.45)))
 						{
 							Bounce();
+							break;
 						}
 					}
 				}

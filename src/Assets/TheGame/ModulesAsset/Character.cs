@@ -96,7 +96,7 @@ public class Character : AnimatedActor
 		skeletonName = _skeletonName;
 		animBankName = _animBankName;
 		skeletonPatchName = _skeletonPatchName;
-		m_Key = _key;
+		SetKey(_key);
 		m_Anim_DefaultLoop_Key = _defaultAnimKey;
 		Reload();
 	}

@@ -372,8 +372,8 @@ public class CommonSerializer
 	{
 		if (childTag != -1 && parentTag != -1)
 		{
-			LevelObject childLO = d_tbhv[childTag] as LevelObject;
-			LevelObject parentLO = d_tbhv[parentTag] as LevelObject;
+			LevelObject childLO = d_tbhv.ContainsKey(childTag) ? d_tbhv[childTag] as LevelObject : null;
+			LevelObject parentLO = d_tbhv.ContainsKey(parentTag) ? d_tbhv[parentTag] as LevelObject : null;
 			if (childLO != null && parentLO != null)
 			{
 				childLO.gameObject.transform.parent = parentLO.gameObject.transform;

@@ -149,6 +149,7 @@ public class PickUp : LevelObjectComponent
         if (m_ItemPrefabLO != null)
         {
             UnityEngine.Object.Destroy(m_ItemPrefabLO.gameObject);
+            m_ItemPrefabLO = null;
         }
     }
 

@@ -170,7 +170,7 @@ public class Mover : LevelObjectComponent
 
     public override void AfterLoading(SaveType saveType)
     {
-        if (targetState != 1)
+        if (targetState != -1)
         {
             stateReached = false;
         }

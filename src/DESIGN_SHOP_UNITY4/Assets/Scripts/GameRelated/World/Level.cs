@@ -659,8 +659,8 @@ public class Level
     {
         if (childTag != -1 && parentTag != -1)
         {
-            LevelObject loChild = md_Tag[childTag] as LevelObject;
-            LevelObject loParent = md_Tag[parentTag] as LevelObject;
+            LevelObject loChild = md_Tag.ContainsKey(childTag) ? md_Tag[childTag] as LevelObject : null;
+            LevelObject loParent = md_Tag.ContainsKey(parentTag) ? md_Tag[parentTag] as LevelObject : null;
 
             if (loChild != null && loParent != null)
             {
@@ -686,7 +686,7 @@ public class Level
             LevelObject lo = LevelObject.Factory_CreateLO("temp name", null, true);
             MapRenderer mr = MapRenderer.Factory_FromMap( lo, mapFile, false, true );
             mr.SetDefaultGaoName();
-            m_Debug_AllMapsDictionary.Add(mapFile, mr);
+            m_Debug_AllMapsDictionary[mapFile] = mr;
 
             int tX = count / 20;
             int tY = count % 20;

@@ -104,8 +104,8 @@ public class GameMode : MonoBehaviour
             // Reset
             Level currentLoadedLevel = Game.getInstance().getCurrentLevel();
 
-            LevelObject Checkpoint = currentLoadedLevel.GetCheckpoint();
-            CheckpointType type = currentLoadedLevel.GetCheckpointType();
+            LevelObject Checkpoint = currentLoadedLevel != null ? currentLoadedLevel.GetCheckpoint() : null;
+            CheckpointType type = currentLoadedLevel != null ? currentLoadedLevel.GetCheckpointType() : CheckpointType.Soft;
             if (type == CheckpointType.Hard)
             {
                 GameSave GS = currentLoadedLevel.DeserializeCheckpointGameSave();
