@@ -37,6 +37,18 @@ public class EditorTests
 		get { return GameObject.Find("EditModeSelection").GetComponent<EditModeSelection>(); }
 	}
 
+	// An Inspector call on the editor's EditModeSelection component.
+	static string CallSelection(GameSession game, string call)
+	{
+		return game.Run("call GameMode_Editor/EditModeSelection/EditModeSelection." + call).SingleOrDefault();
+	}
+
+	// The outline faces drawn over the selected faces.
+	static Map Outliner
+	{
+		get { return Host.SceneObjects().Single(o => o.name == "SYS MR: Outliner").GetComponent<MapRenderer>().getMap(); }
+	}
+
 	static Transform Floor
 	{
 		get { return HostCommands.FindObject("Game/LevelRoot/Floor").transform; }
@@ -113,6 +125,7 @@ public class EditorTests
 			game.Run("button 0", "frames 1");
 			Assert.Equal(1, Selection.getFaceSelectionLength());
 			Assert.NotSame(front, Selection.getFaceSelection(0).face);
+			Assert.Equal(1, Outliner.getFaceCount());
 			Assert.Empty(game.Errors());
 		}
 	}
@@ -128,11 +141,23 @@ public class EditorTests
 			Assert.Equal(new Vector3(0, 1, 0), Selection.getFaceSelection(0).face.getNormal(1));
 			game.Run("click Select All", "frames 1");
 			Assert.Equal(6, Selection.getFaceSelectionLength());
+			// Selecting all or the selection's planes again keeps one entry a face, with both its sides.
+			CallSelection(game, "selectAll");
+			Assert.Equal("6", CallSelection(game, "getFaceSelectionLength"));
+			game.Run("click Select Planes", "frames 1");
+			Assert.Equal(6, Selection.getFaceSelectionLength());
+			Assert.True(Enumerable.Range(0, 6).All(i => Selection.getFaceSelection(i).GetSideSelectedCount() == 2));
+			Assert.Equal(6, Outliner.getFaceCount());
 			game.Run("button 0", "frames 1", "click Texture Magic Wand", "frames 1");
 			Assert.Equal(6, Selection.getFaceSelectionLength());
 			FaceSelection front = Enumerable.Range(0, 6).Select(i => Selection.getFaceSelection(i)).Single(f => f.face.getNormal(0) == new Vector3(0, 0, -1));
 			Assert.False(front.GetSideSelected(0));
 			Assert.True(front.GetSideSelected(1));
+			// The wand from many faces of a texture (all but the top's front side): each adds its faces, none takes them off again.
+			game.Run("click Select All", "frames 1", "hold LeftControl", "button 0", "frames 1", "release LeftControl", "frames 1",
+				"click Texture Magic Wand", "frames 1");
+			Assert.Equal(6, Selection.getFaceSelectionLength());
+			Assert.True(Enumerable.Range(0, 6).All(i => Selection.getFaceSelection(i).GetSideSelectedCount() == 2));
 			Assert.Empty(game.Errors());
 		}
 	}
@@ -250,6 +275,8 @@ public class EditorTests
 			Assert.Equal(7, floor.getFaceCount());
 			game.Run("click Select Imported Faces", "frames 1");
 			Assert.Equal(6, Selection.getFaceSelectionLength());
+			CallSelection(game, "selectImportTag " + floor.getImportLog(0).GetTag());
+			Assert.Equal(6, Selection.getFaceSelectionLength());
 			Face imported = Selection.getFaceSelection(0).face;
 			game.Run("click Reimport", "frames 1");
 			Assert.Equal(7, floor.getFaceCount());
@@ -308,6 +335,37 @@ public class EditorTests
 	}
 
 	[Fact]
+	public void EditMapBuildsATriangleWhoseCentreIsWhereItsHeightsMeet()
+	{
+		using (GameSession game = EnterEditor())
+		{
+			SelectFloor(game);
+			game.Run("click Edit Map", "frames 1", "key Alpha4", "frames 1");
+			// (0,0,0), (4,0,0), (6,0,2), and Return again on the third point: a triangle, obtuse at (4,0,0).
+			Keys(game, "Return", "RightArrow", "RightArrow", "Return", "RightArrow", "UpArrow", "Return", "Return");
+			Map floor = Selection.getSelectedMap();
+			Assert.Equal(2, floor.getFaceCount());
+			Assert.Equal(3, floor.ma_Face[1].getPointCount());
+			Assert.True(Vector3.Distance(new Vector3(6, 0, -6), floor.ma_Face[1].getCenter()) < 0.001f);
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
+	public void AQuadsSidesAreItsEdgesAndItsDiagonalsAreNot()
+	{
+		using (GameSession game = EnterEditor())
+		{
+			LookAtBodyBox(game);
+			game.Run("button 0", "frames 1", "click Occurences", "frames 1", "click ADD NEW OCCURENCE", "frames 1");
+			const string face = "call GameMode_Editor/EditModeSelection/EditModeSelectionGUI.m_Occurence_MapEdit.ma_Face[0].isEdge ";
+			Assert.Equal(new[] { "True", "True", "True", "True", "True", "False", "False" },
+				game.Run(face + "0 1", face + "1 2", face + "2 3", face + "3 0", face + "2 1", face + "0 2", face + "3 1"));
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
 	public void EditMapRendererMovesItOnTheGridTakesTypedValuesAndDuplicatesIt()
 	{
 		using (GameSession game = EnterEditor())
@@ -322,6 +380,12 @@ public class EditorTests
 				"click 0", "frames 1", "field 0=90", "frames 1", "key Return", "frames 1");
 			Assert.Equal(new Vector3(1, 1, 3), Floor.position);
 			Assert.Equal(90f, Floor.eulerAngles.y, 3);
+			// Text that is no number leaves the value and hands the keys back to the grid.
+			game.Run("click 3", "frames 1", "field 3=abc", "frames 1", "key Return", "frames 1");
+			Assert.Equal(new Vector3(1, 1, 3), Floor.position);
+			Keys(game, "LeftArrow");
+			Assert.Equal(new Vector3(0, 1, 3), Floor.position);
+			Keys(game, "RightArrow");
 			game.Run("click Duplicate And Select", "frames 3");
 			MapRenderer copy = Selection.getSelectedMapRenderer();
 			Assert.NotSame(Floor.GetComponent<MapRenderer>(), copy);

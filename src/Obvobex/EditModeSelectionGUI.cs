@@ -446,12 +446,12 @@ public class EditModeSelectionGUI : ManifestGUI
 				y += c_LineHeight;
 				GUI.Label( new Rect( x, y, importWidth, h ), "Date: " + date );
 				y += c_LineHeight;
-				if( GUI.Button( new Rect( x, y, w, h ), "Select Imported Faces" ) )
+				if( GUI.Button( new Rect( x, y, w / 2, h ), "Select Imported Faces" ) )
 				{
 					selection.cleanSelection();
 					selection.selectImportTag( tag );
 				}
-				if( GUI.Button( new Rect( x + w + 5, y, w, h ), "Reimport" ) )
+				if( GUI.Button( new Rect( x + w / 2 + 5, y, w / 2 - 5, h ), "Reimport" ) )
 				{
 					Map subMap = FileIOManager.LoadAssetResource< Map >( name );
 
@@ -1225,9 +1225,10 @@ public class EditModeSelectionGUI : ManifestGUI
 	public void ValidateTextField()
 	{
 		float fTextValue = 0.0f;
-		if( !( ms_TextField == string.Empty ) )
+		//text that is no number leaves the value as it was
+		if( !( ms_TextField == string.Empty ) && !float.TryParse( ms_TextField, out fTextValue ) )
 		{
-			fTextValue = float.Parse( ms_TextField );
+			mi_TextEdit = FaceCreation_TextEdit.None;
 		}
 
 		Vector3 tmpGizmoPos = selection.getPointGizmoPos();
@@ -1487,7 +1488,7 @@ public class EditModeSelectionGUI : ManifestGUI
 				stringSub = "max";
 			}
 			
-			if( ( i + 1 ) == indexedCell )
+			if( ( i + 1 ) == indexedCell || ( i == ( twoXGizmoPosNbCell - 1 ) && indexedCell == 10 ) )
 			{
 				GUI.Label( new Rect( runningX, y, twoXGizmoPosLength, guiHeight ), stringSub );
 			}else if( GUI.Button( new Rect( runningX, y, twoXGizmoPosLength, guiHeight ), stringSub ) )

@@ -283,10 +283,10 @@ public class Face : ManifestResourceData
         }
         else
         {
-            if( _fromPoint == 0 && _toPoint != 2 ||
-                _fromPoint == 2 && _toPoint != 0||
-                _fromPoint == 1 && _toPoint != 2||
-                _fromPoint == 2 && _toPoint != 1 ) {
+            if( _fromPoint == 0 && _toPoint == 2 ||
+                _fromPoint == 2 && _toPoint == 0||
+                _fromPoint == 1 && _toPoint == 3||
+                _fromPoint == 3 && _toPoint == 1 ) {
                 ret = false;
             }
         }

@@ -180,9 +180,9 @@ public class Utils
 		if(dotprod > 0.0f){
 			ratio = dotprod / vectLineMagnitude;
 		} else if(dotprod < 0.0f){
-			ratio = -dotprod / vectLineMagnitude;
+			ratio = dotprod / vectLineMagnitude;
 		}
-		if(ratio > 0)
+		if(ratio != 0)
 		{
 			result = _linePointA + vectLine / vectLineMagnitude * ratio;
 		}
@@ -340,7 +340,12 @@ public class Utils
 
 			if(checkIntersectionInSegmentsAAPlusUBBPlusV)
 			{
-				if(smallS < 0 || smallS > U.magnitude)
+				Vector3 crossABU = Vector3.Cross(B - A, U);
+				float smallT = crossABU.magnitude / crossUV.magnitude;
+				if(Vector3.Dot(crossUV, crossABU) < 0){
+					smallT = -smallT;
+				}
+				if(smallS < 0 || smallS > 1 || smallT < 0 || smallT > 1)
 				{
 					result.mBoolean = false;
 				}

@@ -87,8 +87,9 @@ public class EditModePlayer : Player {
 
 						break;
 			case EditionMode .EditMapRenderer:
-					expectsValidation();
-					EditMapRendererModeControlUpdate ();
+					if(expectsValidation()==false) {
+						EditMapRendererModeControlUpdate ();
+					}
 					SelectModeLookUpdate ();
 					SelectModeMoveUpdate ();
 						break;
@@ -166,10 +167,10 @@ public class EditModePlayer : Player {
 		
 		// distance to point
 		float speedMultiplier = 1.0f;
-				if (distanceToPointBox < 1.5) {
-					speedMultiplier = 0.1f;		
-				} else if (distanceToPointBox < 1) {
+				if (distanceToPointBox < 1) {
 					speedMultiplier = 0.05f;
+				} else if (distanceToPointBox < 1.5) {
+					speedMultiplier = 0.1f;
 				}
 				
 				bool shifted = Input.GetKey (KeyCode.LeftShift);

@@ -376,10 +376,7 @@ public class EditModeSelection : MonoBehaviour
 
 	public void cleanSelection()
 	{
-		if (m_EditionMode == EditionMode.AdvancedPicking)
-		{
-			outlinerMap.clear();
-		}
+		outlinerMap.clear();
 		
 		ma_SelectedFace.Clear();
 	}
@@ -508,7 +505,7 @@ public class EditModeSelection : MonoBehaviour
 				// select first side
 				if (!isSelected(aFace, 0))
 				{
-					rawAddToSelection(aFace, 0);
+					select(aFace, 0);
 				}
 			}
 			else if ( Utils.PlaneIsInvert(currentPlane, plane) )
@@ -516,7 +513,7 @@ public class EditModeSelection : MonoBehaviour
 				// if not equal, then check invert to select reverse plane
 			if (!isSelected(aFace, 1))
 				{
-					rawAddToSelection(aFace, 1);
+					select(aFace, 1);
 				}
 			}
 		}
@@ -576,7 +573,7 @@ public class EditModeSelection : MonoBehaviour
 				if (renderInfo.visibleFrom(side))
 				{
 					int curTextureId = renderInfo.getTextureId(side);
-					if (curTextureId == textureId)
+					if (curTextureId == textureId && !isSelected(aFace, side))
 					{
 						select(aFace, side);
 					}
@@ -637,11 +634,13 @@ public class EditModeSelection : MonoBehaviour
 
 	public void rawAddToSelection_BothSides(Face face)
 	{
-		FaceSelection faceSelection = new FaceSelection();
+		int selectionIndex = findInSelectedFaces(face);
+		FaceSelection faceSelection = (selectionIndex == -1) ? new FaceSelection() : ma_SelectedFace[selectionIndex] as FaceSelection;
 		faceSelection.face = face;
 		faceSelection.SelectBothSides();
 		updateOutliner(faceSelection);
-		ma_SelectedFace.Add(faceSelection);
+		if (selectionIndex == -1)
+			ma_SelectedFace.Add(faceSelection);
 	}
 	
 	public void rawAddToSelection(Face face, int side)
