@@ -357,8 +357,8 @@ public class MeshMaker
 
 			if( length > 0f )
 			{
-				uv.x = vertices[i].x / length;
-				uv.y = vertices[i].y / length;
+				uv.x = (vertices[i].x / length + 1f) / 2f;
+				uv.y = (vertices[i].y / length + 1f) / 2f;
 			}
 
 			uvs[i] = uv;

@@ -122,6 +122,23 @@ public class DevToolsTests
 	}
 
 	[Fact]
+	public void AFaceAnimBankWithAnEmptySlotIsSavedBackWithIt()
+	{
+		using (GameSession game = new GameSession())
+		{
+			File.WriteAllText(game.DataFile("GameData/UPDG/MapFaceAnimBank/Gap.MapFaceAnimBank.xml"),
+				"<MapFaceAnimBankData xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><ma_MapFaceAnimData><MapFaceAnimData xsi:nil=\"true\" />"
+				+ "<MapFaceAnimData><m_Key>Wink</m_Key></MapFaceAnimData></ma_MapFaceAnimData></MapFaceAnimBankData>");
+			game.Run("set Game/MapFaceAnimEditor.m_MapFaceAnimBankName UPDG:MapFaceAnimBank:Gap", "set Game/MapFaceAnimEditor.m_dbgLoadBankData true", "frames 1",
+				"set Game/MapFaceAnimEditor.m_dbgSaveBankData true", "frames 1");
+			string saved = File.ReadAllText(game.DataFile("GameData/UPDG/MapFaceAnimBank/Gap.MapFaceAnimBank.xml"));
+			Assert.Contains("<MapFaceAnimData xsi:nil=\"true\" />", saved);
+			Assert.Contains("<m_Key>Wink</m_Key>", saved);
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
 	public void APrefabSavedFromObjectsLoadsThemOntoAnotherObject()
 	{
 		using (GameSession game = InHangar())

@@ -212,6 +212,10 @@ public class LevelLogicTests
 			Assert.Equal(16, combined.vertices.Length);
 			Assert.Equal(new[] { 1f, 2f }, combined.vertices.Select(v => v.y).Distinct().OrderBy(y => y));
 			Assert.Null(Find<MeshFilter>("Shelf/ShelfBoardLow").sharedMesh);
+			// Combined again: the boards are combined already, so no second combiner.
+			game.Run("set Game/LevelRoot/Shelf/MeshCombiner.mb_dbg_CombineNow True", "frames 1");
+			Assert.Single(Host.SceneObjects(), o => o.name == "Combiner (tmp)");
+			Assert.Equal(16, combined.vertices.Length);
 			Assert.Empty(game.Errors());
 		}
 	}

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -234,6 +235,38 @@ public class PlayTests
 				Action(game);
 			}
 			Assert.False(sign.enabled);
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	const string PlaySignBlink = "call Game.playMapOccurenceAnim UPDG:Map:Courtyard_Sign UPDG:Map:Courtyard_Sign:SLOT:Blink UPDG:MapFaceAnimBank:Courtyard:ANIM:Blink ";
+
+	[Fact]
+	public void TheSignsBlinkPlayedToStopAtItsEndStops()
+	{
+		using (GameSession game = Courtyard())
+		{
+			game.Run(PlaySignBlink + "false true", "frames 1");
+			MapOccurence sign = Game.getDataTree().getMapOccurence("UPDG:Map:Courtyard_Sign");
+			Assert.True(sign.animSlotIsPlaying(0));
+			game.Run("frames 90");
+			Assert.False(sign.animSlotIsPlaying(0));
+			Assert.Empty(game.Errors());
+		}
+	}
+
+	[Fact]
+	public void AFaceAnimFrameTheBankLeavesEmptyIsSkipped()
+	{
+		using (GameSession game = new GameSession())
+		{
+			File.WriteAllText(game.DataFile("GameData/UPDG/MapFaceAnimBank/Courtyard.MapFaceAnimBank.xml"),
+				"<MapFaceAnimBankData xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><ma_MapFaceAnimData><MapFaceAnimData><ma_MapFaceAnimFrameData>"
+				+ "<MapFaceAnimFrameData xsi:nil=\"true\" /><MapFaceAnimFrameData><m_TextureId>1</m_TextureId><m_Duration>0.5</m_Duration></MapFaceAnimFrameData>"
+				+ "</ma_MapFaceAnimFrameData><m_Key>Blink</m_Key></MapFaceAnimData></ma_MapFaceAnimData></MapFaceAnimBankData>");
+			game.PickEnglish();
+			game.Run("call Game.LevelList_Load UPDG:Level:Courtyard NewGame", "frames 10", "button 0", "frames 40", PlaySignBlink + "true false", "frames 10");
+			Assert.Equal(1, Game.getDataTree().getMapOccurence("UPDG:Map:Courtyard_Sign").animPlayerGet(0).GetFixedTexture());
 			Assert.Empty(game.Errors());
 		}
 	}

@@ -62,7 +62,7 @@ public class MatterMaker : MonoBehaviour
 		if (renderer == null)
 			renderer = gao.AddComponent<MeshRenderer>();
 
-		Mesh mesh = filter.sharedMesh;
+		Mesh mesh = filter.mesh;
 		if (mesh == null)
 			mesh = new Mesh();
 		mesh.Clear();

@@ -109,6 +109,8 @@ public class MapFaceAnim
       for(int i = 0; i < nbFrame && !setState; i++)
       {
         currentFrame = GetFrame(i);
+        if(currentFrame == null)
+          continue;
         bool last = (i == nbFrame - 1);
         float duration = currentFrame.GetDuration();
         if(timer <= duration || last)
@@ -125,7 +127,7 @@ public class MapFaceAnim
             float ratio = timer / blendToNext;
             int startTextureId = currentFrame.GetTextureId();
             MapFaceAnimFrame nextFrame = GetFrame(i + 1);
-            int endTextureId = nextFrame.GetTextureId();
+            int endTextureId = (nextFrame != null) ? nextFrame.GetTextureId() : startTextureId;
             player.SetState_Blending(startTextureId, endTextureId, ratio);
             setState = true;
           }
@@ -333,7 +335,8 @@ public class MapFaceAnimPlayer : ManifestSerializable
           }
         }
       }
-      m_CurrentAnim.AnimPlayerStateUpdate(this);
+      if(m_CurrentAnim != null)
+        m_CurrentAnim.AnimPlayerStateUpdate(this);
     }
   }
 
@@ -462,7 +465,8 @@ public class MapFaceAnimBankData
       for(i = 0; i < arraySize; i++)
       {
         MapFaceAnim mapFaceAnim = animBank.GetAnim(i);
-        ma_MapFaceAnimData[i] = new MapFaceAnimData(mapFaceAnim);
+        if(mapFaceAnim != null)
+          ma_MapFaceAnimData[i] = new MapFaceAnimData(mapFaceAnim);
       }
     }
   }

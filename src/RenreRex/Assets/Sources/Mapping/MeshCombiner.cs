@@ -19,10 +19,12 @@ public class MeshCombiner : LevelObjectComponent
     public void Combine()
     {
         MapRenderer[] MRs = GetComponentsInChildren<MapRenderer>();
+        md_CombinedMapRenderers.Clear();
 
         foreach (var mr in MRs)
         {
-            if(mr.CanBeCombined())
+            // a renderer combined before has handed its mesh to its combiner
+            if(mr.CanBeCombined() && mr.GetComponent<MeshFilter>().sharedMesh != null)
             {
                 var mrTextureAtlas = mr.getTextureAtlas();
                 if (mrTextureAtlas != null)
