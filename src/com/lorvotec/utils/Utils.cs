@@ -177,9 +177,7 @@ public class Utils
 		Vector3 result = _linePointA;
 		float vectLineMagnitude = vectLine.magnitude;
 		float ratio = 0.0f;
-		if(dotprod > 0.0f){
-			ratio = dotprod / vectLineMagnitude;
-		} else if(dotprod < 0.0f){
+		if(dotprod != 0.0f){
 			ratio = dotprod / vectLineMagnitude;
 		}
 		if(ratio != 0)
