@@ -41,7 +41,7 @@ public class WorldRenderSettings : ManifestSerializable
 	public void ApplySettings()
 	{
 		Material skyboxMaterial = Game.getInstance().GetSkyboxMaterial();
-		if ((bool)skyboxMaterial)
+		if (skyboxMaterial)
 		{
 			skyboxMaterial.SetColor( "_GradientColorBottom", m_BottomColor );
 			skyboxMaterial.SetColor( "_GradientColorTop", m_TopColor );
@@ -52,7 +52,7 @@ public class WorldRenderSettings : ManifestSerializable
 		Game.getInstance().SetWorldClock( m_GameClock );
 		
 		Material skyTopMaterial = Game.getInstance().GetSkyTopMaterial();
-		if ((bool)skyTopMaterial)
+		if (skyTopMaterial)
 		{
 			skyTopMaterial.SetColor( "_GradientColorCenter", m_SkyTopCenterColor );
 			skyTopMaterial.SetColor( "_GradientColorEdge", m_SkyTopEdgeColor );
@@ -125,15 +125,15 @@ public class BinaryParser
 	public uint m_Version;
 
 	// TagFlag
-	ushort c_BoolPresenceFlag 			= (1 << 0);
-	ushort c_ColorPresenceFlag 			= (1 << 1);
-	ushort c_IntPresenceFlag 			= (1 << 2);
-	ushort c_FloatPresenceFlag 			= (1 << 3);
-	ushort c_QuaternionPresenceFlag 	= (1 << 4);
-	ushort c_Vector2PresenceFlag 		= (1 << 5);
-	ushort c_Vector3PresenceFlag 		= (1 << 6);
-	ushort c_StringPresenceFlag 		= (1 << 7);
-	ushort c_ManifestDataPresenceFlag 	= (1 << 8);
+	const ushort c_BoolPresenceFlag 			= (1 << 0);
+	const ushort c_ColorPresenceFlag 			= (1 << 1);
+	const ushort c_IntPresenceFlag 				= (1 << 2);
+	const ushort c_FloatPresenceFlag 			= (1 << 3);
+	const ushort c_QuaternionPresenceFlag 		= (1 << 4);
+	const ushort c_Vector2PresenceFlag 			= (1 << 5);
+	const ushort c_Vector3PresenceFlag 			= (1 << 6);
+	const ushort c_StringPresenceFlag 			= (1 << 7);
+	const ushort c_ManifestDataPresenceFlag 	= (1 << 8);
 	
 	//
 	// Public Functions
@@ -287,12 +287,12 @@ public class BinaryParser
 
 		byteCount += ComputeFieldHeaderByteSize( data.m_Type );
 		byteCount += 4; // 4 bytes for the tag
-		byteCount += 2; // 2 bytes for presence field
+		byteCount += c_FieldPresenceByteCount; // 2 bytes for presence field
 
 		// For each member, check for presence and add required room
 		if ( data.ma_Bool != null && data.ma_Bool.Count > 0 )
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< bool > dataElement in data.ma_Bool )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -302,7 +302,7 @@ public class BinaryParser
 		
 		if ( data.ma_Color != null && data.ma_Color.Count > 0 )
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< Color > dataElement in data.ma_Color )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -312,17 +312,17 @@ public class BinaryParser
 		
 		if ( data.ma_Int != null && data.ma_Int.Count > 0 )
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< int > dataElement in data.ma_Int )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
-				byteCount += 4;; // int
+				byteCount += 4; // int
 			}
 		}
 		
 		if ( data.ma_Float != null && data.ma_Float.Count > 0 )
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< float > dataElement in data.ma_Float )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -332,7 +332,7 @@ public class BinaryParser
 		
 		if ( data.ma_Quaternion != null && data.ma_Quaternion.Count > 0 )
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< Quaternion > dataElement in data.ma_Quaternion )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -342,7 +342,7 @@ public class BinaryParser
 		
 		if(data.ma_Vector2 != null && data.ma_Vector2.Count > 0)
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< Vector2 > dataElement in data.ma_Vector2 )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -352,7 +352,7 @@ public class BinaryParser
 		
 		if(data.ma_Vector3 != null && data.ma_Vector3.Count > 0)
 		{
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			foreach ( DataContainer< Vector3 > dataElement in data.ma_Vector3 )
 			{
 				byteCount += ComputeFieldHeaderByteSize( dataElement.name );
@@ -363,11 +363,11 @@ public class BinaryParser
 		if ( data.ma_String != null && data.ma_String.Count > 0 )
 		{
 			int stringCount = data.ma_String.Count;
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			for( int i = 0; i < stringCount; ++i )
 			{
 				byteCount += ComputeFieldHeaderByteSize( data.ma_String[ i ].name );
-				byteCount += 4 + data.ma_String[ i ].data.Length * 2; // 2 bytes per char, raw
+				byteCount += c_StringHeaderByteCount + data.ma_String[ i ].data.Length * 2; // 2 bytes per char, raw
 			}
 		}
 		
@@ -375,7 +375,7 @@ public class BinaryParser
 		if ( data.ma_ManifestData != null && data.ma_ManifestData.Count > 0 )
 		{
 			int elementCount = data.ma_ManifestData.Count;
-			byteCount += 4;
+			byteCount += c_ArrayHeaderByteCount;
 			for( int i = 0; i < elementCount; ++i )
 			{
 				byteCount += ComputeFieldHeaderByteSize( data.ma_ManifestData[ i ].name );
@@ -459,8 +459,7 @@ public class BinaryParser
 	// Header
 	public void WriteHeader()
 	{
-		uint versionCode = m_Version;
-		Write( versionCode );
+		Write( m_Version );
 	}
 	
 	public void ReadHeader()
@@ -780,9 +779,9 @@ public class BinaryParser
 	//
 	
 	// Writing
-	public void Write( bool obj ) 
+	public void Write( bool value ) 
 	{ 
-		if(obj == true)
+		if(value)
 		{
 			m_Buffer[ m_Head ] = 1;
 		}
@@ -793,60 +792,59 @@ public class BinaryParser
 		
 		m_Head += sizeof(byte); 
 	}
-	public void Write( byte obj ) 
+	public void Write( byte value ) 
 	{ 
-		m_Buffer[ m_Head ] = obj;
+		m_Buffer[ m_Head ] = value;
 		
 		m_Head += sizeof(byte); 
 	}
-	public void Write( int obj ) 
+	public void Write( int value ) 
 	{ 
-		BitConverter.GetBytes( obj ).CopyTo( m_Buffer, m_Head ); 
+		BitConverter.GetBytes( value ).CopyTo( m_Buffer, m_Head ); 
 		
 		m_Head += sizeof(int); 
 	}
-	public void Write( uint obj ) 
+	public void Write( uint value ) 
 	{ 
-		BitConverter.GetBytes( obj ).CopyTo( m_Buffer, m_Head ); 
+		BitConverter.GetBytes( value ).CopyTo( m_Buffer, m_Head ); 
 		
 		m_Head += sizeof(uint); 
 	}
-	public void Write( short obj ) 
+	public void Write( short value ) 
 	{ 
-		BitConverter.GetBytes( obj ).CopyTo( m_Buffer, m_Head ); 
+		BitConverter.GetBytes( value ).CopyTo( m_Buffer, m_Head ); 
 		
 		m_Head += sizeof(short); 
 	}
-	public void Write( ushort obj ) 
+	public void Write( ushort value ) 
 	{ 
-		BitConverter.GetBytes( obj ).CopyTo( m_Buffer, m_Head ); 
+		BitConverter.GetBytes( value ).CopyTo( m_Buffer, m_Head ); 
 		
 		m_Head += sizeof(ushort); 
 	}
-	public void Write( float obj ) 
+	public void Write( float value ) 
 	{ 
-		BitConverter.GetBytes( obj ).CopyTo( m_Buffer, m_Head ); 
+		BitConverter.GetBytes( value ).CopyTo( m_Buffer, m_Head ); 
 		
 		m_Head += sizeof(float); 
 	}
-	public void WriteShortString( string obj ) 
+	public void WriteShortString( string value ) 
 	{ 
-		Write( (ushort) obj.Length ); 
-		Buffer.BlockCopy( obj.ToCharArray(), 0, m_Buffer, m_Head, obj.Length * sizeof( char ) );
+		Write( (ushort) value.Length ); 
+		Buffer.BlockCopy( value.ToCharArray(), 0, m_Buffer, m_Head, value.Length * sizeof( char ) );
 
-		m_Head += obj.Length * sizeof(char); 
+		m_Head += value.Length * sizeof(char); 
 	}
-	public void Write( string obj ) 
+	public void Write( string value ) 
 	{ 
-		Write( (uint)obj.Length ); 
-		Buffer.BlockCopy( obj.ToCharArray(), 0, m_Buffer, m_Head, obj.Length * sizeof( char ) );
+		Write( (uint)value.Length ); 
+		Buffer.BlockCopy( value.ToCharArray(), 0, m_Buffer, m_Head, value.Length * sizeof( char ) );
 
-		m_Head += obj.Length * sizeof(char); 
+		m_Head += value.Length * sizeof(char); 
 	}
 
 	public void WriteLUTString( string name ) 
 	{ 
-		int byteCount = 0;
 		int fieldLUTIndex = 0;
 		int arraySlotIndex = 0;
 		
@@ -872,7 +870,6 @@ public class BinaryParser
 			case sizeof( ushort ):		{ lutNameHeader |= c_LUTNameHeader_FieldIndexLength_2; break; }
 			case sizeof( uint ):		{ lutNameHeader |= c_LUTNameHeader_FieldIndexLength_4; break; }
 		}
-		int fieldIndexLength = ( lutNameHeader & c_LUTNameHeader_FieldIndexLength_Mask );
 
 		// Set array slot length if necessary
 		if ( isArraySlot )
@@ -1008,7 +1005,7 @@ public class BinaryParser
 	{
 		ushort stringLength = ReadUInt16();
 		CheckStringLength( stringLength );
-		char[] chars = new char[ (int) stringLength ];
+		char[] chars = new char[ stringLength ];
 
 		Buffer.BlockCopy( m_Buffer, m_Head, chars, 0, stringLength * sizeof( char ) );
 		string data = new string( chars );
