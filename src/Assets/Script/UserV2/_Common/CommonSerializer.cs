@@ -9,7 +9,7 @@ using Debug=UnityEngine.Debug;
 public class CommonSerializer
 {
 	// Flags for reflection
-	public static BindingFlags BindingFlags_AllInst = (BindingFlags) (BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
+	public static BindingFlags BindingFlags_AllInst = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
     public static bool TypeIsGenericList(Type type)
     {
@@ -39,40 +39,32 @@ public class CommonSerializer
 	// Serializing a specific resource (which has to be serializable in order to work)
 	public static ManifestData SaveField(ManifestResourceData resource)
 	{
-		string[] m_Members = resource.DataSaveMembers();
-		ManifestData m_Data = SaveField(SaveType.Resource, resource, m_Members, null);
-
-        return m_Data;
+		string[] members = resource.DataSaveMembers();
+		return SaveField(SaveType.Resource, resource, members, null);
 	}
 	
 	// Saving a Manifest Serializable object
 	public static ManifestData SaveField(SaveType saveType, ManifestSerializable mser, Dictionary<TaggedBehaviour, int> d_tag)
 	{
-		string[] m_Members = null;
-		ManifestData m_Data = null;
+		string[] members = null;
 		if (saveType == SaveType.Data) {
-			m_Members = mser.DataSaveMembers();
+			members = mser.DataSaveMembers();
 		} else if (saveType == SaveType.Player) {
-			m_Members = mser.PlayerSaveMembers_OnNewObject();
+			members = mser.PlayerSaveMembers_OnNewObject();
 		}
-		m_Data = SaveField(saveType, mser, m_Members, d_tag);
-
-		return m_Data;
+		return SaveField(saveType, mser, members, d_tag);
 	}
 
 	// Saving a tagged behaviour.
 	public static ManifestData SaveField(SaveType saveType, TaggedBehaviour tbhv, Dictionary<TaggedBehaviour, int> d_tag)
 	{
-		string[] TB_PlayerSaveMembers = null;
-		ManifestData data = null;
+		string[] members = null;
 		if (saveType == SaveType.Data) {
-			TB_PlayerSaveMembers = tbhv.DataSaveMembers();
+			members = tbhv.DataSaveMembers();
 		} else if (saveType == SaveType.Player) {
-			TB_PlayerSaveMembers = tbhv.PlayerSaveMembers();
+			members = tbhv.PlayerSaveMembers();
 		}
-		data = SaveField(saveType, tbhv, TB_PlayerSaveMembers, d_tag);
-		
-		return data;
+		return SaveField(saveType, tbhv, members, d_tag);
 	}
 	
 	private static ManifestData InitManifestDataAndCallBeforeSave(SaveType saveType, object obj, Dictionary<TaggedBehaviour, int> d_tag)
@@ -234,31 +226,31 @@ public class CommonSerializer
 	{
 		if (fieldValue != null) 
 		{
-			Array tVal = fieldValue as Array;
-			if (tVal == null) 
+			Array items = fieldValue as Array;
+			if (items == null) 
 			{
 				Debug.LogError("SaveSystemArray of something that isn't one : " + fieldName + " type " + fieldType);
 			}
 
-			int cnt = tVal.Length;
-			Type arrayType = fieldType.GetElementType();
+			int cnt = items.Length;
+			Type elementType = fieldType.GetElementType();
 			
 			WriteCollectionLength(saveType, data, fieldName, cnt);
 			
-			if (arrayType.IsValueType)
+			if (elementType.IsValueType)
 			{
 				int valItr = 0;
-				foreach (object val in tVal) {
-					WriteValue(saveType, data, val, arrayType, fieldName, valItr, d_tag);
+				foreach (object val in items) {
+					WriteValue(saveType, data, val, elementType, fieldName, valItr, d_tag);
 					valItr++;
 				}
 				if (valItr != cnt) Debug.LogError("Null Value TYPE : LOL");
 			}
 			else
 			{
-				object[] safeArray = tVal as object[];
+				object[] safeArray = items as object[];
 				for (int i=0; i<cnt; i++) {
-					WriteValue(saveType, data, safeArray[i], arrayType, fieldName, i, d_tag);
+					WriteValue(saveType, data, safeArray[i], elementType, fieldName, i, d_tag);
 				}
 			}
 		} 
@@ -272,7 +264,7 @@ public class CommonSerializer
 		} 
 		else 
 		{
-			Type listType = fieldType.GetGenericArguments()[0];
+			Type elementType = fieldType.GetGenericArguments()[0];
 			
 			int cnt = (int) fieldType.InvokeMember("Count", 
 			                                       BindingFlags_AllInst| BindingFlags.GetProperty, null, fieldValue, null);
@@ -282,7 +274,7 @@ public class CommonSerializer
 			for (int i=0; i<cnt; i++) {
 				object val = fieldType.InvokeMember("Item", 
 				                                    BindingFlags_AllInst | BindingFlags.GetProperty, null, fieldValue, new object[] { i });
-				WriteValue(saveType, data, val, listType, fieldName, i, d_tag);
+				WriteValue(saveType, data, val, elementType, fieldName, i, d_tag);
 			}
 		}	
 	}
@@ -324,16 +316,14 @@ public class CommonSerializer
 			else if (val is ManifestSerializable) 
 			{
 				ManifestSerializable mser = val as ManifestSerializable;
-				ManifestData mserData = new ManifestData();
-				mserData = SaveField(saveType, mser, d_tag);
+				ManifestData mserData = SaveField(saveType, mser, d_tag);
 				
                 data.AddData(typeof(ManifestData), extendedFieldName, mserData);
 			}
 			else if (val != null && val is ManifestResourceData && saveType == SaveType.Resource) // Resources need to be saved in Resource Saves only
 			{
 			    ManifestResourceData res = val as ManifestResourceData;
-				ManifestData mresData = new ManifestData();
-				mresData = SaveField(res);
+				ManifestData mresData = SaveField(res);
 				
                 data.AddData(typeof(ManifestData), extendedFieldName, mresData);
 			}
@@ -385,7 +375,7 @@ public class CommonSerializer
 		}
 	}
 
-	private static void CreateLeveObjectComponentsAndUpdateHierarchy(LevelSave save, Dictionary<int, TaggedBehaviour> d_tbhv, Prefab prefab)
+	private static void CreateLevelObjectComponentsAndUpdateHierarchy(LevelSave save, Dictionary<int, TaggedBehaviour> d_tbhv, Prefab prefab)
 	{
 		// create the actual components
         foreach (ManifestData branche in save.ma_TaggedBehaviour)
@@ -413,10 +403,9 @@ public class CommonSerializer
 				{
 					if (!d_tbhv.ContainsKey(tag))
 					{
-						LevelObject lo = null;
-						TaggedBehaviour oLo = null;
-						d_tbhv.TryGetValue(parentTag, out oLo);
-						lo = oLo as LevelObject;
+						TaggedBehaviour parentBehaviour;
+						d_tbhv.TryGetValue(parentTag, out parentBehaviour);
+						LevelObject lo = parentBehaviour as LevelObject;
 
 						if (lo != null)
 						{
@@ -450,7 +439,7 @@ public class CommonSerializer
 
 	private static void LoadLevel_CreateLevelObjectComponentsAndUpdateHierarchy(Level level, LevelSave levelSave)
 	{
-		CreateLeveObjectComponentsAndUpdateHierarchy(levelSave, level.GetTaggedBehaviourDictionary(), null);
+		CreateLevelObjectComponentsAndUpdateHierarchy(levelSave, level.GetTaggedBehaviourDictionary(), null);
 	}
 
 	private static void ResizeArrayField(FieldInfo fieldInfo, object obj, int length)
@@ -523,15 +512,15 @@ public class CommonSerializer
 
 	private static object GetTranslatedValue(SaveType saveType, ManifestData data, DataAccessor accessor, Dictionary<int, TaggedBehaviour> d_tbhv, FieldInfo fieldInfo)
 	{
-		Type retValue = fieldInfo.FieldType;
+		Type valueType = fieldInfo.FieldType;
 
 		Type dataInfoType = accessor.m_ContainerDataType;
 		
-		if (accessor.m_AccessorType == DataAccessorType.CollectionItem) retValue = GetCollectionElementType(retValue);
+		if (accessor.m_AccessorType == DataAccessorType.CollectionItem) valueType = GetCollectionElementType(valueType);
 		
-		bool isTBHVDerivate = retValue.IsSubclassOf(typeof(TaggedBehaviour));
-		bool isManifestDerivate = retValue.IsSubclassOf(typeof(ManifestSerializable));
-		bool isDataResourceDerivate = retValue.IsSubclassOf(typeof(ManifestResourceData));
+		bool isTBHVDerivate = valueType.IsSubclassOf(typeof(TaggedBehaviour));
+		bool isManifestDerivate = valueType.IsSubclassOf(typeof(ManifestSerializable));
+		bool isDataResourceDerivate = valueType.IsSubclassOf(typeof(ManifestResourceData));
 		
 		object objValue = null;
 		
@@ -584,10 +573,10 @@ public class CommonSerializer
 				Debug.LogError("ManifestResourceData must be saved in their own files, not in a level/player save.");
 			}
 		}
-		else if (retValue.IsEnum)
+		else if (valueType.IsEnum)
 		{
 			string val = (string) data.Get(accessor);
-			objValue = Enum.Parse(retValue, val);
+			objValue = Enum.Parse(valueType, val);
 		}
 		else 
 		{
@@ -599,8 +588,8 @@ public class CommonSerializer
 
 	private static void ObjLoadFields(SaveType saveType, object obj, ManifestData data, Dictionary<int, TaggedBehaviour> d_tbhv)
 	{
-		Type objT = obj.GetType();
-		FieldInfo[] fieldsInfo = objT.GetFields(BindingFlags_AllInst);
+		Type objType = obj.GetType();
+		FieldInfo[] fieldsInfo = objType.GetFields(BindingFlags_AllInst);
 		
 		Dictionary<string, FieldInfo> dataFields = new Dictionary<string, FieldInfo>();
 
@@ -637,7 +626,7 @@ public class CommonSerializer
 				}
 				else
 				{
-					Debug.LogError("CommonSerializer: A Serialized field doesn't seem to exist anymore, class is " + objT + " field is " + accessor.m_FieldName + ". This requires a dev for using aliases for on the fly conversion or something.");
+					Debug.LogError("CommonSerializer: A Serialized field doesn't seem to exist anymore, class is " + objType + " field is " + accessor.m_FieldName + ". This requires a dev for using aliases for on the fly conversion or something.");
 				}
 				accessor.m_Treated = true;
 			}
@@ -679,7 +668,7 @@ public class CommonSerializer
 				}
 				else
 				{
-					Debug.LogError("CommonSerializer: A Serialized field doesn't seem to exist anymore, class is " + objT + " field is " + accessor.m_FieldName + ". This requires a dev for using aliases for on the fly conversion or something.");
+					Debug.LogError("CommonSerializer: A Serialized field doesn't seem to exist anymore, class is " + objType + " field is " + accessor.m_FieldName + ". This requires a dev for using aliases for on the fly conversion or something.");
 				}
 				
 				accessor.m_Treated = true;
@@ -711,18 +700,18 @@ public class CommonSerializer
 
 	private static void LoadLevel_LoadFields(SaveType saveType, LevelSave levelSave, Dictionary<int, TaggedBehaviour> d_tbhv)
 	{
-		foreach (ManifestData in_ManifestData in levelSave.ma_TaggedBehaviour)
+		foreach (ManifestData behaviourData in levelSave.ma_TaggedBehaviour)
         {
             try
             {
-                TaggedBehaviour tbhv = d_tbhv[in_ManifestData.m_Tag];
+                TaggedBehaviour tbhv = d_tbhv[behaviourData.m_Tag];
 
                 // Load tagged behaviour specific values
-                ObjLoadFields(saveType, tbhv, in_ManifestData, d_tbhv);
+                ObjLoadFields(saveType, tbhv, behaviourData, d_tbhv);
             }
             catch (Exception)
             {
-                Debug.LogError("Loading for tag " + in_ManifestData.m_Tag + " failed ! Look it up.");
+                Debug.LogError("Loading for tag " + behaviourData.m_Tag + " failed ! Look it up.");
             }
         }
 	}
@@ -763,9 +752,7 @@ public class CommonSerializer
         }
         sb.AppendLine("*** End Of Report ***");
 
-        string textFile = sb.ToString();
-
-		return textFile;
+		return sb.ToString();
 	}
 
 	public static void LoadLevel(Level level, LevelSave levelSave)
@@ -795,8 +782,8 @@ public class CommonSerializer
             if (prefabSave.ma_TaggedBehaviour != null)
             {
                 int branchesCount = prefabSave.ma_TaggedBehaviour.Count;
-                bool Error = false;
-                for (int i = 0; i < branchesCount && !Error; i++)
+                bool error = false;
+                for (int i = 0; i < branchesCount && !error; i++)
                 {
                     ManifestData branche = prefabSave.ma_TaggedBehaviour[i];
                     if (branche.GetSerializedType() == typeof(LevelObject))
@@ -814,7 +801,7 @@ public class CommonSerializer
                             else
                             {
                                 Debug.LogError("Corrupted prefab has more than one root level prefab object, loading aborted");
-                                Error = true;
+                                error = true;
                                 LOTag = -1;
                             }
                         }
@@ -887,7 +874,7 @@ public class CommonSerializer
 
                 LoadPrefab_CreateLevelObjects(prefabSave, d_tbhv, prefab);
 
-                CreateLeveObjectComponentsAndUpdateHierarchy(prefabSave, d_tbhv, prefab);
+                CreateLevelObjectComponentsAndUpdateHierarchy(prefabSave, d_tbhv, prefab);
 
                 LoadLevel_LoadFields(SaveType.Data, prefabSave, d_tbhv);  // This allows to retarget eventual TB to the proper place, and finalize object loading
 
