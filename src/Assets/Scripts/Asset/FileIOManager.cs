@@ -97,7 +97,7 @@ public class FileIOManager {
 
     public static void ExportAsset( AssetPath path, string targetGameData )
     {
-        string sourceFilepaxxml = Application.dataPath + "/" + path.ToFilePath( AssetFormat.Xml );
+        string sourceFilepathXml = Application.dataPath + "/" + path.ToFilePath( AssetFormat.Xml );
 
         if ( TypeExportsAsManifestBinData( path.m_AssetType ) )
         {
@@ -138,7 +138,7 @@ public class FileIOManager {
             string targetFilepathXml = targetGameData + "/" + path.ToFilePath( AssetFormat.Xml );
             FileIOManager.CreateDirectoryForPath(targetFilepathXml);
             bool overwrite = true;
-            System.IO.File.Copy( sourceFilepaxxml, targetFilepathXml, overwrite );
+            System.IO.File.Copy( sourceFilepathXml, targetFilepathXml, overwrite );
         }
     }
 
@@ -236,8 +236,7 @@ public class FileIOManager {
     public static T LoadResource<T>( string filename ) where T : ManifestResourceData
     {
         ManifestData data = LoadXML<ManifestData>(filename);
-        T obj = CommonSerializer.LoadResource(data) as T;
-        return obj;
+        return CommonSerializer.LoadResource(data) as T;
     }
 
     public static void cleanBuffer()
@@ -248,20 +247,17 @@ public class FileIOManager {
     public static string UTF8ByteArrayToString(byte[] characters)
     {       // in UTF8 format
         UTF8Encoding encoding = new UTF8Encoding();
-        string constructedString = encoding.GetString(characters);
-        return (constructedString);
+        return encoding.GetString(characters);
     }
 
     public static byte[] StringToUTF8ByteArray(string pXmlString)
     {       // in UTF8 format
         UTF8Encoding encoding = new UTF8Encoding();
-        byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
 
     public static string SerializeObject<T>( T obj )
     {
-        string result = null;
         MemoryStream memoryStream = new MemoryStream();
         XmlSerializer xs = new XmlSerializer(typeof(T));
         XmlWriterSettings settings = new XmlWriterSettings();
@@ -269,8 +265,7 @@ public class FileIOManager {
         settings.Encoding = System.Text.Encoding.UTF8;
         XmlWriter xmlTextWriter = XmlWriter.Create(memoryStream, settings );
         xs.Serialize(xmlTextWriter, obj);
-        result = UTF8ByteArrayToString(memoryStream.ToArray());
-        return result;
+        return UTF8ByteArrayToString(memoryStream.ToArray());
     }
 
     public static T DeserializeObject<T>(string xmlString)
@@ -507,9 +502,9 @@ public class FileIOManager {
 
         if ( Directory.Exists( platCompliantdirectory ) )
         {
-            string[] lowerCaseExt  = Directory.GetFiles(platCompliantdirectory, "*"+typeExtension);
-            string[] upperCaseExt = filesWithExt = Directory.GetFiles(platCompliantdirectory, "*" + typeExtension.ToLower());
-            filesWithExt = Utils.ArrayConcat(lowerCaseExt, upperCaseExt).Distinct().ToArray();
+            string[] typeCaseFiles = Directory.GetFiles(platCompliantdirectory, "*"+typeExtension);
+            string[] lowerCaseFiles = Directory.GetFiles(platCompliantdirectory, "*" + typeExtension.ToLower());
+            filesWithExt = Utils.ArrayConcat(typeCaseFiles, lowerCaseFiles).Distinct().ToArray();
 
             for ( int i = 0, n = filesWithExt.Length; i < n; ++i )
             {
@@ -613,12 +608,12 @@ public class FileIOManager {
 			};
         object[] properties = 
 		    { 
-			    (Int32)(dictionary), 
-			    (Int32)(posStateBits), 
-			    (Int32)(litContextBits), 
-			    (Int32)(litPosBits), 
-			    (Int32)(algorithm), 
-			    (Int32)(numFastBytes)             
+			    dictionary, 
+			    posStateBits, 
+			    litContextBits, 
+			    litPosBits, 
+			    algorithm, 
+			    numFastBytes
 		    };
 
         encoder.SetCoderProperties(propIDs, properties );
@@ -628,8 +623,7 @@ public class FileIOManager {
         ms.Position = 0;
         MemoryStream outStream = new MemoryStream();
         encoder.WriteCoderProperties(outStream);
-        Int64 fileSize;
-        fileSize = ms.Length;
+        Int64 fileSize = ms.Length;
         for (int i = 0; i < 8; i++)
             outStream.WriteByte((Byte)(fileSize >> (8 * i)));
         encoder.Code(ms, outStream, -1, -1, null);
