@@ -78,14 +78,14 @@ public class GameSave : ManifestResourceData
 
         if( ma_LevelPlayerSave != null )
         {
-            for( int i = ma_LevelPlayerSave.Count, j = 0 ; (j < i) && (rank == -1) ; j++ )
+            for( int count = ma_LevelPlayerSave.Count, i = 0 ; (i < count) && (rank == -1) ; i++ )
             {
-                string existingFilename = ma_LevelPlayerSave[j].m_LevelFilename;
+                string existingFilename = ma_LevelPlayerSave[i].m_LevelFilename;
                 Debug.Log("FindLevelSaveRank is Comparing ["+levelFilename+"] to existing ["+existingFilename+"]");
 
                 if( levelFilename == existingFilename )
                 {
-                    rank = j;
+                    rank = i;
                     Debug.Log ("Found !");
                 }
             }
@@ -404,9 +404,7 @@ public class DataContainer<T>
 
     public DataContainer<T> Clone()
     {
-        DataContainer<T> tmp = new DataContainer<T>(name,data);
-        
-        return tmp;
+        return new DataContainer<T>(name,data);
     }
 }
 
@@ -768,12 +766,12 @@ public class ManifestData
 
         if( ma_Int != null )
         {
-            for(int i = ma_Int.Count,j=0;(j < i)&&(!success);j++)
+            for(int count = ma_Int.Count,i=0;(i < count)&&(!success);i++)
             {
-                if(ma_Int[j].name == name)
+                if(ma_Int[i].name == name)
                 {
                     success = true;
-                    intValue = ma_Int[j].data;
+                    intValue = ma_Int[i].data;
                 }
             }
         }
@@ -786,12 +784,12 @@ public class ManifestData
 
         if( ma_String != null )
         {
-            for(int i = ma_String.Count,j=0;(j < i)&&(!success);j++)
+            for(int count = ma_String.Count,i=0;(i < count)&&(!success);i++)
             {
-                if(ma_String[j].name == name)
+                if(ma_String[i].name == name)
                 {
                     success = true;
-                    stringValue = ma_String[j].data;
+                    stringValue = ma_String[i].data;
                 }
             }
         }
@@ -804,12 +802,12 @@ public class ManifestData
 		
         if( ma_Float != null )
         {
-            for(int i = ma_Float.Count,j=0;(j < i)&&(!success);j++)
+            for(int count = ma_Float.Count,i=0;(i < count)&&(!success);i++)
             {
-                if(ma_Float[j].name == name)
+                if(ma_Float[i].name == name)
                 {
                     success = true;
-                    floatValue = ma_Float[j].data;
+                    floatValue = ma_Float[i].data;
                 }
             }
         }
@@ -1141,9 +1139,7 @@ public class TaggedBehaviour : MonoBehaviour
 
     public ManifestData ConvertToData( SaveType saveType, Dictionary<TaggedBehaviour,int> d_tag )
 	{
-		ManifestData data = CommonSerializer.SaveField(saveType, this, d_tag);
-
-		return data;
+		return CommonSerializer.SaveField(saveType, this, d_tag);
 	}
 
     public virtual List<string> GetDependencies()
