@@ -252,7 +252,7 @@ public static class HostCommands
 	// A value as the Inspector shows it: arrays and lists with their items.
 	static string Show(object value)
 	{
-		System.Collections.IEnumerable items = value as System.Collections.IEnumerable;
+		IEnumerable items = value as IEnumerable;
 		if (items == null || value is string)
 		{
 			return value == null ? string.Empty : value.ToString();

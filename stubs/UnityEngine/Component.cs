@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Component, Behaviour, MonoBehaviour and coroutines. Written from the calls in src/.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -124,7 +125,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 
-		internal System.Collections.Generic.Stack<IEnumerator> m_Stack = new System.Collections.Generic.Stack<IEnumerator>();
+		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 
 		internal bool m_Done;
 
