@@ -125,15 +125,15 @@ public class BinaryParser
 	public uint m_Version;
 
 	// TagFlag
-	const ushort c_BoolPresenceFlag 			= (1 << 0);
-	const ushort c_ColorPresenceFlag 			= (1 << 1);
-	const ushort c_IntPresenceFlag 				= (1 << 2);
-	const ushort c_FloatPresenceFlag 			= (1 << 3);
-	const ushort c_QuaternionPresenceFlag 		= (1 << 4);
-	const ushort c_Vector2PresenceFlag 			= (1 << 5);
-	const ushort c_Vector3PresenceFlag 			= (1 << 6);
-	const ushort c_StringPresenceFlag 			= (1 << 7);
-	const ushort c_ManifestDataPresenceFlag 	= (1 << 8);
+	ushort c_BoolPresenceFlag 			= (1 << 0);
+	ushort c_ColorPresenceFlag 			= (1 << 1);
+	ushort c_IntPresenceFlag 			= (1 << 2);
+	ushort c_FloatPresenceFlag 			= (1 << 3);
+	ushort c_QuaternionPresenceFlag 	= (1 << 4);
+	ushort c_Vector2PresenceFlag 		= (1 << 5);
+	ushort c_Vector3PresenceFlag 		= (1 << 6);
+	ushort c_StringPresenceFlag 		= (1 << 7);
+	ushort c_ManifestDataPresenceFlag 	= (1 << 8);
 	
 	//
 	// Public Functions
