@@ -67,99 +67,85 @@ public class State : LevelObjectComponent
     }
     public void intArrayCopy(State source)
     {
-        int numArray = 0;
-        int num1 = 0;
-        numArray = Mathf.Min(getIntCount(), source.getIntCount());
-        for (num1 = 0; num1 < numArray; num1++)
+        int count = Mathf.Min(getIntCount(), source.getIntCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setInt(num1, source.getInt(num1));
+            setInt(rank, source.getInt(rank));
         }
     }
 
     public void intArrayCopy(State source, int sourceStartRank, int sourceEltCount, int targetStartRank, int targetEltCount)
     {
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = sourceStartRank + sourceEltCount;
-        int num5 = source.getIntCount();
-        if (num4 > num5)
+        int expectedCount = sourceStartRank + sourceEltCount;
+        int actualCount = source.getIntCount();
+        if (expectedCount > actualCount)
         {
-            source.warningLog_ArrayNotBigEnough("Int", num4, num5);
+            source.warningLog_ArrayNotBigEnough("Int", expectedCount, actualCount);
             return;
         }
-        num5 = getIntCount();
-        num4 = targetStartRank + targetEltCount;
-        if (num4 > num5)
+        actualCount = getIntCount();
+        expectedCount = targetStartRank + targetEltCount;
+        if (expectedCount > actualCount)
         {
-            warningLog_ArrayNotBigEnough("Int", num4, num5);
+            warningLog_ArrayNotBigEnough("Int", expectedCount, actualCount);
             return;
         }
-        for (num2 = 0; num2 < targetEltCount; num2++)
+        for (int eltRank = 0; eltRank < targetEltCount; eltRank++)
         {
-            num = sourceStartRank + num2 % sourceEltCount;
-            num3 = targetStartRank + num2;
-            setInt(num3, source.getInt(num));
+            int sourceRank = sourceStartRank + eltRank % sourceEltCount;
+            int targetRank = targetStartRank + eltRank;
+            setInt(targetRank, source.getInt(sourceRank));
         }
     }
 
     public void floatArrayCopy(State source)
     {
-        int numArray = 0;
-        int num1 = 0;
-        numArray = Mathf.Min(getFloatCount(), source.getFloatCount());
-        for (num1 = 0; num1 < numArray; num1++)
+        int count = Mathf.Min(getFloatCount(), source.getFloatCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setFloat(num1, source.getFloat(num1));
+            setFloat(rank, source.getFloat(rank));
         }
     }
 
     public void floatArrayCopy(State source, int sourceStartRank, int sourceEltCount, int targetStartRank, int targetEltCount)
     {
-        int num = 0;
-        int num2 = 0;
-        int num3 = 0;
-        int num4 = sourceStartRank + sourceEltCount;
-        int num5 = source.getFloatCount();
-        if (num4 > num5)
+        int expectedCount = sourceStartRank + sourceEltCount;
+        int actualCount = source.getFloatCount();
+        if (expectedCount > actualCount)
         {
-            source.warningLog_ArrayNotBigEnough("Float", num4, num5);
+            source.warningLog_ArrayNotBigEnough("Float", expectedCount, actualCount);
             return;
         }
-        num5 = getFloatCount();
-        num4 = targetStartRank + targetEltCount;
-        if (num4 > num5)
+        actualCount = getFloatCount();
+        expectedCount = targetStartRank + targetEltCount;
+        if (expectedCount > actualCount)
         {
-            warningLog_ArrayNotBigEnough("Float", num4, num5);
+            warningLog_ArrayNotBigEnough("Float", expectedCount, actualCount);
             return;
         }
-        for (num2 = 0; num2 < targetEltCount; num2++)
+        for (int eltRank = 0; eltRank < targetEltCount; eltRank++)
         {
-            num = sourceStartRank + num2 % sourceEltCount;
-            num3 = targetStartRank + num2;
-            setFloat(num3, source.getFloat(num));
+            int sourceRank = sourceStartRank + eltRank % sourceEltCount;
+            int targetRank = targetStartRank + eltRank;
+            setFloat(targetRank, source.getFloat(sourceRank));
         }
     }
 
     public void stringArrayCopy(State source)
     {
-        int numArray = 0;
-        int num1 = 0;
-        numArray = Mathf.Min(getStringCount(), source.getStringCount());
-        for (num1 = 0; num1 < numArray; num1++)
+        int count = Mathf.Min(getStringCount(), source.getStringCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setString(num1, source.getString(num1));
+            setString(rank, source.getString(rank));
         }
     }
 
     public void triggerArrayCopy(State source)
     {
-        int numArray = 0;
-        int num = 0;
-        numArray = Mathf.Min(getTriggerCount(), source.getTriggerCount());
-        for (num = 0; num < numArray; num++)
+        int count = Mathf.Min(getTriggerCount(), source.getTriggerCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setTrigger(num, source.getTrigger(num));
+            setTrigger(rank, source.getTrigger(rank));
         }
     }
 
@@ -170,47 +156,45 @@ public class State : LevelObjectComponent
         this.stringArrayCopy(state);
         this.triggerArrayCopy(state);
 
-        int numArray = 0;
-        int num = 0;
-        numArray = Mathf.Min(getVector3Count(), state.getVector3Count());
-        for (num = 0; num < numArray; num++)
+        int count = Mathf.Min(getVector3Count(), state.getVector3Count());
+        for (int rank = 0; rank < count; rank++)
         {
-            setVector3(num, state.getVector3(num));
+            setVector3(rank, state.getVector3(rank));
         }
-        numArray = Mathf.Min(getBooleanCount(), state.getBooleanCount());
-        for (num = 0; num < numArray; num++)
+        count = Mathf.Min(getBooleanCount(), state.getBooleanCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setBoolean(num, state.getBoolean(num));
+            setBoolean(rank, state.getBoolean(rank));
         }
-        numArray = Mathf.Min(getLevelObjectCount(), state.getLevelObjectCount());
-        for (num = 0; num < numArray; num++)
+        count = Mathf.Min(getLevelObjectCount(), state.getLevelObjectCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setLevelObject(num, state.getLevelObject(num));
+            setLevelObject(rank, state.getLevelObject(rank));
         }
-        numArray = Mathf.Min(getStateCount(), state.getStateCount());
-        for (num = 0; num < numArray; num++)
+        count = Mathf.Min(getStateCount(), state.getStateCount());
+        for (int rank = 0; rank < count; rank++)
         {
-            setState(num, state.getState(num));
+            setState(rank, state.getState(rank));
         }
     }
 
     public int getInt(int rank)
     {
-        int num = 0;
-        if (this.currentInt != null && rank >= 0 && rank < (int)this.currentInt.Length)
+        int value = 0;
+        if (this.currentInt != null && rank >= 0 && rank < this.currentInt.Length)
         {
-            num = this.currentInt[rank];
+            value = this.currentInt[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "Int");
         }
-        return num;
+        return value;
     }
 
     public void setInt(int rank, int i_Value)
     {
-        if (this.currentInt != null && rank >= 0 && rank < (int)this.currentInt.Length)
+        if (this.currentInt != null && rank >= 0 && rank < this.currentInt.Length)
         {
             this.currentInt[rank] = i_Value;
         }
@@ -222,7 +206,7 @@ public class State : LevelObjectComponent
 
     public void setInitInt(int rank, int i_Value)
     {
-        if (this.initInt != null && rank >= 0 && rank < (int)this.initInt.Length)
+        if (this.initInt != null && rank >= 0 && rank < this.initInt.Length)
         {
             this.initInt[rank] = i_Value;
         }
@@ -234,17 +218,17 @@ public class State : LevelObjectComponent
 
     public int getIntCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentInt != null)
         {
-            num = (int)this.currentInt.Length;
+            count = this.currentInt.Length;
         }
-        return num;
+        return count;
     }
 
     public void setVector3(int rank, Vector3 v_Value)
     {
-        if (this.currentVector3 != null && rank >= 0 && rank < (int)this.currentVector3.Length)
+        if (this.currentVector3 != null && rank >= 0 && rank < this.currentVector3.Length)
         {
             this.currentVector3[rank] = v_Value;
         }
@@ -256,45 +240,45 @@ public class State : LevelObjectComponent
 
     public Vector3 getVector3(int rank)
     {
-        Vector3 vector3 = new Vector3(0f, 0f, 0f);
-        if (this.currentVector3 != null && rank >= 0 && rank < (int)this.currentVector3.Length)
+        Vector3 value = new Vector3(0f, 0f, 0f);
+        if (this.currentVector3 != null && rank >= 0 && rank < this.currentVector3.Length)
         {
-            vector3 = this.currentVector3[rank];
+            value = this.currentVector3[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "Vector3");
         }
-        return vector3;
+        return value;
     }
 
     public int getVector3Count()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentVector3 != null)
         {
-            num = (int)this.currentVector3.Length;
+            count = this.currentVector3.Length;
         }
-        return num;
+        return count;
     }
 
     public bool getBoolean(int rank)
     {
-        bool flag = false;
-        if (this.currentBoolean != null && rank >= 0 && rank < (int)this.currentBoolean.Length)
+        bool value = false;
+        if (this.currentBoolean != null && rank >= 0 && rank < this.currentBoolean.Length)
         {
-            flag = this.currentBoolean[rank];
+            value = this.currentBoolean[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "Boolean");
         }
-        return flag;
+        return value;
     }
 
     public void setBoolean(int rank, bool b_Value)
     {
-        if (this.currentBoolean != null && rank >= 0 && rank < (int)this.currentBoolean.Length)
+        if (this.currentBoolean != null && rank >= 0 && rank < this.currentBoolean.Length)
         {
             this.currentBoolean[rank] = b_Value;
         }
@@ -306,7 +290,7 @@ public class State : LevelObjectComponent
 
     public void toggleBoolean(int rank)
     {
-        if (this.currentBoolean != null && rank >= 0 && rank < (int)this.currentBoolean.Length)
+        if (this.currentBoolean != null && rank >= 0 && rank < this.currentBoolean.Length)
         {
             this.currentBoolean[rank] = !this.currentBoolean[rank];
         }
@@ -318,31 +302,31 @@ public class State : LevelObjectComponent
 
     public int getBooleanCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentBoolean != null)
         {
-            num = (int)this.currentBoolean.Length;
+            count = this.currentBoolean.Length;
         }
-        return num;
+        return count;
     }
 
     public float getFloat(int rank)
     {
-        float single = 0f;
-        if (this.currentFloat != null && rank >= 0 && rank < (int)this.currentFloat.Length)
+        float value = 0f;
+        if (this.currentFloat != null && rank >= 0 && rank < this.currentFloat.Length)
         {
-            single = this.currentFloat[rank];
+            value = this.currentFloat[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "Float");
         }
-        return single;
+        return value;
     }
 
     public void setFloat(int rank, float f_Value)
     {
-        if (this.currentFloat != null && rank >= 0 && rank < (int)this.currentFloat.Length)
+        if (this.currentFloat != null && rank >= 0 && rank < this.currentFloat.Length)
         {
             this.currentFloat[rank] = f_Value;
         }
@@ -354,18 +338,18 @@ public class State : LevelObjectComponent
 
     public int getFloatCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentFloat != null)
         {
-            num = (int)this.currentFloat.Length;
+            count = this.currentFloat.Length;
         }
-        return num;
+        return count;
     }
 
     public Trigger getTrigger(int rank)
     {
         Trigger trigger = null;
-        if (this.currentTrigger != null && rank >= 0 && rank < (int)this.currentTrigger.Length)
+        if (this.currentTrigger != null && rank >= 0 && rank < this.currentTrigger.Length)
         {
             trigger = this.currentTrigger[rank];
         }
@@ -378,7 +362,7 @@ public class State : LevelObjectComponent
 
     public void setTrigger(int rank, Trigger trigger)
     {
-        if (this.currentTrigger != null && rank >= 0 && rank < (int)this.currentTrigger.Length)
+        if (this.currentTrigger != null && rank >= 0 && rank < this.currentTrigger.Length)
         {
             this.currentTrigger[rank] = trigger;
         }
@@ -390,31 +374,31 @@ public class State : LevelObjectComponent
 
     public int getTriggerCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentTrigger != null)
         {
-            num = (int)this.currentTrigger.Length;
+            count = this.currentTrigger.Length;
         }
-        return num;
+        return count;
     }
 
     public string getString(int rank)
     {
-        string empty = string.Empty;
-        if (this.currentString != null && rank >= 0 && rank < (int)this.currentString.Length)
+        string value = string.Empty;
+        if (this.currentString != null && rank >= 0 && rank < this.currentString.Length)
         {
-            empty = this.currentString[rank];
+            value = this.currentString[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "string");
         }
-        return empty;
+        return value;
     }
 
     public void setString(int rank, string str)
     {
-        if (this.currentString != null && rank >= 0 && rank < (int)this.currentString.Length)
+        if (this.currentString != null && rank >= 0 && rank < this.currentString.Length)
         {
             this.currentString[rank] = str;
         }
@@ -426,12 +410,12 @@ public class State : LevelObjectComponent
 
     public int getStringCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentString != null)
         {
-            num = (int)this.currentString.Length;
+            count = this.currentString.Length;
         }
-        return num;
+        return count;
     }
 
     public void warningLog_SlotDoesNotExist(int rank, string arrayId)
@@ -446,21 +430,21 @@ public class State : LevelObjectComponent
 
     public LevelObject getLevelObject(int rank)
     {
-        LevelObject component = null;
-        if (this.currentLO != null && rank >= 0 && rank < (int)this.currentLO.Length)
+        LevelObject levelObject = null;
+        if (this.currentLO != null && rank >= 0 && rank < this.currentLO.Length)
         {
-            component = this.currentLO[rank];
+            levelObject = this.currentLO[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "LevelObject");
         }
-        return component;
+        return levelObject;
     }
 
     public void setLevelObject(int rank, LevelObject lo)
     {
-        if (this.currentLO != null && rank >= 0 && rank < (int)this.currentLO.Length)
+        if (this.currentLO != null && rank >= 0 && rank < this.currentLO.Length)
         {
             this.currentLO[rank] = lo;
         }
@@ -472,26 +456,26 @@ public class State : LevelObjectComponent
 
     public int getLevelObjectCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentLO != null)
         {
-            num = (int)this.currentLO.Length;
+            count = this.currentLO.Length;
         }
-        return num;
+        return count;
     }
 
     public State getState(int rank)
     {
-        State component = null;
-        if (this.currentState != null && rank >= 0 && rank < (int)this.currentState.Length)
+        State state = null;
+        if (this.currentState != null && rank >= 0 && rank < this.currentState.Length)
         {
-            component = this.currentState[rank];
+            state = this.currentState[rank];
         }
         else
         {
             this.warningLog_SlotDoesNotExist(rank, "State");
         }
-        return component;
+        return state;
     }
 
     public bool hasState(State state)
@@ -541,7 +525,7 @@ public class State : LevelObjectComponent
 
     public void setState(int rank, State state)
     {
-        if (this.currentState != null && rank >= 0 && rank < (int)this.currentState.Length)
+        if (this.currentState != null && rank >= 0 && rank < this.currentState.Length)
         {
             this.currentState[rank] = state;
         }
@@ -553,148 +537,134 @@ public class State : LevelObjectComponent
 
     public int getStateCount()
     {
-        int num = 0;
+        int count = 0;
         if (this.currentState != null)
         {
-            num = (int)this.currentState.Length;
+            count = this.currentState.Length;
         }
-        return num;
+        return count;
     }
 
     public int GetValueCount(StateVariableType arrayType)
     {
-        int num = 0;
+        int count = 0;
         switch (arrayType)
         {
             case StateVariableType.Boolean:
-                num = this.getBooleanCount();
+                count = this.getBooleanCount();
                 break;
             case StateVariableType.Float:
-                num = this.getFloatCount();
+                count = this.getFloatCount();
                 break;
             case StateVariableType.Int:
-                num = this.getIntCount();
+                count = this.getIntCount();
                 break;
             case StateVariableType.LevelObject:
-                num = this.getLevelObjectCount();
+                count = this.getLevelObjectCount();
                 break;
             case StateVariableType.State:
-                num = this.getStateCount();
+                count = this.getStateCount();
                 break;
             case StateVariableType.Vector3:
-                num = this.getVector3Count();
+                count = this.getVector3Count();
                 break;
             case StateVariableType.Trigger:
-                num = this.getTriggerCount();
+                count = this.getTriggerCount();
                 break;
             case StateVariableType.String:
-                num = this.getStringCount();
+                count = this.getStringCount();
                 break;
         }
-        return num;
+        return count;
     }
 
     public void reinitBooleanArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initBoolean != null)
         {
-            num1 = (int)this.initBoolean.Length;
-            this.currentBoolean = new bool[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initBoolean.Length;
+            this.currentBoolean = new bool[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentBoolean[num] = this.initBoolean[num];
+                this.currentBoolean[rank] = this.initBoolean[rank];
             }
         }
     }
 
     public void reinitIntArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initInt != null)
         {
-            num1 = (int)this.initInt.Length;
-            this.currentInt = new int[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initInt.Length;
+            this.currentInt = new int[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentInt[num] = this.initInt[num];
+                this.currentInt[rank] = this.initInt[rank];
             }
         }
     }
 
     public void reinitFloatArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initFloat != null)
         {
-            num1 = (int)this.initFloat.Length;
-            this.currentFloat = new float[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initFloat.Length;
+            this.currentFloat = new float[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentFloat[num] = this.initFloat[num];
+                this.currentFloat[rank] = this.initFloat[rank];
             }
         }
     }
 
     public void reinitLOArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initLO != null)
         {
-            num1 = (int)this.initLO.Length;
-            this.currentLO = new LevelObject[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initLO.Length;
+            this.currentLO = new LevelObject[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentLO[num] = this.initLO[num];
+                this.currentLO[rank] = this.initLO[rank];
             }
         }
     }
 
     public void reinitStateArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initState != null)
         {
-            num1 = (int)this.initState.Length;
-            this.currentState = new State[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initState.Length;
+            this.currentState = new State[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentState[num] = this.initState[num];
+                this.currentState[rank] = this.initState[rank];
             }
         }
     }
 
     public void reinitVector3Array()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initVector3 != null)
         {
-            num1 = (int)this.initVector3.Length;
-            this.currentVector3 = new Vector3[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initVector3.Length;
+            this.currentVector3 = new Vector3[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentVector3[num] = this.initVector3[num];
+                this.currentVector3[rank] = this.initVector3[rank];
             }
         }
     }
 
     public void reinitTriggerArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initTrigger != null)
         {
-            num1 = (int)this.initTrigger.Length;
-            this.currentTrigger = new Trigger[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initTrigger.Length;
+            this.currentTrigger = new Trigger[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentTrigger[num] = this.initTrigger[num];
+                this.currentTrigger[rank] = this.initTrigger[rank];
             }
         }
         else
@@ -705,15 +675,13 @@ public class State : LevelObjectComponent
 
     public void reinitStringArray()
     {
-        int num = 0;
-        int num1 = 0;
         if (this.initString != null)
         {
-            num1 = (int)this.initString.Length;
-            this.currentString = new String[num1];
-            for (num = 0; num < num1; num++)
+            int count = this.initString.Length;
+            this.currentString = new String[count];
+            for (int rank = 0; rank < count; rank++)
             {
-                this.currentString[num] = this.initString[num];
+                this.currentString[rank] = this.initString[rank];
             }
         }
         else
