@@ -36,11 +36,11 @@ public class MessageAction : Action
 
         if (m_TargetType == MessageTarget.Player)
         {
-            GameMode trmPlayMod = Game.getInstance().getMode(typeof(GameMode_PigKilla));
-            if (trmPlayMod != null)
+            GameMode playMode = Game.getInstance().getMode(typeof(GameMode_PigKilla));
+            if (playMode != null)
             {
 
-                Player actor = trmPlayMod.GetPlayer();
+                Player actor = playMode.GetPlayer();
                 if (actor != null)
                 {
                     target = actor.gameObject;

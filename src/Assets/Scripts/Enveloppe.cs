@@ -65,14 +65,14 @@ public class Enveloppe
 		float res=0;
 		int i = 0;
 		
-		bool a_bool = false;
+		bool found = false;
 		
 		
-		float xx0 = startValue;
+		float y0 = startValue;
 		float xr = x;
 		
 		
-		for(i=0;i<valuePairCount && a_bool==false;i++)
+		for(i=0;i<valuePairCount && found==false;i++)
 		{
 			int j = i*2;
 			
@@ -84,22 +84,22 @@ public class Enveloppe
 				if(xr<= xl)
 				{
 					// we found it
-					a_bool = true;
+					found = true;
 					
 					float dx = (xr/xl);
 					
-					res = xx0 + dx*(yr-xx0);
+					res = y0 + dx*(yr-y0);
 				}
 				else
 				{
 					xr -= xl;
 				}
 			}
-			xx0 = yr;
+			y0 = yr;
 		
 		}
 		
-		if(!a_bool)
+		if(!found)
 		{
 			// not found .=> value at the end
 			float yr = a_Data[(valuePairCount-1)*2+1];
@@ -161,18 +161,18 @@ public class Enveloppe
 		
 		float res = 0;
 		
-		bool a_bool = false;
+		bool found = false;
 		
 		if(y!=startValue)
 		{
-			bool a_boolYHigherAtBeginning = y >startValue;
+			bool yHigherAtBeginning = y >startValue;
 			
 			int i = 0;
 			float y0 = startValue;
 			
 			float x = 0;
 			
-			for(i=0;i<valuePairCount && a_bool==false;i++)
+			for(i=0;i<valuePairCount && found==false;i++)
 			{
 				int j = i*2;
 				
@@ -181,7 +181,7 @@ public class Enveloppe
 				
 				if(yr == y )
 				{
-					a_bool = true;
+					found = true;
 					
 					res = x + l;
 					
@@ -190,14 +190,14 @@ public class Enveloppe
 				{
 					
 					
-					bool ra_boolYRHigher = y>yr;
+					bool yHigherThanSegmentEnd = y>yr;
 					
 					
-					if(a_boolYHigherAtBeginning != ra_boolYRHigher)
+					if(yHigherAtBeginning != yHigherThanSegmentEnd)
 					{
 						// nice this segment intersects ...
 						
-						a_bool = true;
+						found = true;
 						
 						float l2 = (yr-y0);
 						
@@ -221,14 +221,14 @@ public class Enveloppe
 				
 				y0 = yr;
 			}
-			if(!a_bool)
+			if(!found)
 			{
 				res = -1;
 			}
 		}
 		else
 		{
-			a_bool = true;
+			found = true;
 		}
 		
 		return res;

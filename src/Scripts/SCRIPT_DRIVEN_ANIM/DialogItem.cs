@@ -53,12 +53,12 @@ public class DialogItem : ManifestSerializable
 		{
 		case DialogItemType.DialogKey:
 		{
-			GameObject gameObject = null;
-			if ((bool)character)
+			GameObject lookAtTarget = null;
+			if (character)
 			{
-				gameObject = character.getGameObjectByBoneId(new BoneId(BoneRole.Head));
+				lookAtTarget = character.getGameObjectByBoneId(new BoneId(BoneRole.Head));
 			}
-			dialogPlayer.play(m_Key, gameObject);
+			dialogPlayer.play(m_Key, lookAtTarget);
 			break;
 		}
 		case DialogItemType.Cutscene:

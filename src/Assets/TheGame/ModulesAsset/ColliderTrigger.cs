@@ -112,7 +112,7 @@ public class ColliderTrigger : Trigger
 
 	public void Update() {}
 
-	public void OnTriggerEvent(Collider other, ColliderTriggerEvent cutsceneEvent)
+	public void OnTriggerEvent(Collider other, ColliderTriggerEvent colliderTriggerEvent)
 	{
 		// Other.
 		if (other.isTrigger == false)
@@ -126,7 +126,7 @@ public class ColliderTrigger : Trigger
 				{
 					if (playerRef.IsMainPlayerRef())
 					{
-						OnTriggerEvent_Player(player, cutsceneEvent);
+						OnTriggerEvent_Player(player, colliderTriggerEvent);
 					}
 				}
 			}
