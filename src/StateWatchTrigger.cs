@@ -135,10 +135,10 @@ public class StateWatchTrigger : Trigger
                 resVal = BecameHigherThan();
             break;
             case StateWatchEventEnum.BecomesLowerThan :
-                resVal = BecameLowerThan();;
+                resVal = BecameLowerThan();
             break;
             case StateWatchEventEnum.BecomesEqualTo :
-                resVal = BecameEqualTo();;
+                resVal = BecameEqualTo();
             break;
         }
         return resVal;

@@ -303,7 +303,7 @@ public class DialogPlayer :  MonoBehaviour
 					}
 					else
 					{
-						mPageDisplayRatio = charDisplayCount/(float)charCount;
+						mPageDisplayRatio = charDisplayCount/charCount;
 						
 						if( mPageDisplayRatio>1.0f )
 						{
@@ -415,7 +415,7 @@ public class DialogPlayer :  MonoBehaviour
 						if(mPageDisplayRatio<1.0f)
 						{		
 							int length = guiText.Length;
-							guiText = guiText.Substring(0, (int)((float)length*mPageDisplayRatio) );
+							guiText = guiText.Substring(0, (int)(length*mPageDisplayRatio) );
 						}
 						GUI.Label(getTextAreaRect(), guiText, textGuiStyle);
 					}
@@ -663,7 +663,7 @@ public class DialogPlayer :  MonoBehaviour
 		}
 	}
 	
-	public void playCutscenEvent_RenderEnable(CutsceneEvent cutsceneEvent, LevelObject lo, bool renderEnabled)
+	public void playCutsceneEvent_RenderEnable(CutsceneEvent cutsceneEvent, LevelObject lo, bool renderEnabled)
 	{		
 		if( lo )
 		{
@@ -901,7 +901,7 @@ public class DialogPlayer :  MonoBehaviour
 			break;
 		
 		case CutsceneEventType.RenderEnable:
-			playCutscenEvent_RenderEnable( 
+			playCutsceneEvent_RenderEnable( 
 				cutsceneEvent, 
 				cutsceneEvent.GetLevelObjectParam(0),
 				cutsceneEvent.GetBoolParam(0) );

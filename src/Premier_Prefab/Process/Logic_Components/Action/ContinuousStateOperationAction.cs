@@ -151,8 +151,7 @@ public void Update()
 			float multiplier = 	floatParamSelection.getValue( this );
 			float offset = 		floatParamSelection_2.getValue( this );
 			
-			float res = 0f;
-			res = activityTimer;
+			float res = activityTimer;
 			
 			if (useTimerMultiplier)
 				res *= multiplier;
