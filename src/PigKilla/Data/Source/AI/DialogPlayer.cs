@@ -871,7 +871,7 @@ public class DialogPlayer :  MonoBehaviour
 				cutsceneEvent,
 				cutsceneEvent.GetStringParam(0),
 				cutsceneEvent.GetLevelObjectParam(0),
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_CharMove_DurationFloatRank),
 				eventTimer );
 			break;
 			
@@ -879,14 +879,14 @@ public class DialogPlayer :  MonoBehaviour
 			playCutsceneEvent_CamSet(
 				cutsceneEvent,
 				cutsceneEvent.GetLevelObjectParam(0),
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_CamSet_DurationFloatRank),
 				eventTimer );
 			break;
 			
 		case CutsceneEventType.WaitTimer:
 			playCutsceneEvent_WaitTimer(
 				cutsceneEvent,
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_WaitTimer_DurationFloatRank),
 				eventTimer );
 			break;
 			
