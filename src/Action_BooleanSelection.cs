@@ -6,7 +6,7 @@ public class Action_BooleanSelection : ManifestSerializable
 	public bool 				  customValue 	   = false;
 	public int   				  actionVarSlot    = 0;
 	
-	public void Action_FloatSelection()
+	public Action_BooleanSelection()
 	{
 	}
 	
