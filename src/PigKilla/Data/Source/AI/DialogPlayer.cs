@@ -303,7 +303,7 @@ public class DialogPlayer :  MonoBehaviour
 					}
 					else
 					{
-						mPageDisplayRatio = charDisplayCount/(float)charCount;
+						mPageDisplayRatio = charDisplayCount/charCount;
 						
 						if( mPageDisplayRatio>1.0f )
 						{
@@ -415,7 +415,7 @@ public class DialogPlayer :  MonoBehaviour
 						if(mPageDisplayRatio<1.0f)
 						{		
 							int length = guiText.Length;
-							guiText = guiText.Substring(0, (int)((float)length*mPageDisplayRatio) );
+							guiText = guiText.Substring(0, (int)(length*mPageDisplayRatio) );
 						}
 						GUI.Label(getTextAreaRect(), guiText, textGuiStyle);
 					}
@@ -663,7 +663,7 @@ public class DialogPlayer :  MonoBehaviour
 		}
 	}
 	
-	public void playCutscenEvent_RenderEnable(CutsceneEvent cutsceneEvent, LevelObject lo, bool renderEnabled)
+	public void playCutsceneEvent_RenderEnable(CutsceneEvent cutsceneEvent, LevelObject lo, bool renderEnabled)
 	{		
 		if( lo )
 		{
@@ -871,7 +871,7 @@ public class DialogPlayer :  MonoBehaviour
 				cutsceneEvent,
 				cutsceneEvent.GetStringParam(0),
 				cutsceneEvent.GetLevelObjectParam(0),
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_CharMove_DurationFloatRank),
 				eventTimer );
 			break;
 			
@@ -879,14 +879,14 @@ public class DialogPlayer :  MonoBehaviour
 			playCutsceneEvent_CamSet(
 				cutsceneEvent,
 				cutsceneEvent.GetLevelObjectParam(0),
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_CamSet_DurationFloatRank),
 				eventTimer );
 			break;
 			
 		case CutsceneEventType.WaitTimer:
 			playCutsceneEvent_WaitTimer(
 				cutsceneEvent,
-				cutsceneEvent.GetFloatParam(0),
+				cutsceneEvent.GetFloatParam(CutsceneEvent.c_WaitTimer_DurationFloatRank),
 				eventTimer );
 			break;
 			
@@ -901,7 +901,7 @@ public class DialogPlayer :  MonoBehaviour
 			break;
 		
 		case CutsceneEventType.RenderEnable:
-			playCutscenEvent_RenderEnable( 
+			playCutsceneEvent_RenderEnable( 
 				cutsceneEvent, 
 				cutsceneEvent.GetLevelObjectParam(0),
 				cutsceneEvent.GetBoolParam(0) );
