@@ -141,7 +141,7 @@ public class EditModeSelectionGUI : ManifestGUI
 		int nbLine = 3;
 		float guiWidth = 200.0f;
 		float guiHeight = 20;
-		float yOffset = 0.0f;
+		float xOffset = 0.0f;
 		
 		float gizmoY = Screen.height - nbLine * guiHeight;
 		Vector3 GridScaleV3 = Vector3.zero;
@@ -150,13 +150,13 @@ public class EditModeSelectionGUI : ManifestGUI
 		GridScaleV3.y = selection.faceCreationOption_GetStepHeight();
 		
 		GridScaleV3 = selection.faceCreationOption_multiplyMoveByShiftMultiplier( GridScaleV3 );
-		GUI.Label( new Rect( yOffset, gizmoY, guiWidth, guiHeight ), "Current Scale : " + GridScaleV3 );
+		GUI.Label( new Rect( xOffset, gizmoY, guiWidth, guiHeight ), "Current Scale : " + GridScaleV3 );
 		
 		gizmoY += guiHeight;
-		GUI.Label( new Rect( yOffset, gizmoY, guiWidth, guiHeight ), "Shift Multiplier (Scroll+Shift to change)" );
+		GUI.Label( new Rect( xOffset, gizmoY, guiWidth, guiHeight ), "Shift Multiplier (Scroll+Shift to change)" );
 		
 		gizmoY += guiHeight;
-		float sliderX = yOffset;
+		float sliderX = xOffset;
 		int nbSliderSlot = selection.faceCreationOption_getGridShiftMultiplierSlotCount();
 		int sliderSelected = selection.faceCreationOption_getGridShiftMultiplierSlot();
 		int sliderGuiWidth = 30;
@@ -188,14 +188,14 @@ public class EditModeSelectionGUI : ManifestGUI
 	public void PaginationComputeState()
 	{
 		int restItemCount = 0;
-		int currentPage = 0;
+		int fullPageCount = 0;
 		if( mi_Pagination_ItemCount > 0 )
 		{
 			restItemCount = mi_Pagination_ItemCount % mi_Pagination_ItemPerPage;
-			currentPage = mi_Pagination_ItemCount / mi_Pagination_ItemPerPage;
+			fullPageCount = mi_Pagination_ItemCount / mi_Pagination_ItemPerPage;
 		}
 
-		mi_Pagination_Computed_PageCount = currentPage;
+		mi_Pagination_Computed_PageCount = fullPageCount;
 		if( restItemCount > 0 )
 		{
 			mi_Pagination_Computed_PageCount++;
@@ -212,11 +212,11 @@ public class EditModeSelectionGUI : ManifestGUI
 
 		if( mi_Pagination_ItemCount > 0 )
 		{
-			if( mi_Pagination_CurrentPage < currentPage )
+			if( mi_Pagination_CurrentPage < fullPageCount )
 			{
 				mi_Pagination_ItemCount = mi_Pagination_ItemPerPage;
 			}
-			else if( mi_Pagination_CurrentPage == currentPage )
+			else if( mi_Pagination_CurrentPage == fullPageCount )
 			{
 				mi_Pagination_ItemCount = restItemCount;
 			}
@@ -935,9 +935,9 @@ public class EditModeSelectionGUI : ManifestGUI
 		{
 			int defaultWidth = c_InnerWidth;
 
-			int textureCount = textureAtlas.getAtlasWidth();
-			int textureHeight = textureAtlas.getAtlasHeight();
-			int textureTotal = textureCount * textureHeight;
+			int atlasWidth = textureAtlas.getAtlasWidth();
+			int atlasHeight = textureAtlas.getAtlasHeight();
+			int textureTotal = atlasWidth * atlasHeight;
 
 			//show current incorrectness
 			string statusText = "Unknown";
@@ -982,7 +982,7 @@ public class EditModeSelectionGUI : ManifestGUI
 
 				if( GUI.Button( new Rect( x, y, defaultWidth, h ), "DBG: FIX TEXTURE CORRECTNESS" ) )
 				{
-					m_CurrentMap.fixTextureIdCorrectness( textureTotal, textureCount );
+					m_CurrentMap.fixTextureIdCorrectness( textureTotal, atlasWidth );
 
 					//ugly : check it now to visually update the texture state
 					m_CurrentMap.checkTextureIdCorrectnessStatus( textureTotal );
@@ -1080,7 +1080,7 @@ public class EditModeSelectionGUI : ManifestGUI
 
 	public void debugShowPathData()
 	{
-		if( ( ( bool ) selection ) )
+		if( selection )
 		{
 			//yellow when having path for this face
 			int nbSelection = selection.getFaceSelectionLength();
@@ -1090,12 +1090,12 @@ public class EditModeSelectionGUI : ManifestGUI
 
 			if( ( fSelect != null )
 			    && ( nbSelection == 1 )
-			    && ( ( bool ) mr ) )
+			    && mr )
 			{
 				int nbSelectedSide = fSelect.GetSideSelectedCount();
 				if( nbSelectedSide == 1 )
 				{
-					Face face = ( Face ) fSelect.face;
+					Face face = fSelect.face;
 
 					int side = 0;
 
@@ -1143,8 +1143,7 @@ public class EditModeSelectionGUI : ManifestGUI
 
 			int neighbourCount = face.getNeighbourFaceCount();
 
-			int j = 0;
-			for( j = 0; j < neighbourCount; j++ )
+			for( int j = 0; j < neighbourCount; j++ )
 			{
 				Face neighbour = face.getNeighbourFace( j );
 
@@ -1192,10 +1191,10 @@ public class EditModeSelectionGUI : ManifestGUI
 	{
 		Game game = Game.getInstance();
 		EditModePlayer editModePlayer = null;
-		if( ( bool ) game )
+		if( game )
 		{
 			GameMode gm = game.getMode( typeof( GameMode_Editor ) );
-			if( ( bool ) gm )
+			if( gm )
 			{
 				editModePlayer = gm.GetPlayer() as EditModePlayer;
 			}
@@ -1216,7 +1215,7 @@ public class EditModeSelectionGUI : ManifestGUI
 
 		EditModePlayer editModePlayer = getEditModePlayer();
 
-		if( ( bool ) editModePlayer )
+		if( editModePlayer )
 		{
 			editModePlayer.AskToValidate( ValidateTextField );
 		}
@@ -1377,13 +1376,13 @@ public class EditModeSelectionGUI : ManifestGUI
 
 		//reset ht validate
 		Game game = Game.getInstance();
-		if( ( bool ) game )
+		if( game )
 		{
 			GameMode gm = game.getMode( typeof( GameMode_Editor ) );
-			if( ( bool ) gm )
+			if( gm )
 			{
 				EditModePlayer editModePlayer = gm.GetPlayer() as EditModePlayer;
-				if( ( bool ) editModePlayer )
+				if( editModePlayer )
 				{
 					editModePlayer.ReleaseValidate();
 				}
@@ -1411,21 +1410,21 @@ public class EditModeSelectionGUI : ManifestGUI
 
 	public void MakeEditableVector( Vector3 v_Vec, FaceCreation_TextEdit XValueID, FaceCreation_TextEdit YValueID, FaceCreation_TextEdit ZValueID, int x, int y, int h )
 	{
-		int GuiXWidth = 75;
-		int GuiYWidth = c_LineHeight;
+		int valueWidth = 75;
+		int labelWidth = c_LineHeight;
 		int GuiHeight = h;
 		int runningX = x;
 
-		GUI.Label( new Rect( runningX, y, GuiYWidth, GuiHeight ), "X" );
-		runningX += GuiYWidth;
+		GUI.Label( new Rect( runningX, y, labelWidth, GuiHeight ), "X" );
+		runningX += labelWidth;
 		MakeEditableValue( runningX, y, XValueID, v_Vec.x.ToString() );
-		runningX += GuiXWidth;
-		GUI.Label( new Rect( runningX, y, GuiYWidth, GuiHeight ), "Y" );
-		runningX += GuiYWidth;
+		runningX += valueWidth;
+		GUI.Label( new Rect( runningX, y, labelWidth, GuiHeight ), "Y" );
+		runningX += labelWidth;
 		MakeEditableValue( runningX, y, YValueID, v_Vec.y.ToString() );
-		runningX += GuiXWidth;
-		GUI.Label( new Rect( runningX, y, GuiYWidth, GuiHeight ), "Z" );
-		runningX += GuiYWidth;
+		runningX += valueWidth;
+		GUI.Label( new Rect( runningX, y, labelWidth, GuiHeight ), "Z" );
+		runningX += labelWidth;
 		MakeEditableValue( runningX, y, ZValueID, v_Vec.z.ToString() );
 	}
 
@@ -1445,14 +1444,14 @@ public class EditModeSelectionGUI : ManifestGUI
 		bool oldAutoSub = selection.faceCreationOption_getAutoSubdivide();
 		float gridScale = selection.faceCreationOption_getAutoSubdivideGridScale();
 		float oldScale = selection.faceCreationOption_getAutoSubdivideScale();
-		AutoSubdivideMode oldTagMode = selection.faceCreationOption_getAutoSubdivideMode();
+		AutoSubdivideMode oldSubdivideMode = selection.faceCreationOption_getAutoSubdivideMode();
 		
 		//Set point world position
 		GUI.Label( new Rect( x, y, guiWidth, guiHeight ), "Gizmo Pos:" );
 		y += guiHeight;
 
-		int GuiXWidth = 75;
-		int GuiYWidth = c_LineHeight;
+		int valueWidth = 75;
+		int labelWidth = c_LineHeight;
 		int runningX = x;
 
 		Vector3 tmpV3 = selection.getPointGizmoPos();
@@ -1465,13 +1464,13 @@ public class EditModeSelectionGUI : ManifestGUI
 		y += guiHeight+ 5;
 		
 		runningX = x;
-		int twoXGizmoPosLength = 50;
-		int twoXGizmoPosNbCell = 4;
+		int granularityCellWidth = 50;
+		int granularityCellCount = 4;
 		int indexedCell = selection.getGizmoPosGranularity();
-		for( i = 0; i < twoXGizmoPosNbCell; i++ )
+		for( i = 0; i < granularityCellCount; i++ )
 		{
 			string stringSub = string.Empty;
-			if( i < ( twoXGizmoPosNbCell - 1 ) )
+			if( i < ( granularityCellCount - 1 ) )
 			{
 				stringSub = "0.";
 				
@@ -1488,22 +1487,22 @@ public class EditModeSelectionGUI : ManifestGUI
 				stringSub = "max";
 			}
 			
-			if( ( i + 1 ) == indexedCell || ( i == ( twoXGizmoPosNbCell - 1 ) && indexedCell == 10 ) )
+			if( ( i + 1 ) == indexedCell || ( i == ( granularityCellCount - 1 ) && indexedCell == 10 ) )
 			{
-				GUI.Label( new Rect( runningX, y, twoXGizmoPosLength, guiHeight ), stringSub );
-			}else if( GUI.Button( new Rect( runningX, y, twoXGizmoPosLength, guiHeight ), stringSub ) )
+				GUI.Label( new Rect( runningX, y, granularityCellWidth, guiHeight ), stringSub );
+			}else if( GUI.Button( new Rect( runningX, y, granularityCellWidth, guiHeight ), stringSub ) )
 			{
-				if ( i < (twoXGizmoPosNbCell-1) )
+				if ( i < (granularityCellCount-1) )
 					selection.setGizmoPosGranularity( ( i + 1 ) );	
 				else
 					selection.setGizmoPosGranularity( 10 );
 			}
 			
-			runningX += twoXGizmoPosLength;
+			runningX += granularityCellWidth;
 		}
 		
 		y += guiHeight + 5;
-		if( GUI.Button( new Rect( ( x + GuiYWidth ), y, 100, guiHeight ), "Reset To Origin" ) )
+		if( GUI.Button( new Rect( ( x + labelWidth ), y, 100, guiHeight ), "Reset To Origin" ) )
 		{
 			selection.setPointGizmoPos( Vector3.zero );
 		}
@@ -1518,13 +1517,13 @@ public class EditModeSelectionGUI : ManifestGUI
 
 		runningX = x;
 
-		GUI.Label( new Rect( runningX, y, GuiYWidth, guiHeight ), "XZ" );
-		runningX += GuiYWidth;
+		GUI.Label( new Rect( runningX, y, labelWidth, guiHeight ), "XZ" );
+		runningX += labelWidth;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.GridScaleXZ, scaleXZ.ToString() );
-		runningX += GuiXWidth;
+		runningX += valueWidth;
 
-		GUI.Label( new Rect( runningX, y, GuiYWidth, guiHeight ), "Y" );
-		runningX += GuiYWidth;
+		GUI.Label( new Rect( runningX, y, labelWidth, guiHeight ), "Y" );
+		runningX += labelWidth;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.GridScaleY, scaleY.ToString() );
 
 		y += guiHeight;
@@ -1557,22 +1556,22 @@ public class EditModeSelectionGUI : ManifestGUI
 		{
 			y += guiHeight;
 
-			if( oldTagMode == AutoSubdivideMode.Meters )
+			if( oldSubdivideMode == AutoSubdivideMode.Meters )
 			{
 				GUI.Label( new Rect( 10, y, 200, 20 ), "Mode : Meters" );
 			}
-			else if( oldTagMode == AutoSubdivideMode.SubDivOnAB )
+			else if( oldSubdivideMode == AutoSubdivideMode.SubDivOnAB )
 			{
 				GUI.Label( new Rect( 10, y, 200, 20 ), "Mode : Div On AB" );
 			}
-			else if( oldTagMode == AutoSubdivideMode.OnGrid )
+			else if( oldSubdivideMode == AutoSubdivideMode.OnGrid )
 			{
 				GUI.Label( new Rect( 10, y, 200, 20 ), "Mode : Grid (when possible)" );
 			}
 
 			y += guiHeight;
 
-			switch( oldTagMode )
+			switch( oldSubdivideMode )
 			{
 			case AutoSubdivideMode.OnGrid:
 			{
@@ -1608,20 +1607,20 @@ public class EditModeSelectionGUI : ManifestGUI
 		    
 			if( GUI.Button( new Rect( x, y, guiWidth, guiHeight ), "Toggle Mode" ) )
 			{
-				if( oldTagMode == AutoSubdivideMode.Meters )
+				if( oldSubdivideMode == AutoSubdivideMode.Meters )
 				{	
-					oldTagMode = AutoSubdivideMode.SubDivOnAB;	
+					oldSubdivideMode = AutoSubdivideMode.SubDivOnAB;	
 				}
-				else if( oldTagMode == AutoSubdivideMode.SubDivOnAB )
+				else if( oldSubdivideMode == AutoSubdivideMode.SubDivOnAB )
 				{	
-					oldTagMode = AutoSubdivideMode.OnGrid;	
+					oldSubdivideMode = AutoSubdivideMode.OnGrid;	
 				}
-				else if( oldTagMode == AutoSubdivideMode.OnGrid )
+				else if( oldSubdivideMode == AutoSubdivideMode.OnGrid )
 				{
-					oldTagMode = AutoSubdivideMode.Meters;
+					oldSubdivideMode = AutoSubdivideMode.Meters;
 				}
 
-				selection.faceCreationOption_setAutoSubdivideMode( oldTagMode );
+				selection.faceCreationOption_setAutoSubdivideMode( oldSubdivideMode );
 			}
 
 			y += guiHeight;
@@ -1642,7 +1641,7 @@ public class EditModeSelectionGUI : ManifestGUI
 		MapRenderer currentMr = selection.getSelectedMapRenderer();
 		
 		//Get position
-		int Value1GuiLength = 50;
+		int valueWidth = 50;
 		int labelLength = guiHeight;
 	
 		int runningX = x;
@@ -1654,11 +1653,11 @@ public class EditModeSelectionGUI : ManifestGUI
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "X" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererX, position.x.ToString() );
-		runningX += Value1GuiLength;
+		runningX += valueWidth;
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "Y" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererY, position.y.ToString() );
-		runningX += Value1GuiLength;
+		runningX += valueWidth;
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "Z" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererZ, position.z.ToString() );
@@ -1671,11 +1670,11 @@ public class EditModeSelectionGUI : ManifestGUI
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "X" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererEulerX, euler.x.ToString() );
-		runningX += Value1GuiLength;
+		runningX += valueWidth;
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "Y" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererEulerY, euler.y.ToString() );
-		runningX += Value1GuiLength;
+		runningX += valueWidth;
 		GUI.Label( new Rect( runningX, y, labelLength, guiHeight ), "Z" );
 		runningX += labelLength;
 		MakeEditableValue( runningX, y, FaceCreation_TextEdit.MapRendererEulerZ, euler.z.ToString() );
