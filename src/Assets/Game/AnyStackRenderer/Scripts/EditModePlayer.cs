@@ -188,16 +188,14 @@ public class EditModePlayer : Player {
 		
 		Vector3 gizmoPos = editModeSelection.getGlobalGizmoPos ();
 		
-		Quaternion bupQuaternion = new Quaternion ();
-		bupQuaternion.SetLookRotation (new Vector3 (0, 0, 1), new Vector3 (0, 1, 0));
-		transform.rotation = Quaternion.AngleAxis (rotationAroundColumnAngle, Vector3.up) * bupQuaternion;
+		Quaternion baseRotation = new Quaternion ();
+		baseRotation.SetLookRotation (new Vector3 (0, 0, 1), new Vector3 (0, 1, 0));
+		transform.rotation = Quaternion.AngleAxis (rotationAroundColumnAngle, Vector3.up) * baseRotation;
 		transform.rotation = Quaternion.AngleAxis (rotationAroundColumnHorizonAngle, transform.right) * transform.rotation;
 		
 		Vector3 posOfPoint = -transform.forward * distanceToPointBox;
 
-		Vector3 point = gizmoPos;
-
-		camTarget = Vector3.Lerp (camTarget, point, 3f * Time.deltaTime);
+		camTarget = Vector3.Lerp (camTarget, gizmoPos, 3f * Time.deltaTime);
 
 		transform.position = camTarget + posOfPoint;
 		

@@ -24,16 +24,15 @@ public class FaceSelection {
 
 	public int GetSideSelectedCount ()
 	{
-		int c = 0;
-		int k = 0;
+		int count = 0;
 		
-		for(c=0;c<2;c++) {
-			if(GetSideSelected(c)) {
-				k++;
+		for(int side=0;side<2;side++) {
+			if(GetSideSelected(side)) {
+				count++;
 			}
 		}
 		
-		return k;
+		return count;
 	}
 
 }

@@ -457,9 +457,7 @@ public class EditModeSelection : MonoBehaviour
 	
 	public int findInSelectedFaces(Face _face)
 	{
-		int index = 0;
-		index = 0;
-		for (; index < ma_SelectedFace.Count; index++)
+		for (int index = 0; index < ma_SelectedFace.Count; index++)
 		{
 			FaceSelection faceSelection = ma_SelectedFace[index] as FaceSelection;
 			if (faceSelection.face == _face)
@@ -756,14 +754,12 @@ public class EditModeSelection : MonoBehaviour
 	
 	public void buildWallStack(Map _map, int i_XStart, int i_ZStart, int i_XEnd, int i_ZEnd, int i_TextureId, int i_YStart, int i_YEnd)
 	{
-		int y = 0;
-		y = i_YStart;
-		for (; y < i_YEnd; y++)
+		for (int y = i_YStart; y < i_YEnd; y++)
 		{
-			Vector3 pos1 = new Vector3((float)i_XStart, (float)(y + 1), (float)i_ZStart);
-			Vector3 pos2 = new Vector3((float)i_XEnd, (float)(y + 1), (float)i_ZEnd);
-			Vector3 pos3 = new Vector3((float)i_XEnd, (float)y, (float)i_ZEnd);
-			Vector3 pos4 = new Vector3((float)i_XStart, (float)y, (float)i_ZStart);
+			Vector3 pos1 = new Vector3(i_XStart, y + 1, i_ZStart);
+			Vector3 pos2 = new Vector3(i_XEnd, y + 1, i_ZEnd);
+			Vector3 pos3 = new Vector3(i_XEnd, y, i_ZEnd);
+			Vector3 pos4 = new Vector3(i_XStart, y, i_ZStart);
 			Face aFace = _map.addFaceSafe(pos1, pos2, pos3, pos4);
 			RenderInfo renderInfo = aFace.getRenderInfo();
 			renderInfo.setTextureId(0, i_TextureId);
@@ -1332,7 +1328,7 @@ public class EditModeSelection : MonoBehaviour
 
 	public int edgeSelectionCount(Point _edgeA, Point _edgeB, Vector3 _normal, int _side)
 	{
-		int pointsFound = 0;
+		int facesFound = 0;
 
 		foreach(FaceSelection faceSelection in ma_SelectedFace)
 		{
@@ -1343,25 +1339,25 @@ public class EditModeSelection : MonoBehaviour
 				normal.Normalize();
 				if (normal == _normal)
 					if (face.hasEdge(_edgeA, _edgeB))
-						pointsFound++;
+						facesFound++;
 			}
 		}
 
-		return pointsFound;
+		return facesFound;
 	}
 	
 	public int edgeSelectionCount(Point _edgeA, Point _edgeB)
 	{
-		int pointsFound = 0;
+		int facesFound = 0;
 		
 		foreach(FaceSelection faceSelection in ma_SelectedFace)
 		{
 			Face face = faceSelection.face;
 			if (face.hasEdge(_edgeA, _edgeB))
-				pointsFound++;
+				facesFound++;
 		}
 		
-		return pointsFound;
+		return facesFound;
 	}
 
 	public void faceSelectionTryExtrudeWall(Face face, int _side, CardinalDirection _edge, float _height, float _subdivstep, bool _invertFaces)
@@ -1374,10 +1370,10 @@ public class EditModeSelection : MonoBehaviour
 			_subdivstep = 1.0f;
 		}
 
-		bool increasingHeight = false;
+		bool negativeHeight = false;
 		if (_height < 0.0f)
 		{
-			increasingHeight = true;
+			negativeHeight = true;
 		}
 
 		Vector3[] posList = new Vector3[4];
@@ -1427,7 +1423,7 @@ public class EditModeSelection : MonoBehaviour
 				posList[2] = pointA.getPos() + normal * curHeightLow;
 				posList[3] = pointB.getPos() + normal * curHeightLow;
 
-				if (increasingHeight ^ _invertFaces)
+				if (negativeHeight ^ _invertFaces)
 				{
 					invertFace(ref posList);
 				}
@@ -1570,7 +1566,7 @@ public class EditModeSelection : MonoBehaviour
 	///edge extrusion
 	public Vector3 faceSelectionEdgeGetPointNormal(Face face, Point _edgePointA, Point _edgePointB, Vector3 _faceNormal, Vector3 _defaultSideNormal)
 	{
-		bool triangleCreated = false;
+		bool normalFound = false;
 		Vector3 returnValue = _defaultSideNormal;
 
 		Point pointA = _edgePointA;
@@ -1579,7 +1575,7 @@ public class EditModeSelection : MonoBehaviour
 		////
 		int edgeCount = pointA.getEdgeCount();
 		Debug.Log("Looking for normal in point " + pointA.getPos());
-		for (int i = 0; i < edgeCount && !triangleCreated; i++)
+		for (int i = 0; i < edgeCount && !normalFound; i++)
 		{
 			Edge edge = pointA.getEdge(i);
 			if ( !edge.matches(pointB) )
@@ -1599,7 +1595,7 @@ public class EditModeSelection : MonoBehaviour
 					
 					if (Mathf.Abs(dot) < 0.1)
 					{
-						triangleCreated = true;
+						normalFound = true;
 						returnValue = slerp;
 
 						//check inversion of returned normal
