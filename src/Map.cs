@@ -358,9 +358,9 @@ public class Map : ManifestResourceData  {
     }
     public Face getFace(int rank)
     {	
-		int twoFaceCount = getFaceCount ();
+		int faceCount = getFaceCount ();
 		Face face = null;
-		if (rank >= 0 && rank < twoFaceCount)
+		if (rank >= 0 && rank < faceCount)
 		{
 			face = ma_Face [rank];
 		}
@@ -453,12 +453,11 @@ public class Map : ManifestResourceData  {
     
 	public int getPointIndex(Point point)
 	{
-		int ret = 0;
-		for (ret  = 0; ret < ma_Point.Count; ret++)
+		for (int index = 0; index < ma_Point.Count; index++)
 		{
-			if (ma_Point[ret] == point)
+			if (ma_Point[index] == point)
 			{
-				return ret;
+				return index;
 			}
 		}
 		return -1;
@@ -918,9 +917,8 @@ public class Map : ManifestResourceData  {
     {
         int faceCount = ma_Face.Count;
         Face face = null;
-        int faceIndex = 0;
         cleanCookedData();
-        for (faceIndex = 0; faceIndex < faceCount; faceIndex++)
+        for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             face = ma_Face[faceIndex];
             face.cook();
@@ -972,14 +970,14 @@ public class Map : ManifestResourceData  {
                 {
                     int u = idBefore % atlasWidth;
                     int v = idBefore / atlasWidth;
-					int val = atlasIdCount / atlasWidth;
+					int atlasHeight = atlasIdCount / atlasWidth;
                     if (u < 0)
                     {
                         u = atlasWidth + u;
                     }
                     if (v < 0)
                     {
-                        v = val - ((-v) % val);
+                        v = atlasHeight - ((-v) % atlasHeight);
                     }
                     idAfter = v * atlasWidth + u;
                     renderInfo.setTextureId(sideIndex, idAfter);
@@ -1018,8 +1016,7 @@ public class Map : ManifestResourceData  {
                 if (renderInfo.visibleFrom(sideIndex))
                 {
                     Vector3 normal = face.getNormal(sideIndex);
-                    int edgeIndex = 0;
-                    for (edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
+                    for (int edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
                     {
                         Edge edge = face.getEdge(edgeIndex);
                         if (edge != null)

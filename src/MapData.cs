@@ -202,7 +202,7 @@ public class MapData
 		Face		aFace	= null;
 		RenderInfo			aRenderInfo		= null;
 		RenderInfoData		aRenderInfoData	= null;
-		bool				aUnict = false;
+		bool				aCorrupted = false;
 		int					aErrCount = 0;
 
 		// two sided redundant face flip (did not refactor but seems alright)
@@ -232,8 +232,8 @@ public class MapData
 				aFace = new Face( map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[pA]], map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[pB]], map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[2]]);
 			}
 			
-			aUnict	= aFace.checkPointUnicity();
-			if( aUnict )
+			aCorrupted	= aFace.checkPointUnicity();
+			if( aCorrupted )
 			{
 				aErrCount++;
 			}
@@ -273,7 +273,7 @@ public class MapData
 			}
 			
 			// wee but I guess it would be a bug anyway
-			if( !aUnict )
+			if( !aCorrupted )
 			{
 				map.ma_Face.Add( aFace );
 			}

@@ -165,9 +165,7 @@ public class MapFaceAnimBank
 
   public int GetAnimCount()
   {
-    int retour;
-    retour = Utils.StaticArraySafeGetLength(ma_MapFaceAnim);
-    return retour;
+    return Utils.StaticArraySafeGetLength(ma_MapFaceAnim);
   }
 
   public MapFaceAnim GetAnim(int rank)

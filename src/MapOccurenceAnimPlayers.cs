@@ -597,7 +597,7 @@ public class	MeshBank
 	public void OneMapAtATime_CompatibilitySaveFile()
 	{
 		bool aAlreadySaved = false;
-		for (int i = ma_MapEntry.Count, j = 0; j < i && !aAlreadySaved; j++)
+		for (int entryCount = ma_MapEntry.Count, j = 0; j < entryCount && !aAlreadySaved; j++)
 		{
 			MapEntry mapEntry = ma_MapEntry[j];
 			if (mapEntry.IsLoaded())
@@ -707,15 +707,15 @@ public class	MeshBank
 			for( int i = 0 ; i < aOccurenceCount ; i++ )
 			{
 				OccurenceEntry aOccurenceEntry	= aMapEntry.GetOccurence( i );
-				MapRenderer	aAnySaveEableMapRenderer	= aOccurenceEntry.GetAnySaveEnabledMapRenderer();
-				if( aOccurenceEntry != null && aAnySaveEableMapRenderer != null )
+				MapRenderer	aAnySaveEnabledMapRenderer	= aOccurenceEntry.GetAnySaveEnabledMapRenderer();
+				if( aOccurenceEntry != null && aAnySaveEnabledMapRenderer != null )
 				{
 					MapOccurence	aMapOccurence	= aOccurenceEntry.GetMapOccurence();
 					if( aMapOccurence.anyAnimSlotIsPlaying() == true )
 					{
 						// Yes we are going to record some shit here
 						MapOccurenceAnimPlayers	aMapOccurenceAnimPlayers = new	MapOccurenceAnimPlayers();
-						aMapOccurenceAnimPlayers.SetMapRendererAndBindMapFaceAnimPlayers( aAnySaveEableMapRenderer );
+						aMapOccurenceAnimPlayers.SetMapRendererAndBindMapFaceAnimPlayers( aAnySaveEnabledMapRenderer );
 						aMeshBankMapAnimPlayers.ma_MapOccurenceAnimPlayers.Add( aMapOccurenceAnimPlayers );
 					}
 				}

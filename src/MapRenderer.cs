@@ -125,13 +125,13 @@ public class MapRenderer : LevelObjectComponent {
     {
         if(_filename.Contains(".xml"))
         {
-            var i2 = _filename.LastIndexOf(".xml");
-            _filename = _filename.Substring(0, i2);
+            var xmlIndex = _filename.LastIndexOf(".xml");
+            _filename = _filename.Substring(0, xmlIndex);
         }
         if(_filename.Contains(".map"))
         {
-            var i3 = _filename.LastIndexOf(".map");
-            _filename = _filename.Substring(0, i3);
+            var mapIndex = _filename.LastIndexOf(".map");
+            _filename = _filename.Substring(0, mapIndex);
         }
         
         return _filename;
@@ -174,9 +174,9 @@ public class MapRenderer : LevelObjectComponent {
     public string GetFileNameWithoutExtension()
     {
         var filenameWithoutExt = fileName;
-        int ext = fileName.LastIndexOf(".map");
-        if (ext != -1)
-            filenameWithoutExt = fileName.Substring(0, ext);
+        int extensionIndex = fileName.LastIndexOf(".map");
+        if (extensionIndex != -1)
+            filenameWithoutExt = fileName.Substring(0, extensionIndex);
         return filenameWithoutExt;
     }
 
@@ -265,7 +265,7 @@ public class MapRenderer : LevelObjectComponent {
         n = transform.TransformDirection(n);
         n.Normalize();
 
-        // on considÃ¨re que la face est marchable si Ã§a normale est Ã  peu prÃ¨s vers le haut
+        // on considère que la face est marchable si ça normale est à peu près vers le haut
         bool res = false;
         if(Vector3.Dot(n, upDir)>0.5f)
         {

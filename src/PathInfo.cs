@@ -26,8 +26,7 @@ public class PathInfo
   }
   private int getDataRank(int side, int edge)
   {
-    int i_Side = side;
-    int rank = i_Side * mEdgeCount + edge;
+    int rank = side * mEdgeCount + edge;
 
     if((ma_Path == null) || (rank < 0) || (rank >= ma_Path.Length))
       rank = -1;

@@ -154,7 +154,7 @@ public class Point : ManifestResourceData
   {// mis à jour de la normale
     if ( mi_NormalDivider > 1 )
     {
-      mv_Normal /= (float)mi_NormalDivider;
+      mv_Normal /= mi_NormalDivider;
       mi_NormalDivider = 1;
     }
   }

@@ -322,10 +322,10 @@ public class Utils
 		Vector3 crossUV = Vector3.Cross(U, V);
 		Vector3 crossABV = Vector3.Cross(B - A, V);
 		float smallS = 0.0f;
-		bool boolean = (crossUV != Vector3.zero);
-		BoolVector result = new BoolVector(boolean, Vector3.zero);
+		bool linesCross = (crossUV != Vector3.zero);
+		BoolVector result = new BoolVector(linesCross, Vector3.zero);
 
-		if(boolean)
+		if(linesCross)
 		{
 			smallS = crossABV.magnitude / crossUV.magnitude;
 

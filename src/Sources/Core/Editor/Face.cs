@@ -233,8 +233,7 @@ public class Face : ManifestResourceData
     }
 
     public void swapPoint(int _firstPoint, int _secondPoint) {
-        Point t_Point = null;
-        t_Point = ma_Point[_firstPoint];
+        Point t_Point = ma_Point[_firstPoint];
         ma_Point[_firstPoint] = ma_Point[_secondPoint];
         ma_Point[_secondPoint] = t_Point;
     }
@@ -318,8 +317,7 @@ public class Face : ManifestResourceData
     }
 
     public bool isTriangleIdOwner(int i_TriangleIndex) {
-        int i = 0;
-        for( i = 0; i < mai_GeometryTriangleId.Length; i++ ) {
+        for( int i = 0; i < mai_GeometryTriangleId.Length; i++ ) {
             if( mai_GeometryTriangleId[i] == i_TriangleIndex ) {
                 return true;
             }
@@ -328,8 +326,7 @@ public class Face : ManifestResourceData
     }
 
     public int findSideByTriangleid(int i_TriangleIndex) {
-        int i = 0;
-        for( i = 0; i < mai_GeometryTriangleId.Length; i++ ) {
+        for( int i = 0; i < mai_GeometryTriangleId.Length; i++ ) {
             if( mai_GeometryTriangleId[i] == i_TriangleIndex ) {
                 if( i < mai_GeometryTriangleId.Length / 2 ) {
                     return 0;
@@ -688,9 +685,9 @@ public class Face : ManifestResourceData
 
     public Edge getEdge(int direction)
     {
-        if(ma_Edge != null && ma_Edge.Length > (int)direction)
+        if(ma_Edge != null && ma_Edge.Length > direction)
         {
-            return ma_Edge[(int)direction];
+            return ma_Edge[direction];
         }
         return null;
     }
@@ -703,8 +700,7 @@ public class Face : ManifestResourceData
     public Edge getEdge(Point point1, Point point2)
     {
         int edgeCount = point1.getEdgeCount();
-        int edgeCounter = 0;
-        for(edgeCounter=0;edgeCounter<edgeCount;edgeCounter++)
+        for(int edgeCounter=0;edgeCounter<edgeCount;edgeCounter++)
         {
             Edge currentEdge = point1.getEdge(edgeCounter);
             if(currentEdge.matches(point1,point2))
@@ -742,8 +738,7 @@ public class Face : ManifestResourceData
     {
         Edge foundEdge = null;
         int edgeCount = point1.getEdgeCount();
-        int edgeCounter = 0;
-        for(edgeCounter=0;edgeCounter<edgeCount;edgeCounter++)
+        for(int edgeCounter=0;edgeCounter<edgeCount;edgeCounter++)
         {
             Edge currentEdge = point1.getEdge(edgeCounter);
             if(currentEdge.matches(point1))
@@ -826,9 +821,8 @@ public class Face : ManifestResourceData
 
     public void cook()
     {
-       int iPoint = 0;
        int pointCount = ma_Point.Length;
-       for(iPoint = 0; iPoint < pointCount; iPoint++)
+       for(int iPoint = 0; iPoint < pointCount; iPoint++)
        {
            int iPointNext = (iPoint + 1) % pointCount;
            ma_Edge[iPoint] = updateEdgeFaceRef(ma_Point[iPoint],ma_Point[iPointNext]);

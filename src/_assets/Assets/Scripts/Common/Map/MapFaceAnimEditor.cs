@@ -27,7 +27,7 @@ public class MapFaceAnimEditor: MonoBehaviour
 
     public MapFaceAnimBank loadFaceAnimBank(string animBankName)
     {
-        MapFaceAnimBankData data = (MapFaceAnimBankData)FileIOManager.LoadAsset_Legacy<MapFaceAnimBankData>(animBankName);
+        MapFaceAnimBankData data = FileIOManager.LoadAsset_Legacy<MapFaceAnimBankData>(animBankName);
         MapFaceAnimBank mapFaceAnimBank = new MapFaceAnimBank();
 
         if (data != null)
