@@ -7,7 +7,7 @@ public class MeshCombiner : LevelObjectComponent
 {
     public bool mb_dbg_CombineNow = false;
     Dictionary<TextureAtlas, List<MapRenderer>> md_CombinedMapRenderers = new Dictionary<TextureAtlas, List<MapRenderer>>();
-    List<GameObject> aCombiners = new List<GameObject>();
+    List<GameObject> ma_Combiners = new List<GameObject>();
 
     public override string[] ComponentDataSaveMembers()
     {
@@ -18,10 +18,10 @@ public class MeshCombiner : LevelObjectComponent
 
     public void Combine()
     {
-        MapRenderer[] MRs = GetComponentsInChildren<MapRenderer>();
+        MapRenderer[] mapRenderers = GetComponentsInChildren<MapRenderer>();
         md_CombinedMapRenderers.Clear();
 
-        foreach (var mr in MRs)
+        foreach (var mr in mapRenderers)
         {
             // a renderer combined before has handed its mesh to its combiner
             if(mr.CanBeCombined() && mr.GetComponent<MeshFilter>().sharedMesh != null)
@@ -29,8 +29,8 @@ public class MeshCombiner : LevelObjectComponent
                 var mrTextureAtlas = mr.getTextureAtlas();
                 if (mrTextureAtlas != null)
                 {
-                    List<MapRenderer> mrCDMC_List = null;
-                    bool exists = md_CombinedMapRenderers.TryGetValue(mrTextureAtlas, out mrCDMC_List);
+                    List<MapRenderer> mapRendererList = null;
+                    bool exists = md_CombinedMapRenderers.TryGetValue(mrTextureAtlas, out mapRendererList);
                     if (!exists)
                     {
                         md_CombinedMapRenderers.Add(mrTextureAtlas, new List<MapRenderer>());
@@ -44,25 +44,25 @@ public class MeshCombiner : LevelObjectComponent
         {
             int n = kvp.Value.Count;
             
-            var comcomb = new CombineInstance[n];
+            var combineInstances = new CombineInstance[n];
             for (int i = 0; i < n; ++i)
             {
                 var mf = kvp.Value[i].GetComponent<MeshFilter>();
-                comcomb[i].mesh = mf.sharedMesh;
-                comcomb[i].transform = mf.transform.localToWorldMatrix;
+                combineInstances[i].mesh = mf.sharedMesh;
+                combineInstances[i].transform = mf.transform.localToWorldMatrix;
                 mf.sharedMesh = null;
             }
 
             var gao = new GameObject("Combiner (tmp)");
-            var r = gao.AddComponent<MeshRenderer>();
-            var m = gao.AddComponent<MeshFilter>();
+            var meshRenderer = gao.AddComponent<MeshRenderer>();
+            var meshFilter = gao.AddComponent<MeshFilter>();
 
-            m.mesh = new Mesh();
-            m.mesh.CombineMeshes(comcomb);
+            meshFilter.mesh = new Mesh();
+            meshFilter.mesh.CombineMeshes(combineInstances);
 
-            r.material = kvp.Key.GetMaterial();
+            meshRenderer.material = kvp.Key.GetMaterial();
 
-            aCombiners.Add(gao);
+            ma_Combiners.Add(gao);
         }
     }
 

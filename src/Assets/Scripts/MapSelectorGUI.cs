@@ -70,18 +70,18 @@ public class MapSelectorGUI : ManifestGUI
 	
 	public void selectMapRenderer(int i)
 	{
-		GameObject g = GameObject.Find("EditModeSelection");
+		GameObject selectionObject = GameObject.Find("EditModeSelection");
 		
-		if(g)		
+		if(selectionObject)		
 		{
-			EditModeSelection e = g.GetComponent<EditModeSelection>();
+			EditModeSelection selection = selectionObject.GetComponent<EditModeSelection>();
 			
 			if(i>=0 && i<mai_MapRenderer.Length)
 			{
 			
 				if(mai_MapRenderer[i])
 				{
-					e.select(mai_MapRenderer[i]);
+					selection.select(mai_MapRenderer[i]);
 					
 					gameObject.SetActive(false);
 				}

@@ -99,8 +99,7 @@ public class EditModeGUI : ManifestGUI {
 			GUI.Label(new Rect(10, i_DoingHeight, i_MaxGUIWidth, 20), "Level Name:");
 			i_DoingHeight += 20;
 			string currentLevelName = m_Level.GetName();
-			string result = string.Empty;
-			result = GUI.TextField(new Rect(10, i_DoingHeight, i_MaxGUIWidth, 20), currentLevelName);
+			string result = GUI.TextField(new Rect(10, i_DoingHeight, i_MaxGUIWidth, 20), currentLevelName);
 			if (result != currentLevelName)
 			{
 				m_Level.SetName(result);
@@ -184,7 +183,7 @@ public class EditModeGUI : ManifestGUI {
 			
 			
 	        // Choose Edition Mode
-	        string[] array = new string[3] { "Select Face", "Edit Map", "Edit Map Renderer" };
+	        string[] modeNames = new string[3] { "Select Face", "Edit Map", "Edit Map Renderer" };
 	        int index = 0;
 	        switch (m_EditionMode)
 	        {
@@ -199,7 +198,7 @@ public class EditModeGUI : ManifestGUI {
 	                break;
 	        }
 	
-	        int newMode = GUI.SelectionGrid(new Rect(10, i_DoingHeight, i_MaxGUIWidth, 75), index, array, 1);
+	        int newMode = GUI.SelectionGrid(new Rect(10, i_DoingHeight, i_MaxGUIWidth, 75), index, modeNames, 1);
 	        if (m_EditionMode != (EditionMode)newMode)
 	        {
 	            m_EditionMode = (EditionMode)newMode;
