@@ -312,7 +312,6 @@ public class EditModeSelectionGUI : ManifestGUI
 
 	public int DrawMapFaceAnimSlotEditionGUI( int x, int y, int w, int h )
 	{
-		int i = 0;
 		int buttonWidth = 50;
 		int border = 5;
 		int textFieldWidth = w - ( 2 * ( buttonWidth + border ) );
@@ -326,7 +325,7 @@ public class EditModeSelectionGUI : ManifestGUI
 				selection.faceSelectionSetAnimSlot( - 1 );
 			}
 			y += c_LineHeight;
-			for( i = 0; i < nbValue; i++ )
+			for( int i = 0; i < nbValue; i++ )
 			{
 				string currentValue = m_CurrentMap.getFaceAnimSlotKey( i );
 				string result = GUI.TextField( new Rect( x, y, textFieldWidth, h ), currentValue );
@@ -400,8 +399,8 @@ public class EditModeSelectionGUI : ManifestGUI
 		}
 
 		selection.cleanSelection();
-		int nbPLane = planes.Count;
-		for( int index = 0; index < nbPLane; index++ )
+		int nbPlane = planes.Count;
+		for( int index = 0; index < nbPlane; index++ )
 		{
 			selection.selectPlane( ( Vector4 ) planes[ index ] );
 		}
@@ -1430,8 +1429,6 @@ public class EditModeSelectionGUI : ManifestGUI
 
 	public void DrawFaceCreationGUIOptions( int windowID )
 	{
-		int i = 0;
-		
 		int x = 5;
 		int y = c_LineHeight;
 		
@@ -1467,7 +1464,7 @@ public class EditModeSelectionGUI : ManifestGUI
 		int granularityCellWidth = 50;
 		int granularityCellCount = 4;
 		int indexedCell = selection.getGizmoPosGranularity();
-		for( i = 0; i < granularityCellCount; i++ )
+		for( int i = 0; i < granularityCellCount; i++ )
 		{
 			string stringSub = string.Empty;
 			if( i < ( granularityCellCount - 1 ) )

@@ -999,19 +999,17 @@ public class Map : ManifestResourceData  {
         cook();
         int faceCount = getFaceCount();
         Face face = null;
-        int faceIndex = 0;
-        int sideIndex = 0;
         int edgeCount = 0;
         RenderInfo renderInfo = null;
         PathInfo info = null;
-        for (faceIndex = 0; faceIndex < faceCount; faceIndex++)
+        for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             face = getFace(faceIndex);
             renderInfo = face.getRenderInfo();
             info = face.getPathInfo();
             edgeCount = face.getPointCount();
             info.Reset(edgeCount);
-            for (sideIndex = 0; sideIndex < 2; sideIndex++)
+            for (int sideIndex = 0; sideIndex < 2; sideIndex++)
             {
                 if (renderInfo.visibleFrom(sideIndex))
                 {

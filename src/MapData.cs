@@ -66,8 +66,7 @@ public class MapData
 			aFaceData = new FaceData( aMapFace );
 
 			// save the faces'points
-			int	j	= 0;
-			for( j = 0 ; j < aMapFace.ma_Point.Length ; ++j )
+			for( int j = 0 ; j < aMapFace.ma_Point.Length ; ++j )
 			{
 				aMapPoint = aMapFace.ma_Point[j];
 				aIndex = _map.getPointIndex( aMapPoint );

@@ -181,14 +181,12 @@ public class MapFaceAnimBank
   {
     int arraySize = Utils.StaticArraySafeGetLength(animBankData.ma_MapFaceAnimData);
 
-    int i;
-
     //Sets mapFaceAnims
     if(arraySize > 0)
     {
       ma_MapFaceAnim = new MapFaceAnim[arraySize];
 
-      for(i = 0; i < arraySize; i++)
+      for(int i = 0; i < arraySize; i++)
       {
         MapFaceAnimData animData = animBankData.ma_MapFaceAnimData[i];
         if(animData != null)
@@ -454,13 +452,12 @@ public class MapFaceAnimBankData
   public MapFaceAnimBankData(MapFaceAnimBank animBank)
   {
     int arraySize = animBank.GetAnimCount();
-    int i;
 
     if(arraySize > 0)
     {
       ma_MapFaceAnimData = new MapFaceAnimData[arraySize];
 
-      for(i = 0; i < arraySize; i++)
+      for(int i = 0; i < arraySize; i++)
       {
         MapFaceAnim mapFaceAnim = animBank.GetAnim(i);
         if(mapFaceAnim != null)
@@ -484,13 +481,12 @@ public class MapFaceAnimData
     m_Key = mapFaceAnim.m_Key;
 
     int arraySize = mapFaceAnim.GetFrameCount();
-    int i;
 
     if(arraySize > 0)
     {
       ma_MapFaceAnimFrameData = new MapFaceAnimFrameData[arraySize];
 
-      for(i = 0; i < arraySize; i++)
+      for(int i = 0; i < arraySize; i++)
       {
         MapFaceAnimFrame mapFrame = mapFaceAnim.GetFrame(i);
         if(mapFrame != null)

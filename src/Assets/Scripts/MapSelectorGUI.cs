@@ -33,35 +33,35 @@ public class MapSelectorGUI : ManifestGUI
 	{
 		
 		
-		int h = 0;
+		int row = 0;
 		
 		
 		for(int i=0;i<mai_MapRenderer.Length;i++)
 		{
 			
-			Map m = mai_MapRenderer[i].getMap();
+			Map map = mai_MapRenderer[i].getMap();
 			
-			if(m!=null)
+			if(map!=null)
 			{
-				if(!m.getEditionForbidden())
+				if(!map.getEditionForbidden())
 				{
-					if(GUI.Button(new Rect(10, (h+1) * 25, 200, 20), m.getName()))
+					if(GUI.Button(new Rect(10, (row+1) * 25, 200, 20), map.getName()))
 					{
 										
 						selectMapRenderer(i);
 					}
-					h++;
+					row++;
 				}
 			}
 			else
 			{
 				GameObject go = mai_MapRenderer[i].gameObject;
 				
-				if(GUI.Button(new Rect(10,(h+1) * 25, 200, 20), "No map:" + go.name))
+				if(GUI.Button(new Rect(10,(row+1) * 25, 200, 20), "No map:" + go.name))
 				{
 					
 				}
-				h++;
+				row++;
 			}
 		}
 		

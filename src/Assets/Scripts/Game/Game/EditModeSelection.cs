@@ -594,21 +594,18 @@ public class EditModeSelection : MonoBehaviour
 
 	public void magicWandSelection(bool isContiguous)
 	{
-		int faceIndex = 0;
-		int side = 0;
-
 		ArrayList cachedFaceSelection = new ArrayList();
-		for (faceIndex = 0; faceIndex < ma_SelectedFace.Count; faceIndex++)
+		for (int faceIndex = 0; faceIndex < ma_SelectedFace.Count; faceIndex++)
 		{
 			cachedFaceSelection.Add(ma_SelectedFace[faceIndex]);
 		}
 		
 		cleanSelection();
 		
-		for (faceIndex = 0; faceIndex < cachedFaceSelection.Count; faceIndex++)
+		for (int faceIndex = 0; faceIndex < cachedFaceSelection.Count; faceIndex++)
 		{
 			FaceSelection faceSelection = cachedFaceSelection[faceIndex] as FaceSelection;
-			for (side = 0; side < 2; side++)
+			for (int side = 0; side < 2; side++)
 			{
 				Face face = faceSelection.face;
 				if (face != null && faceSelection.GetSideSelected(side))
@@ -1079,9 +1076,6 @@ public class EditModeSelection : MonoBehaviour
 		Vector3 P1, P2, P3, P4;
 		Vector3 iniPos = mv_pointPos[0];
 		Vector3[] lDirVecs = new Vector3[2];
-		int v = 0;
-		float f1 = 0.0f;
-		float f2 = 0.0f;
 		float dist1 = 1.0f;
 		float dist2 = 1.0f;
 		float s = mf_FaceCreation_AutoSubdivideGridScale;
@@ -1091,11 +1085,11 @@ public class EditModeSelection : MonoBehaviour
 			return;
 		}
 		
-		for (f1 = 0.0f; f1 < aDistances[0]; f1 += s)
+		for (float f1 = 0.0f; f1 < aDistances[0]; f1 += s)
 		{
-			for (f2 = 0.0f; f2 < aDistances[1]; f2 += s)
+			for (float f2 = 0.0f; f2 < aDistances[1]; f2 += s)
 			{
-				for (v = 0; v < 2; v++) //construct a quad from 2 vectors
+				for (int v = 0; v < 2; v++) //construct a quad from 2 vectors
 					lDirVecs[v] = DirVecs[v];
 				
 				dist1 = s;
