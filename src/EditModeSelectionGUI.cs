@@ -989,10 +989,10 @@ public class EditModeSelectionGUI : ManifestGUI
 			}
 		}
 		y += c_LineHeight;
-		FaceSelection thisFace = selection.getFaceSelection( 0 );
-		if( thisFace != null )
+		FaceSelection fSelect = selection.getFaceSelection( 0 );
+		if( fSelect != null )
 		{
-			Face face = thisFace.face;
+			Face face = fSelect.face;
 			if( face != null )
 			{
 				GUI.Label( new Rect( x, y, w, h ), "Face 0 has " + face.getNeighbourFaceCount() + " neighbours" );
