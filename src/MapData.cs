@@ -66,8 +66,7 @@ public class MapData
 			aFaceData = new FaceData( aMapFace );
 
 			// save the faces'points
-			int	j	= 0;
-			for( j = 0 ; j < aMapFace.ma_Point.Length ; ++j )
+			for( int j = 0 ; j < aMapFace.ma_Point.Length ; ++j )
 			{
 				aMapPoint = aMapFace.ma_Point[j];
 				aIndex = _map.getPointIndex( aMapPoint );
@@ -202,7 +201,7 @@ public class MapData
 		Face		aFace	= null;
 		RenderInfo			aRenderInfo		= null;
 		RenderInfoData		aRenderInfoData	= null;
-		bool				aUnict = false;
+		bool				aCorrupted = false;
 		int					aErrCount = 0;
 
 		// two sided redundant face flip (did not refactor but seems alright)
@@ -232,8 +231,8 @@ public class MapData
 				aFace = new Face( map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[pA]], map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[pB]], map.ma_Point[ mapPointCount + aFaceData.ma_PointRef[2]]);
 			}
 			
-			aUnict	= aFace.checkPointUnicity();
-			if( aUnict )
+			aCorrupted	= aFace.checkPointUnicity();
+			if( aCorrupted )
 			{
 				aErrCount++;
 			}
@@ -273,7 +272,7 @@ public class MapData
 			}
 			
 			// wee but I guess it would be a bug anyway
-			if( !aUnict )
+			if( !aCorrupted )
 			{
 				map.ma_Face.Add( aFace );
 			}

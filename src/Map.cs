@@ -358,9 +358,9 @@ public class Map : ManifestResourceData  {
     }
     public Face getFace(int rank)
     {	
-		int twoFaceCount = getFaceCount ();
+		int faceCount = getFaceCount ();
 		Face face = null;
-		if (rank >= 0 && rank < twoFaceCount)
+		if (rank >= 0 && rank < faceCount)
 		{
 			face = ma_Face [rank];
 		}
@@ -453,12 +453,11 @@ public class Map : ManifestResourceData  {
     
 	public int getPointIndex(Point point)
 	{
-		int ret = 0;
-		for (ret  = 0; ret < ma_Point.Count; ret++)
+		for (int index = 0; index < ma_Point.Count; index++)
 		{
-			if (ma_Point[ret] == point)
+			if (ma_Point[index] == point)
 			{
-				return ret;
+				return index;
 			}
 		}
 		return -1;
@@ -918,9 +917,8 @@ public class Map : ManifestResourceData  {
     {
         int faceCount = ma_Face.Count;
         Face face = null;
-        int faceIndex = 0;
         cleanCookedData();
-        for (faceIndex = 0; faceIndex < faceCount; faceIndex++)
+        for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             face = ma_Face[faceIndex];
             face.cook();
@@ -972,14 +970,14 @@ public class Map : ManifestResourceData  {
                 {
                     int u = idBefore % atlasWidth;
                     int v = idBefore / atlasWidth;
-					int val = atlasIdCount / atlasWidth;
+					int atlasHeight = atlasIdCount / atlasWidth;
                     if (u < 0)
                     {
                         u = atlasWidth + u;
                     }
                     if (v < 0)
                     {
-                        v = val - ((-v) % val);
+                        v = atlasHeight - ((-v) % atlasHeight);
                     }
                     idAfter = v * atlasWidth + u;
                     renderInfo.setTextureId(sideIndex, idAfter);
@@ -1001,25 +999,22 @@ public class Map : ManifestResourceData  {
         cook();
         int faceCount = getFaceCount();
         Face face = null;
-        int faceIndex = 0;
-        int sideIndex = 0;
         int edgeCount = 0;
         RenderInfo renderInfo = null;
         PathInfo info = null;
-        for (faceIndex = 0; faceIndex < faceCount; faceIndex++)
+        for (int faceIndex = 0; faceIndex < faceCount; faceIndex++)
         {
             face = getFace(faceIndex);
             renderInfo = face.getRenderInfo();
             info = face.getPathInfo();
             edgeCount = face.getPointCount();
             info.Reset(edgeCount);
-            for (sideIndex = 0; sideIndex < 2; sideIndex++)
+            for (int sideIndex = 0; sideIndex < 2; sideIndex++)
             {
                 if (renderInfo.visibleFrom(sideIndex))
                 {
                     Vector3 normal = face.getNormal(sideIndex);
-                    int edgeIndex = 0;
-                    for (edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
+                    for (int edgeIndex = 0; edgeIndex < edgeCount; edgeIndex++)
                     {
                         Edge edge = face.getEdge(edgeIndex);
                         if (edge != null)
