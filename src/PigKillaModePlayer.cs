@@ -453,7 +453,6 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public override void OnInit()
 	{
-		int num = 0;
 		GameObject gameObject = new GameObject("Heron");
 		LevelObject levelObject = gameObject.AddComponent<LevelObject>();
 		levelObject.SetSaveEnabled(false);
@@ -467,48 +466,48 @@ public class PigKillaModePlayer : InteractionPlayer
 		Bone bone = m_Heron.getSkeleton().getBone(new BoneId(BoneRole.Head, 0));
 		if (bone != null)
 		{
-			Vector3 vector = bone.GetGao().transform.position - m_Heron.gameObject.transform.position;
-			float num2 = c_StandingUpCameraHeight - vector.magnitude;
-			m_Heron.getSkeleton().setBodyAwareHeadBoneToCameraOffset(new Vector3(0f, num2, 0f));
+			Vector3 headOffset = bone.GetGao().transform.position - m_Heron.gameObject.transform.position;
+			float headToCameraOffset = c_StandingUpCameraHeight - headOffset.magnitude;
+			m_Heron.getSkeleton().setBodyAwareHeadBoneToCameraOffset(new Vector3(0f, headToCameraOffset, 0f));
 		}
 		ShowHead(false);
-		Physics.IgnoreLayerCollision(10, 11);
+		Physics.IgnoreLayerCollision(Game.c_PlayerLayer, Game.c_NoPlayerCollisionLayer);
 		ma_CharacterControllerGao[0] = new GameObject("PigKillaPlayer Feet Controller");
 		ma_CharacterControllerGao[1] = new GameObject("PigKillaPlayer Head Controller");
-		for (num = 0; num < 2; num++)
+		for (int i = 0; i < 2; i++)
 		{
-			ma_CharacterControllerGao[num].layer = 10;
-			levelObject = ma_CharacterControllerGao[num].AddComponent<LevelObject>();
+			ma_CharacterControllerGao[i].layer = Game.c_PlayerLayer;
+			levelObject = ma_CharacterControllerGao[i].AddComponent<LevelObject>();
 			levelObject.SetSaveEnabled(false);
-			ma_CharacterController[num] = ma_CharacterControllerGao[num].AddComponent<CharacterController>();
-			ma_CharacterController[num].radius = 0.55f;
-			ma_CharacterController[num].height = ma_CharacterController[num].radius * 2f;
-			ma_CharacterController[num].slopeLimit = 45f;
-			ma_CharacterController[num].transform.parent = base.transform.parent;
-			ma_CharacterControllerHelper[num] = new CharacterControllerHelper(ma_CharacterController[num]);
-			PlayerRef playerRef = ma_CharacterControllerGao[num].AddComponent<PlayerRef>();
-			bool isHead = num == 1;
+			ma_CharacterController[i] = ma_CharacterControllerGao[i].AddComponent<CharacterController>();
+			ma_CharacterController[i].radius = m_PlayerRadius;
+			ma_CharacterController[i].height = ma_CharacterController[i].radius * 2f;
+			ma_CharacterController[i].slopeLimit = 45f;
+			ma_CharacterController[i].transform.parent = base.transform.parent;
+			ma_CharacterControllerHelper[i] = new CharacterControllerHelper(ma_CharacterController[i]);
+			PlayerRef playerRef = ma_CharacterControllerGao[i].AddComponent<PlayerRef>();
+			bool isHead = i == c_HeadControllerId;
 			playerRef.SetPlayer(this, isHead);
-			playerRef.SetCharacterControllerHelper(ma_CharacterControllerHelper[num]);
+			playerRef.SetCharacterControllerHelper(ma_CharacterControllerHelper[i]);
 		}
 		AddPowerDeviceTo(ma_CharacterControllerGao[0]);
 		CharacterGaoPosReset(true);
 		DataTree dataTree = Game.getDataTree();
-		m_Anim_Stand = dataTree.getAnim("ANIM.Heron.Stand.0");
-		m_Anim_Run = dataTree.getAnim("ANIM.Heron.Run.2");
-		m_Anim_Jump = dataTree.getAnim("ANIM.Heron.Jump.1");
-		m_Anim_CrouchIdle = dataTree.getAnim("ANIM.Heron.CrouchIdle.0");
-		m_Anim_CrouchMove = dataTree.getAnim("ANIM.Heron.CrouchMove.0");
-		m_Anim_Sliding = dataTree.getAnim("ANIM.Heron.Sliding.0");
-		m_Anim_SlidingLow = dataTree.getAnim("ANIM.Heron.Sliding.Low.0");
-		m_Anim_ClimbIdle = dataTree.getAnim("ANIM.Heron.Climb.Idle.0");
-		m_Anim_ClimbIdleHigh = dataTree.getAnim("ANIM.Heron.Climb.Idle.High.0");
-		m_Anim_ClimbVerticalMove = dataTree.getAnim("ANIM.Heron.Climb.VerticalMove.0");
-		m_Anim_ClimbHorizontalMoveRight = dataTree.getAnim("ANIM.Heron.Climb.HorizontalMove.Right.0");
-		m_Anim_ClimbHorizontalMoveLeft = dataTree.getAnim("ANIM.Heron.Climb.HorizontalMove.Left.0");
-		m_Anim_PutOilOnSponge = dataTree.getAnim("ANIM.Heron.PutOilOnSponge.1");
-		m_Anim_SpongeRub = dataTree.getAnim("ANIM.Heron.SpongeRub.0");
-		m_Anim_SpongeStand = dataTree.getAnim("ANIM.Heron.SpongeStand.0");
+		m_Anim_Stand = dataTree.getAnim(m_Anim_Stand_Key);
+		m_Anim_Run = dataTree.getAnim(m_Anim_Run_Key);
+		m_Anim_Jump = dataTree.getAnim(m_Anim_Jump_Key);
+		m_Anim_CrouchIdle = dataTree.getAnim(m_Anim_CrouchIdle_Key);
+		m_Anim_CrouchMove = dataTree.getAnim(m_Anim_CrouchMove_Key);
+		m_Anim_Sliding = dataTree.getAnim(m_Anim_Sliding_Key);
+		m_Anim_SlidingLow = dataTree.getAnim(m_Anim_SlidingLow_Key);
+		m_Anim_ClimbIdle = dataTree.getAnim(m_Anim_ClimbIdle_Key);
+		m_Anim_ClimbIdleHigh = dataTree.getAnim(m_Anim_ClimbIdleHigh_Key);
+		m_Anim_ClimbVerticalMove = dataTree.getAnim(m_Anim_ClimbVerticalMove_Key);
+		m_Anim_ClimbHorizontalMoveRight = dataTree.getAnim(m_Anim_ClimbHorizontalMoveRight_Key);
+		m_Anim_ClimbHorizontalMoveLeft = dataTree.getAnim(m_Anim_ClimbHorizontalMoveLeft_Key);
+		m_Anim_PutOilOnSponge = dataTree.getAnim(m_Anim_PutOilOnSponge_Key);
+		m_Anim_SpongeRub = dataTree.getAnim(m_Anim_SpongeRub_Key);
+		m_Anim_SpongeStand = dataTree.getAnim(m_Anim_SpongeStand_Key);
 		m_Move_AccelerationCurve_MultiplierLength = 0.5f;
 		m_Move_AccelerationCurve = new Enveloppe(0f, 3);
 		m_Move_AccelerationCurve.setValuePair(0, 0.75f, 0.25f);
@@ -660,10 +659,10 @@ public class PigKillaModePlayer : InteractionPlayer
 	{
 		if ((bool)m_Heron)
 		{
-			GameObject gameObjectByBoneId = m_Heron.getGameObjectByBoneId(new BoneId(BoneRole.Head, 0));
-			if ((bool)gameObjectByBoneId)
+			GameObject head = m_Heron.getGameObjectByBoneId(new BoneId(BoneRole.Head, 0));
+			if (head)
 			{
-				gameObjectByBoneId.renderer.enabled = b_Show;
+				head.renderer.enabled = b_Show;
 			}
 		}
 	}
@@ -837,86 +836,82 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public float GetMoveYInput()
 	{
-		float axis = InputManager.GetAxis(InputControl.STRAIGHT);
-		return axis;
+		return InputManager.GetAxis(InputControl.STRAIGHT);
 	}
 
 	public float GetMoveXInput()
 	{
-		float axis = InputManager.GetAxis(InputControl.STRAFE);
-		return axis;
+		return InputManager.GetAxis(InputControl.STRAFE);
 	}
 
 	public float GetCameraYInput()
 	{
-		float axis = InputManager.GetAxis(InputControl.PITCH);
-		return axis;
+		return InputManager.GetAxis(InputControl.PITCH);
 	}
 
 	public float GetCameraXInput()
 	{
-		float axis = InputManager.GetAxis(InputControl.YAW);
-		return axis;
+		return InputManager.GetAxis(InputControl.YAW);
 	}
 
 	public void MoveDirectionUpdate()
 	{
 		if (m_EjectionTimer <= 0f)
 		{
-			float num = GetMoveYInput();
-			float num2 = GetMoveXInput();
+			float forwardInput = GetMoveYInput();
+			float strafeInput = GetMoveXInput();
 			if (m_Sliding)
 			{
-				num = 1f;
+				forwardInput = 1f;
 			}
 			bool walking = false;
 			bool willJumpThisFrame = ValidJumpInput();
-			if (UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift) || (num > 0.2 && num < 0.5f))
+			if (UnityEngine.Input.GetKey(KeyCode.LeftShift) || UnityEngine.Input.GetKey(KeyCode.RightShift) || (forwardInput > 0.2 && forwardInput < 0.5f))
 			{
 				walking = true;
 			}
-			if (num > 0.2)
+			if (forwardInput > 0.2)
 			{
-				num = 1f;
+				forwardInput = 1f;
 			}
-			else if (num < -0.2)
+			else if (forwardInput < -0.2)
 			{
-				num = -1f;
+				forwardInput = -1f;
 			}
-			if (num2 > 0.2)
+			if (strafeInput > 0.2)
 			{
-				num2 = 1f;
+				strafeInput = 1f;
 			}
-			else if (num2 < -0.2)
+			else if (strafeInput < -0.2)
 			{
-				num2 = -1f;
+				strafeInput = -1f;
 			}
-			bool flag = num != 0f && !m_Move_ForwardSpeedIsMuted;
-			if (m_Move_IsAccelerating != flag && m_TouchesFloor)
+			bool movingForward = forwardInput != 0f && !m_Move_ForwardSpeedIsMuted;
+			if (m_Move_IsAccelerating != movingForward && m_TouchesFloor)
 			{
 				swapCurrentAccelerationCurve();
 			}
-			MoveDirectionUpdate_CurveXUpdate(willJumpThisFrame, walking, num == -1f);
+			MoveDirectionUpdate_CurveXUpdate(willJumpThisFrame, walking, forwardInput == -1f);
 			MoveDirectionUpdate_CurveYUpdate();
-			m_Input_LastValidForward = num;
-			m_Input_LastValidStrafe = num2;
-			float num3 = m_Move_CurrentCurveY * c_RunSpeed * m_Input_LastValidForward;
-			float num4 = c_RunStrafeSpeed * m_Input_LastValidStrafe;
+			m_Input_LastValidForward = forwardInput;
+			m_Input_LastValidStrafe = strafeInput;
+			float forwardSpeed = m_Move_CurrentCurveY * c_RunSpeed * m_Input_LastValidForward;
+			float strafeSpeed = c_RunStrafeSpeed * m_Input_LastValidStrafe;
 			if (m_TouchesFloor && !m_Sliding)
 			{
-				m_MoveDirection = new Vector3(num4, 0f, num3);
+				m_MoveDirection = new Vector3(strafeSpeed, 0f, forwardSpeed);
 				m_MoveDirection = base.transform.TransformDirection(m_MoveDirection);
 			}
 			else
 			{
-				Vector3 vector = base.transform.TransformDirection(new Vector3(num4, 0f, num3));
-				m_MoveDirection = Vector3.Lerp(m_MoveDirection, vector, Time.fixedDeltaTime * 2f);
-				Vector3 vector2 = base.transform.InverseTransformDirection(m_MoveDirection);
-				num3 = vector2.z;
-				num4 = vector2.x;
+				Vector3 targetDirection = base.transform.TransformDirection(new Vector3(strafeSpeed, 0f, forwardSpeed));
+				m_MoveDirection = Vector3.Lerp(m_MoveDirection, targetDirection, Time.fixedDeltaTime * 2f);
+				Vector3 localDirection = base.transform.InverseTransformDirection(m_MoveDirection);
+				forwardSpeed = localDirection.z;
+				strafeSpeed = localDirection.x;
 			}
-			m_Move_ForwardSpeed = num3;
-			m_Move_StrafeSpeed = num4;
+			m_Move_ForwardSpeed = forwardSpeed;
+			m_Move_StrafeSpeed = strafeSpeed;
 			if (m_Move_ForwardSpeedIsMuted && !m_Move_IsAccelerating && m_Move_CurrentCurveX > 0.99)
 			{
 				m_Move_ForwardSpeedIsMuted = false;
@@ -933,7 +928,7 @@ public class PigKillaModePlayer : InteractionPlayer
 	public Vector3 GetCtrlFeetBottomPos()
 	{
 		Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
-		return position - Vector3.up * (GetCtrl(Ctrl.Feet).height / 2f + 0.08f);
+		return position - Vector3.up * (GetCtrl(Ctrl.Feet).height / 2f + c_SkinWidth);
 	}
 
 	public CharacterController GetCtrl(Ctrl ctrlId)
@@ -973,9 +968,8 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void PostMoveFlagUpdate(CollisionFlags colFlags)
 	{
-		bool nowTouching = m_TouchesFloor;
 		CharacterControllerHelper ctrlHelper = GetCtrlHelper(Ctrl.Feet);
-		nowTouching = (ctrlHelper.HasCol(EColFlag.CEF_Floor) || ctrlHelper.HasCol(EColFlag.CEF_ControlledFloor) || (colFlags & CollisionFlags.Below) == CollisionFlags.Below);
+		bool nowTouching = (ctrlHelper.HasCol(EColFlag.CEF_Floor) || ctrlHelper.HasCol(EColFlag.CEF_ControlledFloor) || (colFlags & CollisionFlags.Below) == CollisionFlags.Below);
 		m_TouchesWall = ctrlHelper.HasCol(EColFlag.CEF_Side);
 		m_TouchesCeiling = ctrlHelper.HasCol(EColFlag.CEF_Ceiling);
 		if (nowTouching != m_TouchesFloor)
@@ -987,58 +981,58 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void EvaluateCharacterControllerStatus()
 	{
-		float expectedOffsetBetweenCharacterControllers = GetExpectedOffsetBetweenCharacterControllers();
-		float currentVerticalOffset = GetCurrentVerticalOffset();
-		bool cTF = m_TouchesFloor;
-		bool flag = ClimbIsActive();
-		float ctrlHelperEfficiency = GetCtrlHelperEfficiency(Ctrl.Feet);
-		float ctrlHelperEfficiency2 = GetCtrlHelperEfficiency(Ctrl.Head);
-		float num = 0.5f;
-		bool flag2 = ctrlHelperEfficiency2 < ctrlHelperEfficiency - num;
-		bool flag3 = ctrlHelperEfficiency < ctrlHelperEfficiency2 - num;
-		CharacterControllerStatus _ccs = CharacterControllerStatus.Normal;
-		float num2 = 0.1f;
-		bool flag4 = currentVerticalOffset < expectedOffsetBetweenCharacterControllers - num2;
-		if (flag4)
+		float expectedOffset = GetExpectedOffsetBetweenCharacterControllers();
+		float currentOffset = GetCurrentVerticalOffset();
+		bool touchesFloor = m_TouchesFloor;
+		bool climbing = ClimbIsActive();
+		float feetEfficiency = GetCtrlHelperEfficiency(Ctrl.Feet);
+		float headEfficiency = GetCtrlHelperEfficiency(Ctrl.Head);
+		float efficiencyTolerance = 0.5f;
+		bool headBlocked = headEfficiency < feetEfficiency - efficiencyTolerance;
+		bool feetBlocked = feetEfficiency < headEfficiency - efficiencyTolerance;
+		CharacterControllerStatus status = CharacterControllerStatus.Normal;
+		float offsetTolerance = 0.1f;
+		bool headTooLow = currentOffset < expectedOffset - offsetTolerance;
+		if (headTooLow)
 		{
 			if (m_Move_IsJumping)
 			{
-				_ccs = CharacterControllerStatus.HeadUpwardLimited;
+				status = CharacterControllerStatus.HeadUpwardLimited;
 				cancelJump();
 			}
 			else
 			{
-				_ccs = CharacterControllerStatus.CrouchRule;
+				status = CharacterControllerStatus.CrouchRule;
 			}
 		}
-		else if (flag2 || currentVerticalOffset > expectedOffsetBetweenCharacterControllers + num2)
+		else if (headBlocked || currentOffset > expectedOffset + offsetTolerance)
 		{
-			if (cTF && !flag)
+			if (touchesFloor && !climbing)
 			{
-				_ccs = CharacterControllerStatus.CrouchRule;
+				status = CharacterControllerStatus.CrouchRule;
 			}
 			else
 			{
-				_ccs = CharacterControllerStatus.HeadLateralLimited;
+				status = CharacterControllerStatus.HeadLateralLimited;
 			}
 		}
-		else if (flag3 && !flag)
+		else if (feetBlocked && !climbing)
 		{
-			_ccs = CharacterControllerStatus.SlideRule;
+			status = CharacterControllerStatus.SlideRule;
 		}
-		m_CharacterControllerStatus = _ccs;
+		m_CharacterControllerStatus = status;
 		if (!m_Crouching)
 		{
-			if (_ccs == CharacterControllerStatus.CrouchRule && !m_Sliding)
+			if (status == CharacterControllerStatus.CrouchRule && !m_Sliding)
 			{
 				CrouchStart();
 			}
 		}
-		else if (_ccs == CharacterControllerStatus.Normal && !m_Input_Crouch)
+		else if (status == CharacterControllerStatus.Normal && !m_Input_Crouch)
 		{
 			CrouchEnd();
 		}
-		if (m_Sliding && currentVerticalOffset >= expectedOffsetBetweenCharacterControllers)
+		if (m_Sliding && currentOffset >= expectedOffset)
 		{
 			SlideEnd_StandingUp();
 		}
@@ -1053,36 +1047,35 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void MoveUpdate()
 	{
-		float defaultCharacterControllerUpOffset = GetDefaultCharacterControllerUpOffset(Ctrl.Head);
-		float defaultCharacterControllerUpOffset2 = GetDefaultCharacterControllerUpOffset(Ctrl.Feet);
-		CharacterControllerHelper ctrlHelper = GetCtrlHelper(Ctrl.Feet);
+		float headUpOffset = GetDefaultCharacterControllerUpOffset(Ctrl.Head);
+		float feetUpOffset = GetDefaultCharacterControllerUpOffset(Ctrl.Feet);
+		CharacterControllerHelper feetCtrlHelper = GetCtrlHelper(Ctrl.Feet);
 		Vector3 move = m_MoveDirection;
 		if (m_CharacterControllerStatus == CharacterControllerStatus.HeadLateralLimited)
 		{
 			move = Vector3.zero;
 		}
-		m_CollisionFlags = ctrlHelper.Move(move, m_GravityAcc, Time.fixedDeltaTime);
-		SetCtrlHelperEfficiency(Ctrl.Feet, ctrlHelper.GetPreviousLateralEfficientyRatio());
-		Vector3 cCTU = GetCtrlTargetUpAxis();
-		Vector3 previousExpectedPos = ctrlHelper.GetPreviousExpectedPos();
+		m_CollisionFlags = feetCtrlHelper.Move(move, m_GravityAcc, Time.fixedDeltaTime);
+		SetCtrlHelperEfficiency(Ctrl.Feet, feetCtrlHelper.GetPreviousLateralEfficientyRatio());
+		Vector3 upAxis = GetCtrlTargetUpAxis();
+		Vector3 previousExpectedPos = feetCtrlHelper.GetPreviousExpectedPos();
 		Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
-		GameObject ctrlGao = GetCtrlGao(Ctrl.Head);
-		CharacterControllerHelper ctrlHelper2 = GetCtrlHelper(Ctrl.Head);
-		Vector3 vector = Vector3.zero;
+		GameObject headCtrlGao = GetCtrlGao(Ctrl.Head);
+		CharacterControllerHelper headCtrlHelper = GetCtrlHelper(Ctrl.Head);
+		Vector3 headTargetPos = Vector3.zero;
 		if (m_Sliding)
 		{
-			Vector3 vector2 = Utils.LineIntersectionWithPlaneGet(ctrlGao.transform.position, cCTU, position, cCTU).mVector3;
-			vector = vector2;
+			headTargetPos = Utils.LineIntersectionWithPlaneGet(headCtrlGao.transform.position, upAxis, position, upAxis).mVector3;
 		}
 		else
 		{
-			Vector3 vector3 = Utils.LineIntersectionWithPlaneGet(position, cCTU, previousExpectedPos, cCTU).mVector3;
-			float num = defaultCharacterControllerUpOffset - defaultCharacterControllerUpOffset2;
-			vector = vector3 + cCTU * num;
+			Vector3 expectedPosAtFeetLevel = Utils.LineIntersectionWithPlaneGet(position, upAxis, previousExpectedPos, upAxis).mVector3;
+			float headToFeetOffset = headUpOffset - feetUpOffset;
+			headTargetPos = expectedPosAtFeetLevel + upAxis * headToFeetOffset;
 		}
-		Vector3 move2 = vector - ctrlGao.transform.position;
-		ctrlHelper2.GravityFreeMove(move2);
-		SetCtrlHelperEfficiency(Ctrl.Head, ctrlHelper2.GetPreviousLateralEfficientyRatio());
+		Vector3 headMove = headTargetPos - headCtrlGao.transform.position;
+		headCtrlHelper.GravityFreeMove(headMove);
+		SetCtrlHelperEfficiency(Ctrl.Head, headCtrlHelper.GetPreviousLateralEfficientyRatio());
 		PostMoveFlagUpdate(m_CollisionFlags);
 	}
 
@@ -1093,22 +1086,21 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public float GetDefaultCharacterControllerUpOffset(int ctrlId)
 	{
-		float num = 0f;
+		float offset = 0f;
 		if (ctrlId == c_FeetControllerId)
 		{
-			num = 0.55f;
+			offset = 0.55f;
 		}
 		else if (ctrlId == c_HeadControllerId)
 		{
-			num = 1.25f;
+			offset = 1.25f;
 		}
-		return num;
+		return offset;
 	}
 
 	public float GetExpectedOffsetBetweenCharacterControllers()
 	{
-		float num = GetDefaultCharacterControllerUpOffset(1) - GetDefaultCharacterControllerUpOffset(0);
-		return num;
+		return GetDefaultCharacterControllerUpOffset(c_HeadControllerId) - GetDefaultCharacterControllerUpOffset(c_FeetControllerId);
 	}
 
 	public float GetCurrentVerticalOffset()
@@ -1116,8 +1108,8 @@ public class PigKillaModePlayer : InteractionPlayer
 		Vector3 up = base.transform.up;
 		Vector3 position = ma_CharacterControllerGao[c_FeetControllerId].transform.position;
 		Vector3 point = ma_CharacterControllerGao[c_HeadControllerId].transform.position;
-		Vector3 vector = Utils.OrthoProjectPointOnLine(point, position, position + up);
-		float result = Vector3.Distance(position, vector);
+		Vector3 headPosOnAxis = Utils.OrthoProjectPointOnLine(point, position, position + up);
+		float result = Vector3.Distance(position, headPosOnAxis);
 		return result;
 	}
 
@@ -1201,14 +1193,12 @@ public class PigKillaModePlayer : InteractionPlayer
 	public void CorrectCurveValues()
 	{
 		float magnitude = m_MoveDirection.magnitude;
-		float num = magnitude / c_RunSpeed;
-		if (num > 1f)
+		float speedRatio = magnitude / c_RunSpeed;
+		if (speedRatio > 1f)
 		{
-			num = 1f;
+			speedRatio = 1f;
 		}
-		float num2 = m_Move_CurrentCurveX;
-		num2 = ((!m_Move_IsAccelerating) ? m_Move_DecelerationCurve.getFirstX(num) : m_Move_AccelerationCurve.getFirstX(num));
-		m_Move_CurrentCurveX = num2;
+		m_Move_CurrentCurveX = ((!m_Move_IsAccelerating) ? m_Move_DecelerationCurve.getFirstX(speedRatio) : m_Move_AccelerationCurve.getFirstX(speedRatio));
 	}
 
 	public void OnTouchFloorChange(bool nowTouching)
@@ -1237,8 +1227,8 @@ public class PigKillaModePlayer : InteractionPlayer
 		}
 		else
 		{
-			float num = Time.fixedTime - m_TouchesFloorEndTime;
-			if (num < c_TouchFloorBufferingDelay)
+			float timeSinceFloor = Time.fixedTime - m_TouchesFloorEndTime;
+			if (timeSinceFloor < c_TouchFloorBufferingDelay)
 			{
 				result = true;
 			}
@@ -1345,60 +1335,60 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void HeronLocalRotationUpdate()
 	{
-		float num = 0f;
+		float targetYaw = 0f;
 		if (Mathf.Abs(m_Move_StrafeSpeed) > 0.15)
 		{
-			num = 5f * m_Move_StrafeSpeed;
+			targetYaw = 5f * m_Move_StrafeSpeed;
 		}
 		float y = m_Heron.transform.localEulerAngles.y;
-		if (y != num)
+		if (y != targetYaw)
 		{
 			Vector3 localEulerAngles = m_Heron.transform.localEulerAngles;
-			localEulerAngles.y = Mathf.LerpAngle(y, num, Time.fixedDeltaTime * 8f);
+			localEulerAngles.y = Mathf.LerpAngle(y, targetYaw, Time.fixedDeltaTime * 8f);
 			m_Heron.transform.localEulerAngles = localEulerAngles;
 		}
 	}
 
 	public void AnimUpdate_ArmsLayer(bool isFirstPerson)
 	{
-		Anim anim = m_Heron.AnimCurrentGet(AnimLayer.Arms);
-		Anim anim2 = null;
-		bool flag = false;
+		Anim currentAnim = m_Heron.AnimCurrentGet(AnimLayer.Arms);
+		Anim wantedAnim = null;
+		bool tiltCompensation = false;
 		float layerMaxCoeff = m_Heron.GetLayerMaxCoeff(AnimLayer.Arms);
 		float layerCoeff = m_Heron.GetLayerCoeff(AnimLayer.Arms);
-		float num = 0f;
+		float layerRatio = 0f;
 		if (layerMaxCoeff > 0f)
 		{
-			num = layerCoeff / layerMaxCoeff;
-			flag = (num > 0f && isFirstPerson);
+			layerRatio = layerCoeff / layerMaxCoeff;
+			tiltCompensation = (layerRatio > 0f && isFirstPerson);
 		}
 		if (mb_MassageAccessoriesEquipped)
 		{
 			if (m_Massage_AttackTimer > 0f)
 			{
-				anim2 = m_Anim_SpongeRub;
+				wantedAnim = m_Anim_SpongeRub;
 			}
 			else if (m_Massage_ReloadTimer > 0f)
 			{
-				anim2 = m_Anim_PutOilOnSponge;
+				wantedAnim = m_Anim_PutOilOnSponge;
 			}
 			else
 			{
-				anim2 = m_Anim_SpongeStand;
+				wantedAnim = m_Anim_SpongeStand;
 			}
 		}
-		if (anim2 != anim && anim2 != null)
+		if (wantedAnim != currentAnim && wantedAnim != null)
 		{
-			m_Heron.AnimPlay(AnimLayer.Arms, anim2, AnimFlag.Loop);
+			m_Heron.AnimPlay(AnimLayer.Arms, wantedAnim, AnimFlag.Loop);
 		}
-		else if (anim2 == null && anim != null)
+		else if (wantedAnim == null && currentAnim != null)
 		{
 			m_Heron.AnimStop(AnimLayer.Arms, true);
 		}
-		m_Heron.getSkeleton().activateBodyAwareHeadTiltCompensation(flag);
-		if (flag)
+		m_Heron.getSkeleton().activateBodyAwareHeadTiltCompensation(tiltCompensation);
+		if (tiltCompensation)
 		{
-			m_Heron.getSkeleton().setBodyAwareHeadTilt(m_Look_RotationY * num);
+			m_Heron.getSkeleton().setBodyAwareHeadTilt(m_Look_RotationY * layerRatio);
 		}
 	}
 
@@ -1408,7 +1398,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			Anim anim = null;
 			float pitch = 1f;
-			Anim anim2 = m_Heron.AnimCurrentGet();
+			Anim currentAnim = m_Heron.AnimCurrentGet();
 			float magnitude = m_MoveDirection.magnitude;
 			if (ClimbIsActive())
 			{
@@ -1464,7 +1454,7 @@ public class PigKillaModePlayer : InteractionPlayer
 			{
 				anim = m_Anim_Stand;
 			}
-			if (anim != anim2 && anim != null)
+			if (anim != currentAnim && anim != null)
 			{
 				m_Heron.AnimPlay(AnimLayer.Global, anim, AnimFlag.Loop);
 			}
@@ -1504,8 +1494,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void OnClimbStateExit(ClimbState state)
 	{
-		ClimbState climbState = state;
-		if (climbState != ClimbState.ToClimbPos)
+		if (state != ClimbState.ToClimbPos)
 		{
 			return;
 		}
@@ -1536,14 +1525,14 @@ public class PigKillaModePlayer : InteractionPlayer
 		m_Climb_TargetPos = toPos;
 		m_Climb_TargetRot = toRot;
 		m_Climb_BlendDistance = Vector3.Distance(m_Climb_BeforeBlendPos, toPos);
-		float num = m_Climb_BlendDistance / c_ClimbBlendMoveSpeed;
-		if (num < 0.15f)
+		float moveTime = m_Climb_BlendDistance / c_ClimbBlendMoveSpeed;
+		if (moveTime < 0.15f)
 		{
-			num = 0.15f;
+			moveTime = 0.15f;
 		}
-		float num2 = Quaternion.Angle(m_Climb_BeforeBlendCameraRot, m_Climb_TargetRot);
-		float num3 = num2 / 90f;
-		m_Climb_RotationBlendTime = Mathf.Min(num, num3);
+		float angle = Quaternion.Angle(m_Climb_BeforeBlendCameraRot, m_Climb_TargetRot);
+		float rotationTime = angle / 90f;
+		m_Climb_RotationBlendTime = Mathf.Min(moveTime, rotationTime);
 		m_Climb_BlendMinTime = m_Climb_RotationBlendTime;
 		m_Climb_BlendActive = true;
 		m_Climb_LowEfficiencyStartTime = -1f;
@@ -1564,9 +1553,9 @@ public class PigKillaModePlayer : InteractionPlayer
 		Vector3 axis = matrix4x.inverse.MultiplyVector(pathAxis);
 		m_Transit_TargetRotation = m_Climb_BaseRotation * Quaternion.AngleAxis(pathAngle - 180f, axis);
 		m_Transit_TargetPos = targetPos;
-		float num = Vector3.Distance(m_Transit_StartPos, intermediatePos) + Vector3.Distance(intermediatePos, targetPos);
-		float num2 = Quaternion.Angle(m_Transit_StartRotation, m_Transit_TargetRotation);
-		m_Transit_TotalTime = Mathf.Max(num / c_Climb_MoveSpeed, num2 / c_Transit_MaxAngularSpeed);
+		float pathLength = Vector3.Distance(m_Transit_StartPos, intermediatePos) + Vector3.Distance(intermediatePos, targetPos);
+		float angle = Quaternion.Angle(m_Transit_StartRotation, m_Transit_TargetRotation);
+		m_Transit_TotalTime = Mathf.Max(pathLength / c_Climb_MoveSpeed, angle / c_Transit_MaxAngularSpeed);
 		m_Transit_Timer = 0f;
 		SetClimbState(ClimbState.Transit);
 	}
@@ -1580,21 +1569,21 @@ public class PigKillaModePlayer : InteractionPlayer
 	{
 		m_ClimbExit_StartCameraRotation = m_HeadCamera.transform.rotation;
 		m_ClimbExit_StartRotation = base.transform.rotation;
-		Vector3 point = Vector3.up;
+		Vector3 up = Vector3.up;
 		Vector3 direction = m_HeadCamera.transform.forward;
-		if (NormalVectorAligned(direction, point))
+		if (NormalVectorAligned(direction, up))
 		{
 			direction = base.transform.forward;
-			if (NormalVectorAligned(direction, point))
+			if (NormalVectorAligned(direction, up))
 			{
 				direction = base.transform.up;
 			}
 		}
-		Vector3 vector = Utils.LineIntersectionWithPlaneGet(Vector3.zero, point, direction, point).mVector3;
-		vector.Normalize();
-		m_ClimbExit_EndRotation = Quaternion.LookRotation(vector, point);
-		float num = Quaternion.Angle(m_ClimbExit_StartCameraRotation, m_ClimbExit_EndRotation);
-		m_ClimbExit_TotalTime = num / c_ClimbExit_MaxAngularSpeed;
+		Vector3 flatDirection = Utils.LineIntersectionWithPlaneGet(Vector3.zero, up, direction, up).mVector3;
+		flatDirection.Normalize();
+		m_ClimbExit_EndRotation = Quaternion.LookRotation(flatDirection, up);
+		float angle = Quaternion.Angle(m_ClimbExit_StartCameraRotation, m_ClimbExit_EndRotation);
+		m_ClimbExit_TotalTime = angle / c_ClimbExit_MaxAngularSpeed;
 		m_ClimbExit_Timer = 0f;
 		m_Climb_CameraRotationUpdateForbidden = true;
 		SetClimbState(ClimbState.Exit);
@@ -1606,35 +1595,35 @@ public class PigKillaModePlayer : InteractionPlayer
 		m_Climb_Side = side;
 		m_Climb_FaceWorldNormal = m_Climb_MapRenderer.transform.TransformDirection(face.getNormal(side));
 		m_Climb_FaceWorldNormal.Normalize();
-		Vector3 point = m_Climb_MapRenderer.transform.TransformPoint(face.getCenter());
+		Vector3 faceCenter = m_Climb_MapRenderer.transform.TransformPoint(face.getCenter());
 		Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
-		Vector3 zero = Vector3.zero;
-		Vector3 cCTU = m_CharacterControllerTargetUpAxis;
-		float num = Vector3.Dot(cCTU, m_Climb_FaceWorldNormal);
-		if (Utils.FloatEqualToler(num, 1f))
+		Vector3 upTarget = Vector3.zero;
+		Vector3 upAxis = m_CharacterControllerTargetUpAxis;
+		float dot = Vector3.Dot(upAxis, m_Climb_FaceWorldNormal);
+		if (Utils.FloatEqualToler(dot, 1f))
 		{
-			zero = position + base.transform.forward;
+			upTarget = position + base.transform.forward;
 		}
-		else if (Utils.FloatEqualToler(num, -1f))
+		else if (Utils.FloatEqualToler(dot, -1f))
 		{
-			zero = position - base.transform.forward;
+			upTarget = position - base.transform.forward;
 		}
 		else
 		{
-			zero = position + cCTU;
+			upTarget = position + upAxis;
 		}
-		Vector3 vector = Utils.LineIntersectionWithPlaneGet(point, m_Climb_FaceWorldNormal, position, m_Climb_FaceWorldNormal).mVector3;
-		Vector3 vector2 = Utils.LineIntersectionWithPlaneGet(point, m_Climb_FaceWorldNormal, zero, m_Climb_FaceWorldNormal).mVector3;
-		Vector3 vector3 = vector2 - vector;
-		if (vector3 == Vector3.zero)
+		Vector3 posOnFace = Utils.LineIntersectionWithPlaneGet(faceCenter, m_Climb_FaceWorldNormal, position, m_Climb_FaceWorldNormal).mVector3;
+		Vector3 upTargetOnFace = Utils.LineIntersectionWithPlaneGet(faceCenter, m_Climb_FaceWorldNormal, upTarget, m_Climb_FaceWorldNormal).mVector3;
+		Vector3 upDir = upTargetOnFace - posOnFace;
+		if (upDir == Vector3.zero)
 		{
 			UnityEngine.Debug.LogError("Error climb change face: upDir is null vector");
 		}
 		else
 		{
-			vector3.Normalize();
-			m_CharacterControllerTargetUpAxis = vector3;
-			m_Climb_RightAxis = Vector3.Cross(m_Climb_FaceWorldNormal, vector3);
+			upDir.Normalize();
+			m_CharacterControllerTargetUpAxis = upDir;
+			m_Climb_RightAxis = Vector3.Cross(m_Climb_FaceWorldNormal, upDir);
 		}
 		m_Climb_BaseRotation.SetLookRotation(-m_Climb_FaceWorldNormal, m_CharacterControllerTargetUpAxis);
 	}
@@ -1715,14 +1704,14 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public float ClimbMove(Vector3 move)
 	{
-		float num = 0f;
+		float efficiency = 0f;
 		float magnitude = move.magnitude;
 		if (magnitude > 0f)
 		{
 			m_Climb_Move = move;
 			ClimbMoveUpdate();
-			num = GetCtrlHelper(Ctrl.Feet).GetPreviousEfficiencyRatio();
-			if (num < c_Climb_LowEfficiencyThreshold)
+			efficiency = GetCtrlHelper(Ctrl.Feet).GetPreviousEfficiencyRatio();
+			if (efficiency < c_Climb_LowEfficiencyThreshold)
 			{
 				if (m_Climb_LowEfficiencyStartTime < 0f)
 				{
@@ -1734,32 +1723,32 @@ public class PigKillaModePlayer : InteractionPlayer
 				m_Climb_LowEfficiencyStartTime = -1f;
 			}
 		}
-		return num;
+		return efficiency;
 	}
 
 	public void Climb_BlendUpdate(ClimbState successfulState)
 	{
 		if (m_Climb_BlendActive)
 		{
-			bool flag = false;
+			bool targetReached = false;
 			Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
-			Vector3 vector = m_Climb_TargetPos - position;
+			Vector3 toTarget = m_Climb_TargetPos - position;
 			m_Climb_BlendMinTimer += Time.fixedDeltaTime;
-			bool flag2 = m_Climb_BlendMinTimer >= m_Climb_BlendMinTime;
-			if (vector != Vector3.zero)
+			bool minTimeElapsed = m_Climb_BlendMinTimer >= m_Climb_BlendMinTime;
+			if (toTarget != Vector3.zero)
 			{
-				float magnitude = vector.magnitude;
-				float num = Time.fixedDeltaTime * c_ClimbBlendMoveSpeed;
-				if (num >= magnitude)
+				float magnitude = toTarget.magnitude;
+				float step = Time.fixedDeltaTime * c_ClimbBlendMoveSpeed;
+				if (step >= magnitude)
 				{
-					num = magnitude;
-					flag = true;
+					step = magnitude;
+					targetReached = true;
 				}
-				vector.Normalize();
-				vector *= num;
-				ClimbMove(vector);
+				toTarget.Normalize();
+				toTarget *= step;
+				ClimbMove(toTarget);
 				MoveHeadCtrlToFeetCtrl();
-				if (m_Climb_LowEfficiencyStartTime > 0f && !flag)
+				if (m_Climb_LowEfficiencyStartTime > 0f && !targetReached)
 				{
 					UnityEngine.Debug.Log("Climb blend, dropping off because of blocking collision, still had " + magnitude + " to go");
 					ClimbExit();
@@ -1767,25 +1756,25 @@ public class PigKillaModePlayer : InteractionPlayer
 			}
 			else
 			{
-				flag = true;
+				targetReached = true;
 			}
 			if (m_Climb_CameraRotationUpdateForbidden)
 			{
-				float num2 = 1f;
+				float rotationRatio = 1f;
 				if (m_Climb_BlendMinTimer >= m_Climb_RotationBlendTime)
 				{
 					m_Climb_CameraRotationUpdateForbidden = false;
 				}
 				else
 				{
-					num2 = m_Climb_BlendMinTimer / m_Climb_RotationBlendTime;
+					rotationRatio = m_Climb_BlendMinTimer / m_Climb_RotationBlendTime;
 				}
-				Quaternion quaternion = Quaternion.Slerp(m_Climb_BeforeBlendCameraRot, m_Climb_BaseRotation, num2);
-				Quaternion quaternion2 = Quaternion.Slerp(m_Climb_BeforeBlendRot, m_Climb_BaseRotation, num2);
-				base.transform.rotation = quaternion2;
-				m_HeadCamera.transform.rotation = quaternion;
+				Quaternion cameraRotation = Quaternion.Slerp(m_Climb_BeforeBlendCameraRot, m_Climb_BaseRotation, rotationRatio);
+				Quaternion rotation = Quaternion.Slerp(m_Climb_BeforeBlendRot, m_Climb_BaseRotation, rotationRatio);
+				base.transform.rotation = rotation;
+				m_HeadCamera.transform.rotation = cameraRotation;
 			}
-			if (flag && flag2)
+			if (targetReached && minTimeElapsed)
 			{
 				SetClimbState(successfulState);
 			}
@@ -1794,45 +1783,45 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void Climb_TransitUpdate()
 	{
-		float num = 0f;
-		float num2 = m_Transit_Timer / m_Transit_TotalTime;
-		Vector3 zero = Vector3.zero;
-		Quaternion identity = Quaternion.identity;
-		if (num2 >= 1f)
+		float halfRatio = 0f;
+		float ratio = m_Transit_Timer / m_Transit_TotalTime;
+		Vector3 targetPos = Vector3.zero;
+		Quaternion rotation = Quaternion.identity;
+		if (ratio >= 1f)
 		{
-			zero = m_Transit_TargetPos;
-			identity = m_Transit_TargetRotation;
+			targetPos = m_Transit_TargetPos;
+			rotation = m_Transit_TargetRotation;
 		}
 		else
 		{
-			if (num2 >= 0.5f)
+			if (ratio >= 0.5f)
 			{
-				num = (num2 - 0.5f) / 0.5f;
-				zero = Vector3.Lerp(m_Transit_IntermediatePos, m_Transit_TargetPos, num);
+				halfRatio = (ratio - 0.5f) / 0.5f;
+				targetPos = Vector3.Lerp(m_Transit_IntermediatePos, m_Transit_TargetPos, halfRatio);
 			}
 			else
 			{
-				num = num2 / 0.5f;
-				zero = Vector3.Lerp(m_Transit_StartPos, m_Transit_IntermediatePos, num);
+				halfRatio = ratio / 0.5f;
+				targetPos = Vector3.Lerp(m_Transit_StartPos, m_Transit_IntermediatePos, halfRatio);
 			}
-			identity = Quaternion.Lerp(m_Transit_StartRotation, m_Transit_TargetRotation, num2);
+			rotation = Quaternion.Lerp(m_Transit_StartRotation, m_Transit_TargetRotation, ratio);
 		}
 		Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
-		Vector3 move = zero - position;
-		base.transform.rotation = identity;
+		Vector3 move = targetPos - position;
+		base.transform.rotation = rotation;
 		ClimbMove(move);
 		Debug.DrawRay(position, m_Transit_TargetPos - position, Color.yellow);
-		SetClimbBaseRotation(identity);
+		SetClimbBaseRotation(rotation);
 		MoveHeadCtrlToFeetCtrl();
 		if (m_Climb_LowEfficiencyStartTime > 0f)
 		{
-			float num3 = Time.time - m_Climb_LowEfficiencyStartTime;
-			UnityEngine.Debug.Log("Transit has significant blocking collision, cancel ?... " + num3);
+			float lowEfficiencyTime = Time.time - m_Climb_LowEfficiencyStartTime;
+			UnityEngine.Debug.Log("Transit has significant blocking collision, cancel ?... " + lowEfficiencyTime);
 		}
-		if (num2 >= 1f)
+		if (ratio >= 1f)
 		{
-			bool flag = m_Climb_MapRenderer.testFaceFlag(m_Transit_TargetFace, m_Transit_TargetSide, TextureFlag.Climbable);
-			if (flag)
+			bool climbable = m_Climb_MapRenderer.testFaceFlag(m_Transit_TargetFace, m_Transit_TargetSide, TextureFlag.Climbable);
+			if (climbable)
 			{
 				ClimbChangeFace(m_Transit_TargetFace, m_Transit_TargetSide, m_Transit_TargetRotation);
 				SetClimbState(ClimbState.Climbing);
@@ -1858,7 +1847,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			m_Climb_VerticalInput = GetMoveYInput();
 			m_Climb_HorizontalInput = GetMoveXInput();
-			Vector3 vector = m_CharacterControllerTargetUpAxis * m_Climb_VerticalInput * Time.fixedDeltaTime * c_Climb_MoveSpeed + m_Climb_RightAxis * m_Climb_HorizontalInput * Time.fixedDeltaTime * c_Climb_MoveSpeed;
+			Vector3 move = m_CharacterControllerTargetUpAxis * m_Climb_VerticalInput * Time.fixedDeltaTime * c_Climb_MoveSpeed + m_Climb_RightAxis * m_Climb_HorizontalInput * Time.fixedDeltaTime * c_Climb_MoveSpeed;
 			if (m_Climb_Map == null)
 			{
 				UnityEngine.Debug.LogError("m_Climb_Map is null");
@@ -1867,15 +1856,15 @@ public class PigKillaModePlayer : InteractionPlayer
 			if (m_Climb_VerticalInput != 0f || m_Climb_HorizontalInput != 0f)
 			{
 				m_Climb_Map.setDebugMapRenderer(m_Climb_MapRenderer);
-				Vector3 vector2 = Utils.ReorientDirectionInPlane(vector, m_Climb_FaceWorldNormal);
-				Vector3 dir = m_Climb_MapRenderer.transform.InverseTransformDirection(vector2);
+				Vector3 moveInPlane = Utils.ReorientDirectionInPlane(move, m_Climb_FaceWorldNormal);
+				Vector3 dir = m_Climb_MapRenderer.transform.InverseTransformDirection(moveInPlane);
 				Vector3 position = GetCtrlGao(Ctrl.Feet).transform.position;
 				Vector3 posLocal = m_Climb_MapRenderer.transform.InverseTransformPoint(position);
 				bool useTargetPosRefine = true;
 				PathMoveResult pathMoveResult = m_Climb_Map.pathMove(m_Climb_Face, m_Climb_Side, posLocal, dir, c_Climb_Distance, m_Climb_MapRenderer, TextureFlag.Climbable, useTargetPosRefine);
 				Face face = null;
 				int side = 0;
-				Vector3 vector3 = Vector3.zero;
+				Vector3 targetPos = Vector3.zero;
 				Vector3 targetPosInSameFace = Vector3.zero;
 				if (pathMoveResult.canCrossEdge())
 				{
@@ -1883,22 +1872,22 @@ public class PigKillaModePlayer : InteractionPlayer
 					side = pathMoveResult.getEdgeCrossedPathSide();
 					float edgeCrossedPathAngle = pathMoveResult.getEdgeCrossedPathAngle();
 					targetPosInSameFace = pathMoveResult.getEdgeCrossedDistantPosDistantFace();
-					vector3 = m_Climb_MapRenderer.transform.TransformPoint(targetPosInSameFace);
-					Vector3 point = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedPosInFace());
-					Vector3 position2 = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedDistantPos());
-					Vector3 position3 = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedIntermediateDistantPos());
-					Debug.DrawRay(position2, point - position2, Color.white);
-					Debug.DrawRay(vector3, point - vector3, Color.magenta);
-					Debug.DrawRay(position2, position3 - position2, Color.green, 1f);
-					Debug.DrawRay(position3, vector3 - position3, Color.cyan, 1f);
+					targetPos = m_Climb_MapRenderer.transform.TransformPoint(targetPosInSameFace);
+					Vector3 crossedPosInFace = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedPosInFace());
+					Vector3 distantPos = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedDistantPos());
+					Vector3 intermediatePos = m_Climb_MapRenderer.transform.TransformPoint(pathMoveResult.getEdgeCrossedIntermediateDistantPos());
+					Debug.DrawRay(distantPos, crossedPosInFace - distantPos, Color.white);
+					Debug.DrawRay(targetPos, crossedPosInFace - targetPos, Color.magenta);
+					Debug.DrawRay(distantPos, intermediatePos - distantPos, Color.green, 1f);
+					Debug.DrawRay(intermediatePos, targetPos - intermediatePos, Color.cyan, 1f);
 					Vector3 pathAxis = m_Climb_MapRenderer.transform.TransformDirection(pathMoveResult.getEdgeCrossedAxis());
-					ClimbStartTransit(face, side, edgeCrossedPathAngle, pathAxis, position3, vector3);
+					ClimbStartTransit(face, side, edgeCrossedPathAngle, pathAxis, intermediatePos, targetPos);
 				}
 				else if (pathMoveResult.hasTargetPosInSameFace())
 				{
 					targetPosInSameFace = pathMoveResult.getTargetDistantPosInSameFace();
-					vector3 = m_Climb_MapRenderer.transform.TransformPoint(targetPosInSameFace);
-					ClimbMove(vector3 - position);
+					targetPos = m_Climb_MapRenderer.transform.TransformPoint(targetPosInSameFace);
+					ClimbMove(targetPos - position);
 				}
 			}
 		}
@@ -1913,14 +1902,14 @@ public class PigKillaModePlayer : InteractionPlayer
 	public void Climb_ExitUpdate()
 	{
 		m_ClimbExit_Timer += Time.fixedDeltaTime;
-		float num = m_ClimbExit_Timer / m_ClimbExit_TotalTime;
-		if (num > 1f)
+		float ratio = m_ClimbExit_Timer / m_ClimbExit_TotalTime;
+		if (ratio > 1f)
 		{
-			num = 1f;
+			ratio = 1f;
 		}
-		base.transform.rotation = Quaternion.Slerp(m_ClimbExit_StartRotation, m_ClimbExit_EndRotation, num);
-		m_HeadCamera.transform.rotation = Quaternion.Slerp(m_ClimbExit_StartCameraRotation, m_ClimbExit_EndRotation, num);
-		if (num >= 1f)
+		base.transform.rotation = Quaternion.Slerp(m_ClimbExit_StartRotation, m_ClimbExit_EndRotation, ratio);
+		m_HeadCamera.transform.rotation = Quaternion.Slerp(m_ClimbExit_StartCameraRotation, m_ClimbExit_EndRotation, ratio);
+		if (ratio >= 1f)
 		{
 			m_Look_RotationY = 0f;
 			m_Look_RotationX = base.transform.rotation.eulerAngles.y;
@@ -2003,8 +1992,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void ClimbStartCheck()
 	{
-		Ray ray;
-		ray = new Ray();
+		Ray ray = new Ray();
 		ray.origin = GetCtrlGao(Ctrl.Head).transform.position;
 		ray.direction = m_HeadCamera.transform.forward;
 		mDbgClimbableFaceFound = false;
@@ -2013,22 +2001,22 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			int triangleIndex = hitInfo.triangleIndex;
 			GameObject gameObject = hitInfo.transform.gameObject;
-			MapRenderer component = gameObject.GetComponent<MapRenderer>();
-			if (!component)
+			MapRenderer mapRenderer = gameObject.GetComponent<MapRenderer>();
+			if (!mapRenderer)
 			{
 				return;
 			}
-			Map map = component.getMap();
+			Map map = mapRenderer.getMap();
 			Face face = map.findFaceByTriangleId(triangleIndex);
 			if (face != null)
 			{
-				int num = face.findSideByTriangleid(triangleIndex);
-				bool flag = component.testFaceFlag(face, num, TextureFlag.Climbable);
-				mDbgClimbableFaceFound = flag;
+				int side = face.findSideByTriangleid(triangleIndex);
+				bool climbable = mapRenderer.testFaceFlag(face, side, TextureFlag.Climbable);
+				mDbgClimbableFaceFound = climbable;
 				if (m_Input_Action && mDbgClimbableFaceFound && !ClimbIsActive())
 				{
 					ConsumeActionInput();
-					Climb(component, map, face, num, hitInfo.point);
+					Climb(mapRenderer, map, face, side, hitInfo.point);
 				}
 			}
 		}
@@ -2095,15 +2083,15 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			UpdateCameraRotationX();
 			m_Look_RotationX = ClampAngle(m_Look_RotationX, m_Look_MinimumX, m_Look_MaximumX);
-			Quaternion quaternion = Quaternion.AngleAxis(m_Look_RotationX, Vector3.up);
-			base.transform.localRotation = m_Look_OriginalRotation * quaternion;
+			Quaternion yaw = Quaternion.AngleAxis(m_Look_RotationX, Vector3.up);
+			base.transform.localRotation = m_Look_OriginalRotation * yaw;
 		}
 		if (m_Look_RotationYEnabled)
 		{
 			UpdateCameraRotationY();
 			m_Look_RotationY = ClampAngle(m_Look_RotationY, m_Look_MinimumY, m_Look_MaximumY);
-			Quaternion quaternion2 = Quaternion.AngleAxis(m_Look_RotationY, Vector3.left);
-			m_HeadCamera.transform.localRotation = m_Look_OriginalRotation * quaternion2;
+			Quaternion pitch = Quaternion.AngleAxis(m_Look_RotationY, Vector3.left);
+			m_HeadCamera.transform.localRotation = m_Look_OriginalRotation * pitch;
 		}
 	}
 
@@ -2111,15 +2099,15 @@ public class PigKillaModePlayer : InteractionPlayer
 	{
 		if (!m_Climb_CameraRotationUpdateForbidden)
 		{
-			float num = 150f;
+			float maxYaw = 150f;
 			UpdateCameraRotationX();
-			m_Look_RotationX = ClampAngle(m_Look_RotationX, 0f - num, num);
-			Quaternion quaternion = Quaternion.AngleAxis(m_Look_RotationX, Vector3.up);
-			m_HeadCamera.transform.rotation = m_Climb_BaseRotation * quaternion;
+			m_Look_RotationX = ClampAngle(m_Look_RotationX, 0f - maxYaw, maxYaw);
+			Quaternion yaw = Quaternion.AngleAxis(m_Look_RotationX, Vector3.up);
+			m_HeadCamera.transform.rotation = m_Climb_BaseRotation * yaw;
 			UpdateCameraRotationY();
 			m_Look_RotationY = ClampAngle(m_Look_RotationY, m_Look_MinimumY, m_Look_MaximumY);
-			Quaternion quaternion2 = Quaternion.AngleAxis(m_Look_RotationY, Vector3.left);
-			m_HeadCamera.transform.rotation *= quaternion2;
+			Quaternion pitch = Quaternion.AngleAxis(m_Look_RotationY, Vector3.left);
+			m_HeadCamera.transform.rotation *= pitch;
 		}
 	}
 
@@ -2177,8 +2165,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		}
 		if (m_Sliding)
 		{
-			bool b = SlideTimeOut();
-			if (b)
+			if (SlideTimeOut())
 			{
 				SlideEnd_Crouching();
 			}
@@ -2259,13 +2246,13 @@ public class PigKillaModePlayer : InteractionPlayer
 		if (hit != null)
 		{
 			GameObject gameObject = hit.gameObject;
-			MapRenderer component = gameObject.GetComponent<MapRenderer>();
-			if ((bool)component)
+			MapRenderer mapRenderer = gameObject.GetComponent<MapRenderer>();
+			if (mapRenderer)
 			{
-				Actor collisionHandlerActor = component.getCollisionHandlerActor();
+				Actor collisionHandlerActor = mapRenderer.getCollisionHandlerActor();
 				if ((bool)collisionHandlerActor)
 				{
-					collisionHandlerActor.OnMapRendererCharacterControllerHit(component, hit);
+					collisionHandlerActor.OnMapRendererCharacterControllerHit(mapRenderer, hit);
 				}
 			}
 		}
@@ -2280,10 +2267,10 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void CrouchStart()
 	{
-		GameObject gameObject = ma_CharacterControllerGao[c_HeadControllerId];
-		GameObject gameObject2 = ma_CharacterControllerGao[c_FeetControllerId];
-		gameObject.transform.position = gameObject2.transform.position;
-		gameObject.transform.rotation = gameObject2.transform.rotation;
+		GameObject headCtrlGao = ma_CharacterControllerGao[c_HeadControllerId];
+		GameObject feetCtrlGao = ma_CharacterControllerGao[c_FeetControllerId];
+		headCtrlGao.transform.position = feetCtrlGao.transform.position;
+		headCtrlGao.transform.rotation = feetCtrlGao.transform.rotation;
 		m_TargetCameraHeight = c_CrouchingCameraHeight;
 		m_Crouching = true;
 	}
@@ -2337,14 +2324,12 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public float GetSlideRatio()
 	{
-		float num = (Time.time - m_SlidingStartTime) / c_SlidingMaxTime;
-		return num;
+		return (Time.time - m_SlidingStartTime) / c_SlidingMaxTime;
 	}
 
 	public bool SlideTimeOut()
 	{
-		bool result = Time.time - m_SlidingStartTime > c_SlidingMaxTime;
-		return result;
+		return Time.time - m_SlidingStartTime > c_SlidingMaxTime;
 	}
 
 	public void MassageUpdate()
@@ -2372,36 +2357,36 @@ public class PigKillaModePlayer : InteractionPlayer
 			Fighter fighter = Game.GetFighter(i);
 			if (fighter != null && fighter.Massage_VulnerabilityGet())
 			{
-				float num = fighter.Massage_VulnerabilityRadiusGet();
-				float num2 = fighter.ForbiddenRadiusGet();
+				float vulnerabilityRadius = fighter.Massage_VulnerabilityRadiusGet();
+				float forbiddenRadius = fighter.ForbiddenRadiusGet();
 				GameObject ctrlGao = GetCtrlGao(Ctrl.Head);
-				Vector3 vector = ctrlGao.transform.position - fighter.gameObject.transform.position;
-				float magnitude = vector.magnitude;
-				float num3 = fighter.GetHP();
-				if (num2 > 0f)
+				Vector3 toHead = ctrlGao.transform.position - fighter.gameObject.transform.position;
+				float magnitude = toHead.magnitude;
+				float hp = fighter.GetHP();
+				if (forbiddenRadius > 0f)
 				{
 					CharContIgnoreCollider(fighter.gameObject.collider);
-					CharacterController component = fighter.gameObject.GetComponent<CharacterController>();
-					if (component != null)
+					CharacterController fighterController = fighter.gameObject.GetComponent<CharacterController>();
+					if (fighterController != null)
 					{
-						CharContIgnoreCollider(component);
+						CharContIgnoreCollider(fighterController);
 					}
-					if (magnitude < num2)
+					if (magnitude < forbiddenRadius)
 					{
-						if (num3 <= 0f)
+						if (hp <= 0f)
 						{
-							vector.y = 0f;
-							vector.Normalize();
-							fighter.Eject(vector, -6f);
-							ForceEject(vector, 12f, 0.5f);
+							toHead.y = 0f;
+							toHead.Normalize();
+							fighter.Eject(toHead, -6f);
+							ForceEject(toHead, 12f, 0.5f);
 						}
 						else
 						{
-							EjectOrDie(vector.normalized, 12f);
+							EjectOrDie(toHead.normalized, 12f);
 						}
 					}
 				}
-				if (magnitude < num)
+				if (magnitude < vulnerabilityRadius)
 				{
 					m_FighterTargeted_Flag = true;
 					if (m_Massage_AttackTimer > 0f && !m_Massage_AttackAck)
