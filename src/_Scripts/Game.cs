@@ -178,8 +178,7 @@ public class Game : MonoBehaviour
 
 	public void DestroySkyTop()
 	{
-		GameObject[] array = ma_Floor;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in ma_Floor)
 		{
 			if (gameObject != null)
 			{
@@ -191,13 +190,13 @@ public class Game : MonoBehaviour
 
 	public void RebuildSkyTop()
 	{
-		bool flag = true;
+		bool noSkyTopPosition = true;
 		if (m_CurrentLevel != null && m_CurrentLevel.m_LevelContent != null)
 		{
 			LevelObject skyTopPosition = m_CurrentLevel.m_LevelContent.m_SkyTopPosition;
 			if (skyTopPosition != null)
 			{
-				flag = false;
+				noSkyTopPosition = false;
 				if (ma_Floor != null)
 				{
 					DestroySkyTop();
@@ -212,7 +211,7 @@ public class Game : MonoBehaviour
 				}
 			}
 		}
-		if (flag && ma_Floor != null)
+		if (noSkyTopPosition && ma_Floor != null)
 		{
 			DestroySkyTop();
 		}
@@ -298,32 +297,32 @@ public class Game : MonoBehaviour
 
 	public void FogUpdate()
 	{
-		bool flag = false;
+		bool fogApplied = false;
 		if (currentGameMode.UsesCloudFloorKill())
 		{
 			Player currentPlayer = GetCurrentPlayer();
-			Vector3 vector = currentPlayer.getPosition();
-			float num = 0.004f;
-			float num2 = -10f;
-			float num3 = 6f;
-			float num4 = 1f;
-			float y = vector.y;
-			bool flag2 = y < num2 + num3;
-			if (flag2)
+			Vector3 playerPos = currentPlayer.getPosition();
+			float density = 0.004f;
+			float cloudFloorY = -10f;
+			float fogHeight = 6f;
+			float maxDensity = 1f;
+			float y = playerPos.y;
+			bool belowFogTop = y < cloudFloorY + fogHeight;
+			if (belowFogTop)
 			{
-				flag = true;
+				fogApplied = true;
 				RenderSettings.fog = true;
-				float num6 = 1f;
-				if (flag2)
+				float fogRatio = 1f;
+				if (belowFogTop)
 				{
-					num6 = (num3 - (y - num2)) / num3;
+					fogRatio = (fogHeight - (y - cloudFloorY)) / fogHeight;
 				}
-				num = Mathf.Lerp(num, num4, num6);
-				RenderSettings.fogDensity = Mathf.Lerp(RenderSettings.fogDensity, num, Time.deltaTime * 16f);
-				RenderSettings.fogColor = Color.Lerp(Color.grey, Color.black, num6);
+				density = Mathf.Lerp(density, maxDensity, fogRatio);
+				RenderSettings.fogDensity = Mathf.Lerp(RenderSettings.fogDensity, density, Time.deltaTime * 16f);
+				RenderSettings.fogColor = Color.Lerp(Color.grey, Color.black, fogRatio);
 			}
 		}
-		if (!flag)
+		if (!fogApplied)
 		{
 			Level level = getCurrentLevel();
 			if (level != null)
@@ -337,32 +336,30 @@ public class Game : MonoBehaviour
 	{
 		string text = FileIOManager.LoadAssetText("Manifest:Config:MenuLang");
 		Debug.Log("Available Texts: " + text);
-		string[] array = text.Split('\n');
-		int num = 0;
-		string[] array2 = array;
-		foreach (string text2 in array2)
+		string[] lines = text.Split('\n');
+		int languageCount = 0;
+		foreach (string line in lines)
 		{
-			if (text2.Contains("|"))
+			if (line.Contains("|"))
 			{
-				num++;
+				languageCount++;
 			}
 		}
-		int num2 = 0;
-		languageNames = new string[num];
-		languageCodes = new string[num];
-		array2 = array;
-		foreach (string text3 in array2)
+		int rank = 0;
+		languageNames = new string[languageCount];
+		languageCodes = new string[languageCount];
+		foreach (string line in lines)
 		{
-			string[] array3 = text3.Split('|');
-			if (array3.Length == 2)
+			string[] fields = line.Split('|');
+			if (fields.Length == 2)
 			{
-				languageCodes[num2] = array3[0];
-				languageNames[num2] = array3[1];
-				num2++;
+				languageCodes[rank] = fields[0];
+				languageNames[rank] = fields[1];
+				rank++;
 			}
 			else
 			{
-				Debug.LogWarning("Invalid line in ManifestMenuLanguages.txt : {" + text3 + "}\n");
+				Debug.LogWarning("Invalid line in ManifestMenuLanguages.txt : {" + line + "}\n");
 			}
 		}
 	}
@@ -733,8 +730,7 @@ public class Game : MonoBehaviour
 	{
 		ma_LevelFileName.Clear();
 		string[] assetPackages = AssetPath.GetAssetPackages();
-		string[] array = assetPackages;
-		foreach (string assetPackage in array)
+		foreach (string assetPackage in assetPackages)
 		{
 			ma_LevelFileName.AddRange(FileIOManager.GetDirectoryAssets(assetPackage, AssetType.Level));
 		}
@@ -864,8 +860,7 @@ public class Game : MonoBehaviour
 
 	public void BeforeUnload()
 	{
-		GameMode[] array = ma_GameMode;
-		foreach (GameMode gameMode in array)
+		foreach (GameMode gameMode in ma_GameMode)
 		{
 			gameMode.BeforeLevelUnload();
 		}
@@ -873,8 +868,7 @@ public class Game : MonoBehaviour
 
 	public void AfterLevelLoading(AfterLevelLoadingCallback callbackType)
 	{
-		GameMode[] array = ma_GameMode;
-		foreach (GameMode gameMode in array)
+		foreach (GameMode gameMode in ma_GameMode)
 		{
 			gameMode.AfterLevelLoading(callbackType);
 		}
@@ -882,8 +876,7 @@ public class Game : MonoBehaviour
 
 	public void InitGameModes()
 	{
-		GameMode[] array = ma_GameMode;
-		foreach (GameMode gameMode in array)
+		foreach (GameMode gameMode in ma_GameMode)
 		{
 			gameMode.Init();
 			if (gameMode != currentGameMode)
@@ -944,7 +937,7 @@ public class Game : MonoBehaviour
 
 	public void LoadGamePackage()
 	{
-		bool flag = false;
+		bool loaded = false;
 		string[] directoryAssets = FileIOManager.GetDirectoryAssets(string.Empty, AssetType.GamePackage);
 		if (directoryAssets.Length > 0)
 		{
@@ -954,7 +947,7 @@ public class Game : MonoBehaviour
 		{
 			Debug.LogError("No GamePackage found !");
 		}
-		for (int i = 0; i < directoryAssets.Length && !flag; i++)
+		for (int i = 0; i < directoryAssets.Length && !loaded; i++)
 		{
 			ManifestData manifestData = FileIOManager.LoadAsset_Legacy<ManifestData>(directoryAssets[i]);
 			GamePackage gamePackage = CommonSerializer.LoadResource(manifestData) as GamePackage;
@@ -962,7 +955,7 @@ public class Game : MonoBehaviour
 			{
 				LoadGamePackage(gamePackage);
 				Debug.Log("Loaded GamePack " + directoryAssets[i]);
-				flag = true;
+				loaded = true;
 			}
 		}
 	}
@@ -979,10 +972,10 @@ public class Game : MonoBehaviour
 
 	public void PlayOneShot(AudioClip clip, float volume)
 	{
-		AudioSource component = GetComponent<AudioSource>();
-		if (component != null)
+		AudioSource audioSource = GetComponent<AudioSource>();
+		if (audioSource != null)
 		{
-			component.PlayOneShot(clip, volume);
+			audioSource.PlayOneShot(clip, volume);
 		}
 	}
 
@@ -998,18 +991,18 @@ public class Game : MonoBehaviour
 		ParseAvailableLanguageFile();
 		if (ArePreferredLanguagesSet())
 		{
-			int num = GetGamePackLanguageCodeRank(PlayerPrefs.GetString(InputManager.GetSettingsPrefName_GamePackLanguage()));
-			int num2 = GetMenuLanguageCodeRank(PlayerPrefs.GetString(InputManager.GetSettingsPrefName_ManifestLanguage()));
-			if (num == -1)
+			int gamePackLanguageRank = GetGamePackLanguageCodeRank(PlayerPrefs.GetString(InputManager.GetSettingsPrefName_GamePackLanguage()));
+			int menuLanguageRank = GetMenuLanguageCodeRank(PlayerPrefs.GetString(InputManager.GetSettingsPrefName_ManifestLanguage()));
+			if (gamePackLanguageRank == -1)
 			{
-				num = 0;
+				gamePackLanguageRank = 0;
 			}
-			if (num2 == -1)
+			if (menuLanguageRank == -1)
 			{
-				num2 = 0;
+				menuLanguageRank = 0;
 			}
-			SetMenuLanguage(num2);
-			SetGamePackLanguage(num);
+			SetMenuLanguage(menuLanguageRank);
+			SetGamePackLanguage(gamePackLanguageRank);
 		}
 		else
 		{
@@ -1199,19 +1192,18 @@ public class Game : MonoBehaviour
 
 	public bool GameAndMenuLanguageListsMatch()
 	{
-		bool flag = false;
+		bool match = false;
 		if (m_GamePackage != null && m_GamePackage.GetAvailableLanguageCount() == GetAvailableLanguageCount())
 		{
 			int availableLanguageCount = GetAvailableLanguageCount();
-			flag = true;
-			for (int i = 0; i < availableLanguageCount && flag; i++)
+			match = true;
+			for (int i = 0; i < availableLanguageCount && match; i++)
 			{
 				string code = m_GamePackage.GetAvailableLanguage(i).GetCode();
-				int num = Array.IndexOf(ma_AvailableLanguageCode, code);
-				flag = num != -1;
+				match = Array.IndexOf(ma_AvailableLanguageCode, code) != -1;
 			}
 		}
-		return flag;
+		return match;
 	}
 
 	public void LoadLevelLocaHelpers(Level level)
@@ -1290,9 +1282,9 @@ public class Game : MonoBehaviour
 		dataTree.createRootNode();
 		dialogFileParser.load(dialogSourceAssetPath, dataTree);
 		string nativeLanguageCode = dialogFileParser.GetNativeLanguageCode();
-		bool flag = translationCode != nativeLanguageCode;
+		bool translated = translationCode != nativeLanguageCode;
 		AssetPath assetPath = new AssetPath(dialogSourceAssetPath);
-		if (flag)
+		if (translated)
 		{
 			DataTree dataTree2 = DataTree.ImportTexts(new AssetPath(assetPath.m_AssetPackage, AssetType.TextBank, assetPath.m_AssetName).ToString(), translationCode);
 			if (dataTree2 != null)
@@ -1313,12 +1305,12 @@ public class Game : MonoBehaviour
 			text = Application.persistentDataPath + "/" + text;
 		}
 		Debug.Log(Application.persistentDataPath);
-		int num = 0;
-		m_ScreenshotMovieFolder = text + "_" + num;
+		int sequenceRank = 0;
+		m_ScreenshotMovieFolder = text + "_" + sequenceRank;
 		while (Directory.Exists(m_ScreenshotMovieFolder))
 		{
-			num++;
-			m_ScreenshotMovieFolder = text + "_" + num;
+			sequenceRank++;
+			m_ScreenshotMovieFolder = text + "_" + sequenceRank;
 		}
 		Directory.CreateDirectory(m_ScreenshotMovieFolder);
 		m_ScreenshotMovieActive = true;
@@ -1373,10 +1365,10 @@ public class Game : MonoBehaviour
 			GameObject camera = mode.GetCamera();
 			if ((bool)camera)
 			{
-				Camera component = camera.GetComponent<Camera>();
-				if ((bool)component)
+				Camera cameraComponent = camera.GetComponent<Camera>();
+				if ((bool)cameraComponent)
 				{
-					component.fov = fov;
+					cameraComponent.fov = fov;
 				}
 			}
 		}
@@ -1412,12 +1404,12 @@ public class Game : MonoBehaviour
 	{
 		if (m_CachedGameSave != null)
 		{
-			int num = m_CachedGameSave.FindLevelSaveRank(levelFilename);
-			if (num == -1)
+			int levelSaveRank = m_CachedGameSave.FindLevelSaveRank(levelFilename);
+			if (levelSaveRank == -1)
 			{
 				Debug.LogWarning("First time visit of : " + levelFilename + " cached game save will be incorrect until next call to Save()");
 			}
-			m_CachedGameSave.m_CurrentLevelSave = num;
+			m_CachedGameSave.m_CurrentLevelSave = levelSaveRank;
 		}
 	}
 
@@ -1552,12 +1544,12 @@ public class Game : MonoBehaviour
 
 	public bool DataIsLoading()
 	{
-		bool flag = false;
+		bool meshesLoading = false;
 		if (meshBank != null)
 		{
-			flag = meshBank.IsLoading();
+			meshesLoading = meshBank.IsLoading();
 		}
-		return SoundManager.HasLoadingRequests() || m_LoadingSound || flag;
+		return SoundManager.HasLoadingRequests() || m_LoadingSound || meshesLoading;
 	}
 
 	public bool IsLoadingSound()
@@ -1775,8 +1767,8 @@ public class Game : MonoBehaviour
 	{
 		if (currentGameModeType != gameModeType)
 		{
-			int num = ma_GameMode.Length;
-			for (int i = 0; i < num; i++)
+			int gameModeCount = ma_GameMode.Length;
+			for (int i = 0; i < gameModeCount; i++)
 			{
 				System.Type type = ma_GameMode[i].GetType();
 				if (type == gameModeType)
@@ -1813,8 +1805,7 @@ public class Game : MonoBehaviour
 
 	public GameMode getMode(System.Type modeType)
 	{
-		GameMode[] array = ma_GameMode;
-		foreach (GameMode gameMode in array)
+		foreach (GameMode gameMode in ma_GameMode)
 		{
 			if (gameMode != null && gameMode.GetType() == modeType)
 			{
@@ -1826,8 +1817,7 @@ public class Game : MonoBehaviour
 
 	public T getMode<T>() where T : class
 	{
-		GameMode[] array = ma_GameMode;
-		foreach (GameMode gameMode in array)
+		foreach (GameMode gameMode in ma_GameMode)
 		{
 			if (gameMode != null && gameMode.GetType() == typeof(T))
 			{
@@ -1885,17 +1875,17 @@ public class Game : MonoBehaviour
 		{
 			return;
 		}
-		int num = ma_GameMode.Length;
-		int num2 = a_Data.Length;
-		for (int i = 0; i < num2; i++)
+		int gameModeCount = ma_GameMode.Length;
+		int dataCount = a_Data.Length;
+		for (int i = 0; i < dataCount; i++)
 		{
-			bool flag = false;
-			for (int j = 0; j < num && !flag; j++)
+			bool contentSet = false;
+			for (int j = 0; j < gameModeCount && !contentSet; j++)
 			{
 				Player player = ma_GameMode[j].GetPlayer();
 				if (player != null && player.SetContent(a_Data[i]))
 				{
-					flag = true;
+					contentSet = true;
 				}
 			}
 		}
@@ -1934,9 +1924,8 @@ public class Game : MonoBehaviour
 		if (previousShowLevelObjects != showLevelObjects)
 		{
 			previousShowLevelObjects = showLevelObjects;
-			LevelObject[] array = UnityEngine.Object.FindObjectsOfType(typeof(LevelObject)) as LevelObject[];
-			LevelObject[] array2 = array;
-			foreach (LevelObject levelObject in array2)
+			LevelObject[] levelObjects = UnityEngine.Object.FindObjectsOfType(typeof(LevelObject)) as LevelObject[];
+			foreach (LevelObject levelObject in levelObjects)
 			{
 				levelObject.showEditorVisual(showLevelObjects);
 			}
@@ -1953,10 +1942,10 @@ public class Game : MonoBehaviour
 		GameObject gameObject = null;
 		gameObject = new GameObject();
 		gameObject.AddComponent<LevelObject>();
-		LevelObject component = gameObject.GetComponent<LevelObject>();
-		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(component, false, false);
-		component.SetSaveEnabled(false);
-		component.setIsSystemObject(true);
+		LevelObject levelObject = gameObject.GetComponent<LevelObject>();
+		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(levelObject, false, false);
+		levelObject.SetSaveEnabled(false);
+		levelObject.setIsSystemObject(true);
 		mapRenderer.SetSaveEnabled(false);
 		mapRenderer.setLinkColmapToVisual(false);
 		return gameObject;
@@ -1967,10 +1956,10 @@ public class Game : MonoBehaviour
 		GameObject gameObject = null;
 		gameObject = new GameObject();
 		gameObject.AddComponent<LevelObject>();
-		LevelObject component = gameObject.GetComponent<LevelObject>();
-		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(component, b_SaveEnabled, true);
-		component.SetSaveEnabled(b_SaveEnabled);
-		component.setIsSystemObject(false);
+		LevelObject levelObject = gameObject.GetComponent<LevelObject>();
+		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(levelObject, b_SaveEnabled, true);
+		levelObject.SetSaveEnabled(b_SaveEnabled);
+		levelObject.setIsSystemObject(false);
 		mapRenderer.SetSaveEnabled(b_SaveEnabled);
 		mapRenderer.setLinkColmapToVisual(true);
 		return gameObject;
@@ -2040,7 +2029,7 @@ public class Game : MonoBehaviour
 	{
 		StrIntArray strIntArray = new StrIntArray();
 		int boneCount = skeletonData.getBoneCount();
-		int num = 0;
+		int uniqueMapCount = 0;
 		for (int i = 0; i < boneCount; i++)
 		{
 			BoneData boneData = skeletonData.getBoneData(i);
@@ -2052,11 +2041,11 @@ public class Game : MonoBehaviour
 			string mapFile = boneData.mapFile;
 			if (!(mapFile == string.Empty) && mapFile != null)
 			{
-				int num2 = strIntArray.SearchRank(mapFile);
-				strIntArray.AddValue(mapFile, num2);
-				if (num2 == -1)
+				int mapRank = strIntArray.SearchRank(mapFile);
+				strIntArray.AddValue(mapFile, mapRank);
+				if (mapRank == -1)
 				{
-					num++;
+					uniqueMapCount++;
 				}
 			}
 			else
@@ -2064,7 +2053,7 @@ public class Game : MonoBehaviour
 				strIntArray.AddValue(string.Empty, -1);
 			}
 		}
-		Debug.Log("Game.cloneBones Skeleton has " + num + " unique maps for " + boneCount + " bones.");
+		Debug.Log("Game.cloneBones Skeleton has " + uniqueMapCount + " unique maps for " + boneCount + " bones.");
 		int valueCount = strIntArray.getValueCount();
 		for (int j = 0; j < valueCount; j++)
 		{
