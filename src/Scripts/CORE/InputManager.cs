@@ -67,26 +67,26 @@ public static class InputManager
 
 	private static KeyCode[] ca_JoystickKeycode = new KeyCode[20]
 	{
-		(KeyCode)330,
-		(KeyCode)331,
-		(KeyCode)332,
-		(KeyCode)333,
-		(KeyCode)334,
-		(KeyCode)335,
-		(KeyCode)336,
-		(KeyCode)337,
-		(KeyCode)338,
-		(KeyCode)339,
-		(KeyCode)340,
-		(KeyCode)341,
-		(KeyCode)342,
-		(KeyCode)343,
-		(KeyCode)344,
-		(KeyCode)345,
-		(KeyCode)346,
-		(KeyCode)347,
-		(KeyCode)348,
-		(KeyCode)349
+		KeyCode.JoystickButton0,
+		KeyCode.JoystickButton1,
+		KeyCode.JoystickButton2,
+		KeyCode.JoystickButton3,
+		KeyCode.JoystickButton4,
+		KeyCode.JoystickButton5,
+		KeyCode.JoystickButton6,
+		KeyCode.JoystickButton7,
+		KeyCode.JoystickButton8,
+		KeyCode.JoystickButton9,
+		KeyCode.JoystickButton10,
+		KeyCode.JoystickButton11,
+		KeyCode.JoystickButton12,
+		KeyCode.JoystickButton13,
+		KeyCode.JoystickButton14,
+		KeyCode.JoystickButton15,
+		KeyCode.JoystickButton16,
+		KeyCode.JoystickButton17,
+		KeyCode.JoystickButton18,
+		KeyCode.JoystickButton19
 	};
 
 	private static string[] ca_AxisName = new string[6] { "Joy Axis 1", "Joy Axis 2", "Joy Axis 3", "Joy Axis 4", "Joy Axis 5", "Joy Axis 6" };
@@ -101,84 +101,84 @@ public static class InputManager
 
 	public static bool GetKeyDown(int inputName)
 	{
-		bool flag = false;
+		bool pressed = false;
 		if (m_Bindings[inputName, 0] != 0)
 		{
-			flag = Input.GetKeyDown(m_Bindings[inputName, 0]);
+			pressed = Input.GetKeyDown(m_Bindings[inputName, 0]);
 		}
-		if (!flag && m_Bindings[inputName, 1] != 0)
+		if (!pressed && m_Bindings[inputName, 1] != 0)
 		{
-			flag = Input.GetKeyDown(m_Bindings[inputName, 1]);
+			pressed = Input.GetKeyDown(m_Bindings[inputName, 1]);
 		}
-		return flag;
+		return pressed;
 	}
 
 	public static bool GetKey(int inputName)
 	{
-		bool flag = false;
+		bool pressed = false;
 		if (m_Bindings[inputName, 0] != 0)
 		{
-			flag = Input.GetKey(m_Bindings[inputName, 0]);
+			pressed = Input.GetKey(m_Bindings[inputName, 0]);
 		}
-		if (!flag && m_Bindings[inputName, 1] != 0)
+		if (!pressed && m_Bindings[inputName, 1] != 0)
 		{
-			flag = Input.GetKey(m_Bindings[inputName, 1]);
+			pressed = Input.GetKey(m_Bindings[inputName, 1]);
 		}
-		return flag;
+		return pressed;
 	}
 
 	public static float GetMouseXDelta()
 	{
-		return Input.GetAxis("Mouse X") * mf_Settings[0];
+		return Input.GetAxis("Mouse X") * mf_Settings[c_Settings_Float_MouseSensitivity];
 	}
 
 	public static float GetMouseYDelta()
 	{
-		return Input.GetAxis("Mouse Y") * mf_Settings[0];
+		return Input.GetAxis("Mouse Y") * mf_Settings[c_Settings_Float_MouseSensitivity];
 	}
 
 	public static float GetAxis(int axisName)
 	{
-		float num = 0f;
-		int num2 = -1;
-		int num3 = -1;
+		float value = 0f;
+		int positiveBinding = -1;
+		int negativeBinding = -1;
 		switch (axisName)
 		{
-		case 0:
-			num2 = 0;
-			num3 = 1;
+		case c_Axis_MoveForward:
+			positiveBinding = c_Forward;
+			negativeBinding = c_Backward;
 			break;
-		case 1:
-			num2 = 3;
-			num3 = 2;
+		case c_Axis_MoveLateral:
+			positiveBinding = c_Right;
+			negativeBinding = c_Left;
 			break;
-		case 2:
-			num2 = 7;
-			num3 = 8;
+		case c_Axis_CameraVertical:
+			positiveBinding = c_CameraUp;
+			negativeBinding = c_CameraDown;
 			break;
-		case 3:
-			num2 = 10;
-			num3 = 9;
+		case c_Axis_CameraHorizontal:
+			positiveBinding = c_CameraRight;
+			negativeBinding = c_CameraLeft;
 			break;
 		}
-		if (num2 != -1 && GetKey(num2))
+		if (positiveBinding != -1 && GetKey(positiveBinding))
 		{
-			num = 1f;
+			value = 1f;
 		}
-		else if (num3 != -1 && GetKey(num3))
+		else if (negativeBinding != -1 && GetKey(negativeBinding))
 		{
-			num = -1f;
+			value = -1f;
 		}
-		if (num < 0.001f && num > -0.001f)
+		if (value < 0.001f && value > -0.001f)
 		{
-			num = Input.GetAxisRaw(ca_AxisName[m_AxisBindings[axisName]]);
-			num = DeadZoneStrip(num);
-			if (axisName == 0 || (axisName == 2 && !CameraYIsInverted()))
+			value = Input.GetAxisRaw(ca_AxisName[m_AxisBindings[axisName]]);
+			value = DeadZoneStrip(value);
+			if (axisName == c_Axis_MoveForward || (axisName == c_Axis_CameraVertical && !CameraYIsInverted()))
 			{
-				num = 0f - num;
+				value = 0f - value;
 			}
 		}
-		return num;
+		return value;
 	}
 
 	private static void OutputAllAxes()
@@ -218,7 +218,7 @@ public static class InputManager
 
 	private static KeyCode AnyKeyDown(KeyCode[] a_KeyCode)
 	{
-		KeyCode result = (KeyCode)0;
+		KeyCode result = KeyCode.None;
 		if (a_KeyCode != null)
 		{
 			for (int i = 0; i < a_KeyCode.Length && result == 0; i++)
@@ -313,7 +313,7 @@ public static class InputManager
 				return ca_JoystickKeycode[i];
 			}
 		}
-		return (KeyCode)0;
+		return KeyCode.None;
 	}
 
 	public static void OnGameUpdate()
@@ -328,11 +328,11 @@ public static class InputManager
 		ma_JoystickAxesLatest = new float[ca_AxisName.Length];
 		ma_ComputedAxesPrev = new float[ca_AxisName.Length];
 		ma_ComputedAxes = new float[ca_AxisName.Length];
-		bool flag = PlayerPrefs.GetInt("SettingsInitialized", 0) != 0;
-		Initialize_KeyBindings(isAzerty, flag);
-		Initialize_Settings(flag);
-		Initialize_AxisBindings(flag);
-		if (!flag)
+		bool firstInitDone = PlayerPrefs.GetInt("SettingsInitialized", 0) != 0;
+		Initialize_KeyBindings(isAzerty, firstInitDone);
+		Initialize_Settings(firstInitDone);
+		Initialize_AxisBindings(firstInitDone);
+		if (!firstInitDone)
 		{
 			PlayerPrefs.SetInt("SettingsInitialized", 1);
 			SaveSettings();
@@ -384,24 +384,24 @@ public static class InputManager
 
 	public static bool CameraYIsInverted()
 	{
-		return mb_Settings[0];
+		return mb_Settings[c_Settings_Bool_CameraYInverted];
 	}
 
 	public static bool ShowCrosshair()
 	{
-		return mb_Settings[1];
+		return mb_Settings[c_Settings_Bool_ShowCrosshair];
 	}
 
 	public static void Initialize_Settings(bool firstInitDone)
 	{
-		mb_Settings = new bool[2];
-		mf_Settings = new float[2];
+		mb_Settings = new bool[c_Settings_Bool_Count];
+		mf_Settings = new float[c_Settings_Float_Count];
 		if (!firstInitDone)
 		{
-			mb_Settings[0] = false;
-			mb_Settings[1] = false;
-			mf_Settings[1] = 60f;
-			mf_Settings[0] = 5f;
+			mb_Settings[c_Settings_Bool_CameraYInverted] = false;
+			mb_Settings[c_Settings_Bool_ShowCrosshair] = false;
+			mf_Settings[c_Settings_Float_FOV] = 60f;
+			mf_Settings[c_Settings_Float_MouseSensitivity] = 5f;
 		}
 		else
 		{
@@ -414,7 +414,7 @@ public static class InputManager
 				mf_Settings[j] = PlayerPrefs.GetFloat(GetSettingsPrefName_Float(j));
 			}
 		}
-		float mainFOV = mf_Settings[1];
+		float mainFOV = mf_Settings[c_Settings_Float_FOV];
 		if (mainFOV > 0f)
 		{
 			Game.getInstance().SetMainFOV(mainFOV);
@@ -423,41 +423,40 @@ public static class InputManager
 
 	public static void Initialize_KeyBindings(bool isAzerty, bool firstInitDone)
 	{
-		m_Bindings = new KeyCode[12, 2];
-		for (int i = 0; i < 12; i++)
+		m_Bindings = new KeyCode[c_BindingsCount, 2];
+		for (int i = 0; i < c_BindingsCount; i++)
 		{
-			m_Bindings[i, 0] = (KeyCode)0;
-			m_Bindings[i, 1] = (KeyCode)0;
+			m_Bindings[i, 0] = KeyCode.None;
+			m_Bindings[i, 1] = KeyCode.None;
 		}
 		if (!firstInitDone)
 		{
 			if (isAzerty)
 			{
-				m_Bindings[0, 0] = (KeyCode)122;
-				m_Bindings[2, 0] = (KeyCode)113;
+				m_Bindings[c_Forward, 0] = KeyCode.Z;
+				m_Bindings[c_Left, 0] = KeyCode.Q;
 			}
 			else
 			{
-				m_Bindings[0, 0] = (KeyCode)119;
-				m_Bindings[2, 0] = (KeyCode)97;
+				m_Bindings[c_Forward, 0] = KeyCode.W;
+				m_Bindings[c_Left, 0] = KeyCode.A;
 			}
-			m_Bindings[1, 0] = (KeyCode)115;
-			m_Bindings[3, 0] = (KeyCode)100;
-			m_Bindings[4, 0] = (KeyCode)323;
-			m_Bindings[5, 0] = (KeyCode)32;
-			m_Bindings[6, 0] = (KeyCode)99;
-			m_Bindings[4, 1] = (KeyCode)330;
-			m_Bindings[5, 1] = (KeyCode)335;
-			m_Bindings[6, 1] = (KeyCode)332;
-			m_Bindings[11, 1] = (KeyCode)337;
+			m_Bindings[c_Backward, 0] = KeyCode.S;
+			m_Bindings[c_Right, 0] = KeyCode.D;
+			m_Bindings[c_Action, 0] = KeyCode.Mouse0;
+			m_Bindings[c_Jump, 0] = KeyCode.Space;
+			m_Bindings[c_Crouch, 0] = KeyCode.C;
+			m_Bindings[c_Action, 1] = KeyCode.JoystickButton0;
+			m_Bindings[c_Jump, 1] = KeyCode.JoystickButton5;
+			m_Bindings[c_Crouch, 1] = KeyCode.JoystickButton2;
+			m_Bindings[c_PauseMenu, 1] = KeyCode.JoystickButton7;
 			return;
 		}
-		int num = 0;
-		for (int j = 0; j < 12; j++)
+		for (int j = 0; j < c_BindingsCount; j++)
 		{
 			for (int k = 0; k < 2; k++)
 			{
-				m_Bindings[j, k] = (KeyCode)PlayerPrefs.GetInt(GetBindingPrefName(j, k), num);
+				m_Bindings[j, k] = (KeyCode)PlayerPrefs.GetInt(GetBindingPrefName(j, k), 0);
 			}
 		}
 	}
@@ -574,7 +573,7 @@ public static class InputManager
 	public static void SetSetting_Float(int name, float fValue)
 	{
 		mf_Settings[name] = fValue;
-		if (name == 1)
+		if (name == c_Settings_Float_FOV)
 		{
 			Game.getInstance().SetMainFOV(fValue);
 		}
@@ -641,26 +640,26 @@ public static class InputManager
 
 	public static KeyCode MouseButtonGetKeycode(int button)
 	{
-		KeyCode result = (KeyCode)0;
+		KeyCode result = KeyCode.None;
 		switch (button)
 		{
 		case 0:
-			result = (KeyCode)323;
+			result = KeyCode.Mouse0;
 			break;
 		case 1:
-			result = (KeyCode)324;
+			result = KeyCode.Mouse1;
 			break;
 		case 2:
-			result = (KeyCode)325;
+			result = KeyCode.Mouse2;
 			break;
 		case 3:
-			result = (KeyCode)326;
+			result = KeyCode.Mouse3;
 			break;
 		case 4:
-			result = (KeyCode)327;
+			result = KeyCode.Mouse4;
 			break;
 		case 5:
-			result = (KeyCode)328;
+			result = KeyCode.Mouse5;
 			break;
 		}
 		return result;
@@ -671,7 +670,7 @@ public static class InputManager
 		bool result = false;
 		if (mActionButtonMuteFrame != Time.frameCount)
 		{
-			result = GetKeyDown(4);
+			result = GetKeyDown(c_Action);
 		}
 		return result;
 	}
