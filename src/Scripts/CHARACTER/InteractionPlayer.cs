@@ -39,16 +39,16 @@ public class InteractionPlayer : Player
 
 	public void SetCharacterToTalkTo(Character character, float priority)
 	{
-		bool flag = true;
+		bool takeCharacter = true;
 		if ((bool)m_CharacterToTalkTo)
 		{
-			flag = false;
+			takeCharacter = false;
 			if (priority > m_CharacterPriority)
 			{
-				flag = true;
+				takeCharacter = true;
 			}
 		}
-		if (flag)
+		if (takeCharacter)
 		{
 			m_CharacterToTalkTo = character;
 			m_CharacterPriority = priority;
@@ -101,14 +101,14 @@ public class InteractionPlayer : Player
 		}
 		else if (mb_ActionTriggerAvailable)
 		{
-			string text2 = Game.getDataTree().getText("TEXT.GAMESYSTEM.ActionToInteract");
-			Game.GUI_GameInfoDisplay(text2);
+			string text = Game.getDataTree().getText("TEXT.GAMESYSTEM.ActionToInteract");
+			Game.GUI_GameInfoDisplay(text);
 		}
 		if (m_PickUpGUITimer > 0f)
 		{
-			string text3 = Game.getDataTree().getText("TEXT.GAMESYSTEM.PickUp");
-			text3 += m_LastPickUpLocalizedName;
-			Game.GUI_GameInfoDisplay(text3);
+			string text = Game.getDataTree().getText("TEXT.GAMESYSTEM.PickUp");
+			text += m_LastPickUpLocalizedName;
+			Game.GUI_GameInfoDisplay(text);
 		}
 	}
 
@@ -144,18 +144,18 @@ public class InteractionPlayer : Player
 
 	public void WalkOnTriggerUpdate()
 	{
-		Vector3 vector = getPosition();
-		Vector3 vector2 = -Vector3.up;
-		float num = 0.025f;
-		vector -= vector2 * (num / 2f);
-		Debug.DrawRay(vector, vector2 * num, Color.red);
+		Vector3 origin = getPosition();
+		Vector3 down = -Vector3.up;
+		float rayLength = 0.025f;
+		origin -= down * (rayLength / 2f);
+		Debug.DrawRay(origin, down * rayLength, Color.red);
 		RaycastHit hitInfo;
-		if (Physics.Raycast(vector, vector2, out hitInfo, num, 512))
+		if (Physics.Raycast(origin, down, out hitInfo, rayLength, WalkOnTrigger.c_LayerMask))
 		{
-			WalkOnTrigger component = hitInfo.collider.gameObject.GetComponent<WalkOnTrigger>();
-			if (component != null)
+			WalkOnTrigger walkOnTrigger = hitInfo.collider.gameObject.GetComponent<WalkOnTrigger>();
+			if (walkOnTrigger != null)
 			{
-				component.AckPlayer(this, hitInfo);
+				walkOnTrigger.AckPlayer(this, hitInfo);
 			}
 			else
 			{
