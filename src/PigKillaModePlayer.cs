@@ -640,7 +640,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			ShowHead(false);
 		}
-		if ((bool)m_Heron)
+		if (m_Heron)
 		{
 			Game.mapOccurenceAnimStop("UPDG:Map:Char_Heron_Head:OCCURENCE:Player", "UPDG:Map:Char_Heron_Head:SLOT:Face");
 		}
@@ -657,7 +657,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void ShowHead(bool b_Show)
 	{
-		if ((bool)m_Heron)
+		if (m_Heron)
 		{
 			GameObject head = m_Heron.getGameObjectByBoneId(new BoneId(BoneRole.Head, 0));
 			if (head)
@@ -757,7 +757,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public bool vectorNullToler(Vector3 _vector, float _toler)
 	{
-		if (_vector.x > 0f - _toler && _vector.x < _toler && _vector.y > 0f - _toler && _vector.y < _toler && _vector.z > 0f - _toler && _vector.z < _toler)
+		if (_vector.x > -_toler && _vector.x < _toler && _vector.y > -_toler && _vector.y < _toler && _vector.z > -_toler && _vector.z < _toler)
 		{
 			return true;
 		}
@@ -1312,7 +1312,7 @@ public class PigKillaModePlayer : InteractionPlayer
 			m_Move_IsJumping = false;
 			OnJumpEnd();
 		}
-		m_GravityAcc += Vector3.up * (0f - m_Gravity) * Time.fixedDeltaTime;
+		m_GravityAcc += Vector3.up * -m_Gravity * Time.fixedDeltaTime;
 		if (ValidJumpInput())
 		{
 			Jump(0.325f);
@@ -1394,7 +1394,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	public void AnimUpdate()
 	{
-		if ((bool)m_Heron && !m_DebugAnimMode)
+		if (m_Heron && !m_DebugAnimMode)
 		{
 			Anim anim = null;
 			float pitch = 1f;
@@ -2101,7 +2101,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			float maxYaw = 150f;
 			UpdateCameraRotationX();
-			m_Look_RotationX = ClampAngle(m_Look_RotationX, 0f - maxYaw, maxYaw);
+			m_Look_RotationX = ClampAngle(m_Look_RotationX, -maxYaw, maxYaw);
 			Quaternion yaw = Quaternion.AngleAxis(m_Look_RotationX, Vector3.up);
 			m_HeadCamera.transform.rotation = m_Climb_BaseRotation * yaw;
 			UpdateCameraRotationY();
@@ -2250,7 +2250,7 @@ public class PigKillaModePlayer : InteractionPlayer
 			if (mapRenderer)
 			{
 				Actor collisionHandlerActor = mapRenderer.getCollisionHandlerActor();
-				if ((bool)collisionHandlerActor)
+				if (collisionHandlerActor)
 				{
 					collisionHandlerActor.OnMapRendererCharacterControllerHit(mapRenderer, hit);
 				}

@@ -229,7 +229,7 @@ public class Game : MonoBehaviour
 	public Material GetSkyboxMaterial()
 	{
 		Material result = null;
-		if ((bool)m_SkyBox)
+		if (m_SkyBox)
 		{
 			Renderer renderer = m_SkyBox.renderer;
 			if (renderer != null)
@@ -248,7 +248,7 @@ public class Game : MonoBehaviour
 	public Material GetSkyTopMaterial()
 	{
 		Material result = null;
-		if ((bool)m_SkyTop)
+		if (m_SkyTop)
 		{
 			Renderer renderer = m_SkyTop.renderer;
 			if (renderer != null)
@@ -1109,7 +1109,7 @@ public class Game : MonoBehaviour
 	public void UpdateMaterialAlpha(float alpha)
 	{
 		m_FadeAlpha = alpha;
-		if ((bool)m_FadeObject)
+		if (m_FadeObject)
 		{
 			Material material = m_FadeObject.renderer.material;
 			if (material != null)
@@ -1360,13 +1360,13 @@ public class Game : MonoBehaviour
 	public void SetMainFOV(float fov)
 	{
 		GameMode_PigKilla mode = getMode<GameMode_PigKilla>();
-		if ((bool)mode)
+		if (mode)
 		{
 			GameObject camera = mode.GetCamera();
-			if ((bool)camera)
+			if (camera)
 			{
 				Camera cameraComponent = camera.GetComponent<Camera>();
-				if ((bool)cameraComponent)
+				if (cameraComponent)
 				{
 					cameraComponent.fov = fov;
 				}
@@ -1781,12 +1781,12 @@ public class Game : MonoBehaviour
 
 	public void SetMode(GameMode _gameMode)
 	{
-		if ((bool)currentGameMode)
+		if (currentGameMode)
 		{
 			currentGameMode.Activate(false);
 		}
 		currentGameMode = _gameMode;
-		if ((bool)currentGameMode)
+		if (currentGameMode)
 		{
 			currentGameMode.Activate(true);
 			currentGameModeType = currentGameMode.GetType();

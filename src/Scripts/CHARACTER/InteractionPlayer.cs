@@ -40,7 +40,7 @@ public class InteractionPlayer : Player
 	public void SetCharacterToTalkTo(Character character, float priority)
 	{
 		bool takeCharacter = true;
-		if ((bool)m_CharacterToTalkTo)
+		if (m_CharacterToTalkTo)
 		{
 			takeCharacter = false;
 			if (priority > m_CharacterPriority)
@@ -57,12 +57,12 @@ public class InteractionPlayer : Player
 
 	public void InteractionPlayerUpdate()
 	{
-		if ((bool)m_CharacterToTalkTo && mb_ActionInput)
+		if (m_CharacterToTalkTo && mb_ActionInput)
 		{
 			m_CharacterToTalkTo.Talk();
 			mb_ActionInput = false;
 		}
-		if ((bool)m_CharacterToTalkTo)
+		if (m_CharacterToTalkTo)
 		{
 			m_CharacterToTalkTo_GUIFlag = true;
 			m_CharacterToTalkTo = null;
