@@ -184,7 +184,7 @@ public static class InputManager
 	private static void OutputAllAxes()
 	{
 		StringBuilder stringBuilder = new StringBuilder();
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < c_Axis_Count; i++)
 		{
 			stringBuilder.Append(ca_AxisName[i]);
 			stringBuilder.Append(" : ");
@@ -276,29 +276,29 @@ public static class InputManager
 		bool result = false;
 		switch (direction)
 		{
-		case 0:
-			result = ma_ComputedAxes[0] > 0f && ma_ComputedAxesPrev[0] <= 0f;
+		case c_Forward:
+			result = ma_ComputedAxes[c_Axis_MoveForward] > 0f && ma_ComputedAxesPrev[c_Axis_MoveForward] <= 0f;
 			break;
-		case 1:
-			result = ma_ComputedAxes[0] < 0f && ma_ComputedAxesPrev[0] >= 0f;
+		case c_Backward:
+			result = ma_ComputedAxes[c_Axis_MoveForward] < 0f && ma_ComputedAxesPrev[c_Axis_MoveForward] >= 0f;
 			break;
-		case 2:
-			result = ma_ComputedAxes[1] < 0f && ma_ComputedAxesPrev[1] >= 0f;
+		case c_Left:
+			result = ma_ComputedAxes[c_Axis_MoveLateral] < 0f && ma_ComputedAxesPrev[c_Axis_MoveLateral] >= 0f;
 			break;
-		case 3:
-			result = ma_ComputedAxes[1] > 0f && ma_ComputedAxesPrev[1] <= 0f;
+		case c_Right:
+			result = ma_ComputedAxes[c_Axis_MoveLateral] > 0f && ma_ComputedAxesPrev[c_Axis_MoveLateral] <= 0f;
 			break;
-		case 7:
-			result = ma_ComputedAxes[2] > 0f && ma_ComputedAxesPrev[2] <= 0f;
+		case c_CameraUp:
+			result = ma_ComputedAxes[c_Axis_CameraVertical] > 0f && ma_ComputedAxesPrev[c_Axis_CameraVertical] <= 0f;
 			break;
-		case 8:
-			result = ma_ComputedAxes[2] < 0f && ma_ComputedAxesPrev[2] >= 0f;
+		case c_CameraDown:
+			result = ma_ComputedAxes[c_Axis_CameraVertical] < 0f && ma_ComputedAxesPrev[c_Axis_CameraVertical] >= 0f;
 			break;
-		case 9:
-			result = ma_ComputedAxes[3] < 0f && ma_ComputedAxesPrev[3] >= 0f;
+		case c_CameraLeft:
+			result = ma_ComputedAxes[c_Axis_CameraHorizontal] < 0f && ma_ComputedAxesPrev[c_Axis_CameraHorizontal] >= 0f;
 			break;
-		case 10:
-			result = ma_ComputedAxes[3] > 0f && ma_ComputedAxesPrev[3] <= 0f;
+		case c_CameraRight:
+			result = ma_ComputedAxes[c_Axis_CameraHorizontal] > 0f && ma_ComputedAxesPrev[c_Axis_CameraHorizontal] <= 0f;
 			break;
 		}
 		return result;
@@ -367,16 +367,16 @@ public static class InputManager
 
 	public static void Initialize_AxisBindings(bool firstInitDone)
 	{
-		m_AxisBindings = new int[6];
+		m_AxisBindings = new int[c_Axis_Count];
 		if (!firstInitDone)
 		{
-			m_AxisBindings[0] = 1;
-			m_AxisBindings[1] = 0;
-			m_AxisBindings[2] = 4;
-			m_AxisBindings[3] = 3;
+			m_AxisBindings[c_Axis_MoveForward] = 1;
+			m_AxisBindings[c_Axis_MoveLateral] = 0;
+			m_AxisBindings[c_Axis_CameraVertical] = 4;
+			m_AxisBindings[c_Axis_CameraHorizontal] = 3;
 			return;
 		}
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < c_Axis_Count; i++)
 		{
 			m_AxisBindings[i] = PlayerPrefs.GetInt(GetAxisBindingPrefName(i));
 		}
@@ -405,11 +405,11 @@ public static class InputManager
 		}
 		else
 		{
-			for (int i = 0; i < 2; i++)
+			for (int i = 0; i < c_Settings_Bool_Count; i++)
 			{
 				mb_Settings[i] = PlayerPrefs.GetInt(GetSettingsPrefName_Bool(i)) != 0;
 			}
-			for (int j = 0; j < 2; j++)
+			for (int j = 0; j < c_Settings_Float_Count; j++)
 			{
 				mf_Settings[j] = PlayerPrefs.GetFloat(GetSettingsPrefName_Float(j));
 			}
@@ -471,10 +471,10 @@ public static class InputManager
 		string text = string.Empty;
 		switch (settings)
 		{
-		case 0:
+		case c_Settings_Bool_CameraYInverted:
 			text = "Settings_CameraYInverted";
 			break;
-		case 1:
+		case c_Settings_Bool_ShowCrosshair:
 			text = "Settings_ShowCrosshair";
 			break;
 		}
@@ -486,10 +486,10 @@ public static class InputManager
 		string text = string.Empty;
 		switch (settings)
 		{
-		case 0:
+		case c_Settings_Float_MouseSensitivity:
 			text = "Settings_MouseSensitivity";
 			break;
-		case 1:
+		case c_Settings_Float_FOV:
 			text = "Settings_FOV";
 			break;
 		}
@@ -511,40 +511,40 @@ public static class InputManager
 		string text = string.Empty;
 		switch (binding)
 		{
-		case 0:
+		case c_Forward:
 			text = "Key_Forward";
 			break;
-		case 1:
+		case c_Backward:
 			text = "Key_Backward";
 			break;
-		case 2:
+		case c_Left:
 			text = "Key_Left";
 			break;
-		case 3:
+		case c_Right:
 			text = "Key_Right";
 			break;
-		case 4:
+		case c_Action:
 			text = "Key_Action";
 			break;
-		case 6:
+		case c_Crouch:
 			text = "Key_Crouch";
 			break;
-		case 5:
+		case c_Jump:
 			text = "Key_Jump";
 			break;
-		case 7:
+		case c_CameraUp:
 			text = "Key_CameraUp";
 			break;
-		case 8:
+		case c_CameraDown:
 			text = "Key_CameraDown";
 			break;
-		case 9:
+		case c_CameraLeft:
 			text = "Key_CameraLeft";
 			break;
-		case 10:
+		case c_CameraRight:
 			text = "Key_CameraRight";
 			break;
-		case 11:
+		case c_PauseMenu:
 			text = "Key_PauseMenu";
 			break;
 		}
@@ -608,7 +608,7 @@ public static class InputManager
 	{
 		if (m_Bindings != null && m_Bindings.Length == 24)
 		{
-			for (int i = 0; i < 12; i++)
+			for (int i = 0; i < c_BindingsCount; i++)
 			{
 				for (int j = 0; j < 2; j++)
 				{
@@ -620,7 +620,7 @@ public static class InputManager
 
 	public static void StoreAxisBindings()
 	{
-		for (int i = 0; i < 6; i++)
+		for (int i = 0; i < c_Axis_Count; i++)
 		{
 			PlayerPrefs.SetInt(GetAxisBindingPrefName(i), m_AxisBindings[i]);
 		}
@@ -628,11 +628,11 @@ public static class InputManager
 
 	public static void StoreSettings()
 	{
-		for (int i = 0; i < 2; i++)
+		for (int i = 0; i < c_Settings_Bool_Count; i++)
 		{
 			PlayerPrefs.SetInt(GetSettingsPrefName_Bool(i), mb_Settings[i] ? 1 : 0);
 		}
-		for (int j = 0; j < 2; j++)
+		for (int j = 0; j < c_Settings_Float_Count; j++)
 		{
 			PlayerPrefs.SetFloat(GetSettingsPrefName_Float(j), mf_Settings[j]);
 		}
