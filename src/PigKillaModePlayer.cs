@@ -229,7 +229,7 @@ public class PigKillaModePlayer : InteractionPlayer
 
 	private Anim m_Anim_SpongeStand;
 
-	private bool mDbgClimbableFaceFound;
+	private bool m_ClimbableFaceFound;
 
 	private static float c_StandingUpCameraHeight = 1.6f;
 
@@ -1995,7 +1995,7 @@ public class PigKillaModePlayer : InteractionPlayer
 		Ray ray = new Ray();
 		ray.origin = GetCtrlGao(Ctrl.Head).transform.position;
 		ray.direction = m_HeadCamera.transform.forward;
-		mDbgClimbableFaceFound = false;
+		m_ClimbableFaceFound = false;
 		RaycastHit hitInfo;
 		if (Physics.Raycast(ray.origin, ray.direction, out hitInfo, 2f))
 		{
@@ -2012,8 +2012,8 @@ public class PigKillaModePlayer : InteractionPlayer
 			{
 				int side = face.findSideByTriangleid(triangleIndex);
 				bool climbable = mapRenderer.testFaceFlag(face, side, TextureFlag.Climbable);
-				mDbgClimbableFaceFound = climbable;
-				if (m_Input_Action && mDbgClimbableFaceFound && !ClimbIsActive())
+				m_ClimbableFaceFound = climbable;
+				if (m_Input_Action && m_ClimbableFaceFound && !ClimbIsActive())
 				{
 					ConsumeActionInput();
 					Climb(mapRenderer, map, face, side, hitInfo.point);
@@ -2212,7 +2212,7 @@ public class PigKillaModePlayer : InteractionPlayer
 			if (!m_CutsceneIsPlaying)
 			{
 				InteractionPlayerOnGUI();
-				if (!ClimbIsActive() && mDbgClimbableFaceFound)
+				if (!ClimbIsActive() && m_ClimbableFaceFound)
 				{
 					string text = Game.getDataTree().getText("TEXT.GAMESYSTEM.ActionToClimb");
 					Game.GUI_GameInfoDisplay(text, 0);

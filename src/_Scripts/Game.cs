@@ -1939,8 +1939,7 @@ public class Game : MonoBehaviour
 
 	public GameObject createNewSystemMapRenderer()
 	{
-		GameObject gameObject = null;
-		gameObject = new GameObject();
+		GameObject gameObject = new GameObject();
 		gameObject.AddComponent<LevelObject>();
 		LevelObject levelObject = gameObject.GetComponent<LevelObject>();
 		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(levelObject, false, false);
@@ -1953,8 +1952,7 @@ public class Game : MonoBehaviour
 
 	public GameObject createNewMapRenderer(bool b_SaveEnabled, bool b_CollisionEnabled)
 	{
-		GameObject gameObject = null;
-		gameObject = new GameObject();
+		GameObject gameObject = new GameObject();
 		gameObject.AddComponent<LevelObject>();
 		LevelObject levelObject = gameObject.GetComponent<LevelObject>();
 		MapRenderer mapRenderer = MapRenderer.Factory_AddMapRenderer(levelObject, b_SaveEnabled, true);
