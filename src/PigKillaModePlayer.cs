@@ -792,23 +792,23 @@ public class PigKillaModePlayer : InteractionPlayer
 		{
 			m_Move_CurrentCurveX += Time.fixedDeltaTime * (1f / m_Move_DecelerationCurve_MultiplierLength);
 		}
-		float num = 1f;
+		float maxCurveX = 1f;
 		if (walking || goingBackward)
 		{
-			num = m_Move_XMaxWhenWalking;
+			maxCurveX = m_Move_XMaxWhenWalking;
 		}
 		else if (m_Crouching)
 		{
-			num = m_Move_XMaxWhenCrouching;
+			maxCurveX = m_Move_XMaxWhenCrouching;
 		}
 		else if (m_Sliding)
 		{
 			float slideRatio = GetSlideRatio();
-			num = Mathf.Lerp(m_Move_XMaxForSlideMaxSpeed, m_Move_XMaxForSlideMinSpeed, slideRatio);
+			maxCurveX = Mathf.Lerp(m_Move_XMaxForSlideMaxSpeed, m_Move_XMaxForSlideMinSpeed, slideRatio);
 		}
-		if (m_Move_CurrentCurveX > num)
+		if (m_Move_CurrentCurveX > maxCurveX)
 		{
-			m_Move_CurrentCurveX = num;
+			m_Move_CurrentCurveX = maxCurveX;
 		}
 	}
 
@@ -1689,8 +1689,8 @@ public class PigKillaModePlayer : InteractionPlayer
 		m_Climb_MapRenderer = mapRenderer;
 		m_Climb_Map = map;
 		ClimbSetFirstFace(face, side);
-		Vector3 vector = posOnFace + m_Climb_FaceWorldNormal * c_Climb_Distance;
-		ClimbStartBlend(vector, m_Climb_BaseRotation, 0.25f);
+		Vector3 climbPosition = posOnFace + m_Climb_FaceWorldNormal * c_Climb_Distance;
+		ClimbStartBlend(climbPosition, m_Climb_BaseRotation, 0.25f);
 		m_MoveDirection = Vector3.zero;
 		m_GravityAcc = Vector3.zero;
 		m_Climb_Map.cookPath();

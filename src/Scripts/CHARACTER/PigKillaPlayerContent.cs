@@ -39,8 +39,8 @@ public class PigKillaPlayerContent : ManifestSerializable
 	public override void AfterLoading(SaveType saveType)
 	{
 		Game.BlockPhysicsTrigger(2);
-		Vector3 vector = Vector3.up * 0.1f;
-		m_Player.teleport(m_Save_Position + vector, m_Look_RotationX, m_Look_RotationY);
+		Vector3 liftOffset = Vector3.up * 0.1f;
+		m_Player.teleport(m_Save_Position + liftOffset, m_Look_RotationX, m_Look_RotationY);
 		if (mb_MassageAccessoriesEquipped != m_Player.HasEquippedMassageAccessories())
 		{
 			m_Player.EquipMassageAccessories(mb_MassageAccessoriesEquipped);
